@@ -1,0 +1,12 @@
+namespace SupportLib.Services
+{
+    using System;
+    using System.Runtime.CompilerServices;
+
+
+    public class ServiceCommandArgs : EventArgs
+    {
+        public InstallerServiceCommand Command { get; private set; }
+        public string Argument { get; private set; }
+    }
+}

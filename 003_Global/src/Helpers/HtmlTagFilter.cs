@@ -1,0 +1,139 @@
+using System;
+using System.Linq;
+using System.Text;
+
+namespace Global.Helpers
+{
+    public class HtmlTagFilter
+    {
+        /// <summary>
+        /// Marker returned by _tagers for a closing tag of a void tag from the filter, such as
+        /// "&lt;/img&gt;".
+        /// </summary>
+        private const string FLAG = "_!d4Rt)-1Nu";
+        private char[] _opers = new char[] { '<' };
+        private char[] _ends = new char[] { ' ', '>' };
+
+        public static string[] DefaultTags = new[] {
+            /*    прорисовки  */
+			"input", "select", "multiselect", "textarea", "body", "form",
+            /* теги пикч AreaDetection */
+			"a","img","button","div","label","font","frame","iframe","span","p",
+        };
+
+        private string[] _tags;
+
+        private static string[] notBorderTags = new[]{"input",
+            "img",
+            "frame",
+            "link",
+            "meta",
+            "param",};
+
+        /// <summary>
+        /// filter is a ";"-separated, case-insensitive list of tag names. Each matching element,
+        /// with its nested content, is written on its own line.
+        /// </summary>
+        public string TagFilter(string filter, string source)
+        {
+            _tags = filter.ToLower()
+                        .Split(new char[] { ';' })
+                        .Select(s => s.Trim())
+                        .ToArray();
+            StringBuilder output = new StringBuilder();
+
+            int i = 0, last = 0;
+            while (i < source.Length)
+            {
+                if (_opers.Contains(Char.ToLower(source[i])))
+                {
+                    string tagToAdd = _tagers(source, ref i);
+                    if (tagToAdd != null)
+                    {
+                        if (tagToAdd == FLAG)
+                        {
+                            // For a stray closing tag, the last line output is replaced with the
+                            // source from just after the previous match up to the current index.
+                            tagToAdd = source.Substring(last + 1, i - last);
+
+                            output.Remove(output.Length - Environment.NewLine.Length, Environment.NewLine.Length);
+                        }
+                        last = i;
+                        output.AppendLine(tagToAdd);
+                    }
+                }
+                else
+                    i++;
+            }
+
+            return output.ToString();
+        }
+
+        private string _tagers(string input, ref int index)
+        {
+            string tag = _getTag(input, ref index);
+
+            // The tag name includes any attributes? No: _getTag stops at a space, so only the name
+            // is compared.
+            if (!_tags.Contains(tag.ToLower()))
+            {
+                if (tag.StartsWith("/", StringComparison.OrdinalIgnoreCase) &&
+                    _tags.Contains(tag.Substring(1).ToLower()) &&
+                    notBorderTags.Contains(tag.Substring(1).ToLower()))
+                    return FLAG;
+                else
+                    return null;
+            }
+            else
+            {
+                StringBuilder retVal = new StringBuilder();
+                retVal.Append('<');
+                retVal.Append(tag);
+                // мы уже прочитали открывающий таг
+                int i = 1;
+
+                // Counts nested open and close tags of the same name; i returns to 0 at the
+                // matching close tag.
+                while (i != 0 && index < input.Length)
+                {
+                    if (_opers.Contains(Char.ToLower(input[index])))
+                    {
+                        retVal.Append(input[index]);
+                        string nextTag = _getTag(input, ref index);
+
+                        retVal.Append(nextTag);
+                        if (nextTag.Equals(tag, StringComparison.OrdinalIgnoreCase))
+                            i++;
+                        else if (nextTag.StartsWith("/") &&
+                            nextTag.Equals("/" + tag, StringComparison.OrdinalIgnoreCase))
+                            i--;
+                    }
+                    else if (notBorderTags.Contains(tag.ToLower()) && input[index] == '>')
+                        i = 0;
+                    else
+                        retVal.Append(input[index++]);
+                }
+
+                if (i == 0)
+                    retVal.Append(">");
+                return retVal.ToString();
+            }
+        }
+
+        private string _getTag(string input, ref int index)
+        {
+            StringBuilder retVal = new StringBuilder();
+            if (_opers.Contains(Char.ToLower(input[index]))) index++;
+            /* пропускаем лишние пробелы */
+            while (index < input.Length && input[index] == ' ') index++;
+            // Reads the tag name up to a space or '>', so "<a href=..>" yields "a" and "</a>"
+            // yields "/a".
+            while (index < input.Length && !_ends.Contains(Char.ToLower(input[index])))
+            {
+                retVal.Append(input[index]);
+                index++;
+            }
+            return retVal.ToString();
+        }
+    }
+}

@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.Win32;
+
+namespace Global.IE
+{
+    /// <summary>
+    /// Позволяет управлять версией IE
+    /// </summary>
+    public static class Version
+    {
+        private static readonly object SyncObject = new object();
+        private static int _ieVersion;
+
+        /// <summary>
+        /// Получить версию IE браузера. Если версию определить не удалось, возвращается версия 8
+        /// </summary>
+        /// <returns></returns>
+        public static string GetIeVersion()
+        {
+            // Any registry error falls back to version 8 through the catch below, so callers
+            // always get a numeric string and never an exception.
+            try
+            {
+                var myKeyLocalMachine = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Internet Explorer");
+
+                if (myKeyLocalMachine != null)
+                {
+                    return GetVersionFromRegistry(myKeyLocalMachine);
+                }
+
+                // The registry lookup ignores case, so this second spelling only runs when the
+                // first key was missing, and it normally fails the same way.
+                myKeyLocalMachine = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Internet Explorer");
+                if (myKeyLocalMachine != null)
+                {
+                    return GetVersionFromRegistry(myKeyLocalMachine);
+                }
+            }
+            catch (Exception)
+            {
+                _ieVersion = 8;
+                return _ieVersion.ToString();
+            }
+
+            // Both keys missing gives the same fallback as a failure, so IeMajorVersion is 8
+            // rather than 0 afterwards.
+            _ieVersion = 8;
+            return _ieVersion.ToString();
+        }
+
+        /// <summary>
+        /// исправление ключа реестра
+        /// </summary>
+        /// <param name="path">путь</param>
+        public static void ForceFeaturesToCurrentVersion(string path)
+        {
+            try
+            {
+                // Every .exe in the folder is registered, not just the running one, so helper
+                // executables get the same emulation mode.
+                var exeNames = Directory.GetFiles(path, "*.exe");
+
+                // HKCU
+                var dkCu = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Internet Explorer\\Main\\FeatureControl", true);
+
+                // Without the FeatureControl key nothing is written, and emulation stays at the
+                // browser default.
+                if (dkCu == null) return;
+
+                // FEATURE_BROWSER_EMULATION
+                RegistryKey dkFeatureBrowserEmulation;
+
+                try
+                {
+                    dkFeatureBrowserEmulation = dkCu.OpenSubKey("FEATURE_BROWSER_EMULATION", true);
+                }
+                catch (Exception)
+                {
+                    dkFeatureBrowserEmulation = dkCu.CreateSubKey("FEATURE_BROWSER_EMULATION");
+                }
+
+                // OpenSubKey returns null rather than throwing when the key is absent, so this is
+                // the usual path that creates it.
+                if (dkFeatureBrowserEmulation == null) dkFeatureBrowserEmulation = dkCu.CreateSubKey("FEATURE_BROWSER_EMULATION");
+
+                foreach (var fiTemp in exeNames.Select(name => new FileInfo(name)))
+                {
+                    // The value is the major version times 1111, for example 11 gives 12221 and 8
+                    // gives 8888. It relies on GetIeVersion having run first, otherwise _ieVersion
+                    // is 0 and 0 is written.
+                    dkFeatureBrowserEmulation?.SetValue(fiTemp.Name, _ieVersion*1111, RegistryValueKind.DWord);
+                    // A second entry is written without the extension, so "app.exe" also gets an
+                    // "app" entry.
+                    dkFeatureBrowserEmulation?.SetValue(fiTemp.Name.Replace(fiTemp.Extension, string.Empty), _ieVersion*1111,
+                        RegistryValueKind.DWord);
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private static string GetVersionFromRegistry(RegistryKey dkey)
+        {
+            // Throws if "Version" is absent or its first part is not numeric; GetIeVersion catches
+            // that and falls back to 8.
+            var version = dkey.GetValue("Version").ToString();
+
+            // сохранить версию IE
+            _ieVersion = Convert.ToInt32(version.Split('.')[0]);
+            return version;
+        }
+
+        /// <summary>
+        /// Мажорная версия IE браузера
+        /// </summary>
+        public static int IeMajorVersion
+        {
+            get
+            {
+                // The lock is on the read only, and the writes in GetIeVersion are not under it.
+                lock (SyncObject)
+                {
+                    return _ieVersion;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,223 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using InstInterface;
+using InstResources;
+using Microsoft.Win32;
+
+namespace InstInterface.InstallerActions
+{
+    /// <summary>
+    /// Installer step that installs a bundled .NET Framework setup only when the version named by
+    /// VersionDotNet is absent from the list GetAllDotNetVersions builds.
+    /// </summary>
+    public class CheckOrInstallDotNetFrameworkAction : InstallerAction
+    {
+        private string resourceName;
+        public string ResourceName
+        {
+            get { return resourceName; }
+            set { resourceName = value; }
+        }
+
+        private string versionDotNet;
+        public string VersionDotNet
+        {
+            get { return versionDotNet; }
+            set { versionDotNet = value; }
+        }
+
+        private string parameters;
+        public string Parameters
+        {
+            get { return parameters; }
+            set { parameters = value; }
+        }
+
+        /// <summary>
+        /// Null or empty means every exit code of the setup counts as success; otherwise only the
+        /// listed codes do.
+        /// </summary>
+        public List<int> SuccessCodes;
+
+        public override string Name
+        {
+            get { return opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(758); }
+        }
+
+        /// <summary>
+        /// Returns the version labels found installed; any registry or cast failure is logged and
+        /// the versions collected so far are still returned, so a partial list can trigger an
+        /// unneeded install.
+        /// </summary>
+        public List<string> GetAllDotNetVersions()
+        {
+            List<string> versions = new List<string>();
+            try
+            {
+                RegistryKey baseKey;
+                // A missing base key yields an empty list rather than an error, which makes Do run
+                // the setup.
+                baseKey = Registry.LocalMachine.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(874));
+                if (baseKey != null)
+                {
+                    RegistryKey versionKey;
+                    versionKey = baseKey.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(962));
+                    if (versionKey != null)
+                    {
+                        int install20;
+                        // The unboxing cast throws if the value is absent or not a DWORD; the
+                        // catch below then ends the whole scan, skipping every later version.
+                        install20 = (int)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        if (install20 == 1)
+                        {
+                            versions.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1004));
+                        }
+                    }
+                    versionKey = baseKey.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1016));
+                    if (versionKey != null)
+                    {
+                        int install30;
+                        install30 = (int)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        if (install30 == 1)
+                        {
+                            versions.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1016));
+                        }
+                    }
+                    versionKey = baseKey.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1028));
+                    if (versionKey != null)
+                    {
+                        int install35;
+                        install35 = (int)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        if (install35 == 1)
+                        {
+                            versions.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1028));
+                        }
+                    }
+                    versionKey = baseKey.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1040));
+                    if (versionKey != null)
+                    {
+                        int install40Client;
+                        install40Client = (int)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        if (install40Client == 1)
+                        {
+                            // The label added here differs from the key opened above, so
+                            // VersionDotNet must match the label, not the key name.
+                            versions.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1062));
+                        }
+                    }
+                    versionKey = baseKey.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1088));
+                    if (versionKey != null)
+                    {
+                        int install40Full;
+                        install40Full = (int)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        if (install40Full == 1)
+                        {
+                            versions.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1106));
+                        }
+                    }
+                    // Reopens the same key as the previous block and additionally checks a version
+                    // string prefix, so a machine can report both the full 4.0 label and this one.
+                    versionKey = baseKey.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1088));
+                    if (versionKey != null)
+                    {
+                        string fullVersion;
+                        fullVersion = (string)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1128));
+                        int install45;
+                        install45 = (int)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        // fullVersion is null when the value is missing, and StartsWith then
+                        // throws into the catch.
+                        if (fullVersion.StartsWith(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1146)) && install45 == 1)
+                        {
+                            versions.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1156));
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Write(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1168) + ex, Logger.MessageStatus.Error);
+            }
+            return versions;
+        }
+
+        public override bool Do()
+        {
+            string tempDirectory;
+            Processor.ReportProgress(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(758), StartPercent, true);
+            // The temp folder is built from the system temp path and is deleted recursively in the
+            // finally block, so nothing else should be kept there.
+            tempDirectory = String.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1232), Path.GetTempPath());
+            if (!Directory.Exists(tempDirectory))
+            {
+                Directory.CreateDirectory(tempDirectory);
+            }
+            try
+            {
+                List<string> installedVersions;
+                installedVersions = GetAllDotNetVersions();
+                // The comparison is exact and case-sensitive against the labels from
+                // GetAllDotNetVersions.
+                if (!installedVersions.Contains(VersionDotNet))
+                {
+                    byte[] resourceData;
+                    resourceData = InstResources.ResourcesProvider.GetResource(ResourceName);
+                    string setupPath;
+                    setupPath = String.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1282), tempDirectory, ResourceName);
+                    // Overwrites any earlier copy with the same resource name.
+                    File.WriteAllBytes(setupPath, resourceData);
+                    ProcessStartInfo startInfo;
+                    ProcessStartInfo newStartInfo;
+                    newStartInfo = new ProcessStartInfo();
+                    newStartInfo.FileName = setupPath;
+                    newStartInfo.Arguments = Parameters;
+                    startInfo = newStartInfo;
+                    Process setupProcess;
+                    Process newProcess;
+                    newProcess = new Process();
+                    newProcess.StartInfo = startInfo;
+                    setupProcess = newProcess;
+                    setupProcess.Start();
+                    // Blocks until the setup exits; there is no timeout, so a hung setup stalls
+                    // the installer.
+                    setupProcess.WaitForExit();
+                    int exitCode;
+                    exitCode = setupProcess.ExitCode;
+                    // Any exit code passes when SuccessCodes is null or empty.
+                    if (SuccessCodes != null && SuccessCodes.Count > 0 && !SuccessCodes.Contains(exitCode))
+                    {
+                        throw new Exception(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1308));
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Write(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(442) + Name + opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480) + ex, Logger.MessageStatus.Error);
+                // Both logs the error and reports it to Processor, then returns false so the
+                // caller can roll back.
+                Processor.InstallProcessError(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1402) + ex.Message);
+                return false;
+            }
+            finally
+            {
+                // Runs on success and failure alike, removing the unpacked setup.
+                if (Directory.Exists(tempDirectory))
+                {
+                    Directory.Delete(tempDirectory, true);
+                }
+            }
+            Processor.ReportProgress(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1544), EndPercent, true);
+            return true;
+        }
+
+        /// <summary>
+        /// The install of the framework is never rolled back.
+        /// </summary>
+        public override void Undo()
+        {
+        }
+    }
+}

@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using IWshRuntimeLibrary;
+
+namespace InstInterface.InstallerActions
+{
+    /// <summary>
+    /// Installer action which creates product shortcuts
+    /// </summary>
+    public class CreateShortcutsAction : InstallerAction
+    {
+        private readonly List<FileSystemInfo> _createdFiles = new List<FileSystemInfo>();
+        
+        public override string Name
+        {
+            get { return "Create shortcuts action"; }
+        }
+
+        public List<FileSystemInfo> FileList
+        {
+            get { return this._createdFiles; }
+        }
+
+        public List<ProductShortcut> ShortcutsForCreate { get; set; }
+
+        /// <summary>
+        /// Performs task
+        /// </summary>
+        public override bool Do()
+        {
+            try
+            {
+                // No list means nothing to create, which counts as success.
+                if (this.ShortcutsForCreate == null)
+                {
+                    return true;
+                }
+
+                foreach (var shortcut in this.ShortcutsForCreate)
+                {
+                    // Destinations other than Desktop and ProgramsMenu are skipped without error.
+                    switch (shortcut.Destination)
+                    {
+                        case ShortcutDestinationEnum.Desktop:
+                            var deskpopPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+                            var shortcutPath = deskpopPath + @"\" + shortcut.Name + ".lnk";
+                            var wsShell = new WshShell();
+                            var wsn= (IWshShortcut)wsShell.CreateShortcut(shortcutPath);
+                            wsn.TargetPath = shortcut.TargetPath;
+                            // WindowStyle 1 opens the target in a normal window.
+                            wsn.WindowStyle = 1;
+                            wsn.WorkingDirectory = Path.GetDirectoryName(shortcut.TargetPath);
+                            wsn.IconLocation = shortcut.IconLocation;
+                            wsn.Save();
+                            // Each path is recorded only after Save returns, so a shortcut that
+                            // failed to save is not deleted by Undo.
+                            this.FileList.Add(new FileInfo(shortcutPath));
+                            break;
+                        case ShortcutDestinationEnum.ProgramsMenu:
+
+                            var programsMenu = Environment.GetFolderPath(Environment.SpecialFolder.Programs);
+                            string[] paths = new string[6];
+                            paths[0] = programsMenu;
+                            paths[1] = @"\";
+                            paths[2] = this.Product.ProductDescription.Manufacturer;
+                            paths[3] = @"\";
+                            paths[4] = this.Product.ProductDescription.Name;
+                            paths[5] = @"\";
+                            // For example "...\Programs" + "\" + "Acme" + "\" + "Tool" + "\" gives
+                            // "...\Programs\Acme\Tool\", and the link path then gets a doubled
+                            // separator before the shortcut name.
+                            var productProgramsMenu = string.Concat(paths);
+                            // The folder is recorded only when this action creates it, so Undo
+                            // never removes a manufacturer or product folder that already existed.
+                            if (!Directory.Exists(productProgramsMenu))
+                            {
+                                Directory.CreateDirectory(productProgramsMenu);
+                                this.FileList.Add(new DirectoryInfo(productProgramsMenu));
+                            }
+                            var wshShell = new WshShellClass();
+                            var link = productProgramsMenu + "\\" + shortcut.Name + ".lnk";
+                            var iconLocation = shortcut.IconLocation;
+                            var sh = (IWshShortcut)wshShell.CreateShortcut(link);
+                            sh.TargetPath = shortcut.TargetPath;
+                            sh.WindowStyle = 1;
+                            sh.WorkingDirectory = Path.GetDirectoryName(shortcut.TargetPath);
+                            sh.IconLocation = iconLocation;
+                            sh.Save();
+                            this.FileList.Add(new FileInfo(link));
+                            break;
+                    }
+
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Write("InstallerAction " + this.Name + " exception: " + ex, Logger.MessageStatus.Error);
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Rolls back performed task
+        /// </summary>
+        public override void Undo()
+        {
+            // Files are deleted before directories because Directory.Delete without recursion
+            // fails on a non-empty folder, so the product folder can only go once its shortcuts
+            // are removed.
+            foreach (FileInfo file in this.FileList.OfType<FileInfo>())
+            {
+                try
+                {
+                    System.IO.File.Delete(file.FullName);
+                }
+                catch (Exception ex)
+                {
+                    Logger.Write("InstallerAction " + this.Name + " exception: " + ex, Logger.MessageStatus.Error);
+                }
+            }
+
+            foreach (DirectoryInfo dir in this.FileList.OfType<DirectoryInfo>())
+            {
+                try
+                {
+                    // Non-recursive delete, so anything in the folder that this action did not
+                    // record keeps the folder in place and is logged instead.
+                    Directory.Delete(dir.FullName);
+                }
+                catch (Exception ex)
+                {
+                    Logger.Write("InstallerAction " + this.Name + " exception: " + ex, Logger.MessageStatus.Error);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace InstInterface.InstallerActions
+{
+    public class RegisterFilesAction : InstallerAction
+    {
+        /// <summary>
+        /// When null, Do creates no "File List" subkey and records nothing.
+        /// </summary>
+        private List<FileSystemInfo> fileList = null;
+
+        public override string Name
+        {
+            get { return "Adding Control Panel entry"; }
+        }
+
+        public List<FileSystemInfo> FileList
+        {
+            get { return fileList; }
+            set { fileList = value; }
+        }
+
+        public override bool Do()
+        {
+            try
+            {
+                // The key name ends with Locale_Name_Version, so Locale "en", Name "App" and
+                // Version "1.0" give "...\Uninstall\en_App_1.0".
+                string controlPanelKeyName = String.Format(
+                    @"Software\Microsoft\Windows\CurrentVersion\Uninstall\{0}_{1}_{2}",
+                        Product.ProductDescription.Locale,
+                        Product.ProductDescription.Name,
+                        Product.ProductDescription.Version);
+                Processor.ReportProgress("Adding Control Panel entry", StartPercent, true);
+
+                // Opened writable because the "File List" subkey is created beneath it.
+                using (Microsoft.Win32.RegistryKey regKey = 
+                    Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\" +
+                    Product.ProductDescription.Manufacturer +
+                    @"\Windows\CurrentVersion\Uninstall\" + controlPanelKeyName, true))
+
+                    if (FileList != null)
+                        using (Microsoft.Win32.RegistryKey subkey = 
+                            regKey.CreateSubKey("File List"))
+                        {
+                            // Each value name is the item's full path, with "dir" for folders and
+                            // empty data for files. A path listed twice overwrites the same value.
+                            foreach (FileSystemInfo fsi in FileList)
+                                subkey.SetValue(fsi.FullName, 
+                                    (fsi is DirectoryInfo) ? "dir" : "");
+                        }
+            }
+            catch (Exception e)
+            {
+                Logger.Write(
+                    "In action : " + Name + Environment.NewLine +
+                    "Error : " + e, 
+                    Logger.MessageStatus.Error);
+                // Returning false after this call tells the installer to stop.
+                Processor.InstallProcessError("Error adding Control Panel "+
+                    "entry : " + e.Message);
+                return false;
+            }
+            return true;
+        }
+
+        public override void Undo()
+        {
+            try
+            {
+                string controlPanelKeyName = String.Format(
+                    @"Software\Microsoft\Windows\CurrentVersion\Uninstall\{0}_{1}_{2}",
+                        Product.ProductDescription.Locale,
+                        Product.ProductDescription.Name,
+                        Product.ProductDescription.Version);
+
+                // Rollback deletes only the recorded values. The "File List" key itself is left in
+                // place.
+                using (Microsoft.Win32.RegistryKey regKey =
+                    Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\" +
+                    Product.ProductDescription.Manufacturer +
+                    @"\Windows\CurrentVersion\Uninstall\" + controlPanelKeyName + "\\File List", true))
+
+                    foreach (FileSystemInfo fsi in FileList)
+                        regKey.DeleteValue(fsi.FullName, false);
+            }
+            catch (Exception e)
+            {
+                // Errors during rollback are only logged, so the rest of the rollback and the
+                // progress report still run.
+                Logger.Write(
+                    "In action : " + Name + Environment.NewLine +
+                    "Error : " + e,
+                    Logger.MessageStatus.Error);
+            }
+            Processor.ReportProgress("Removing Control Panel entry", StartPercent, true);
+        }
+    }
+}

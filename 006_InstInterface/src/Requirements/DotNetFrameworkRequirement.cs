@@ -1,0 +1,295 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using InstResources;
+using Microsoft.Win32;
+using System.Runtime.CompilerServices;
+using Logger = InstInterface.InstallerActions.Logger;
+
+
+namespace InstInterface.Requirements
+{
+    /// <summary>
+    /// Требования для определенной версии .NET Framework
+    /// </summary>
+    public class DotNetFrameworkRequirement : ProductRequirement
+    {
+
+        /// <summary>
+        /// Exit codes from the bundled setup that count as success. When this is null or empty, any
+        /// exit code passes the success check.
+        /// </summary>
+        public List<int> SuccessCodes;
+
+        /// <summary>
+        /// Exit codes from the bundled setup that mean a reboot is needed. A code may sit in both
+        /// lists, since the reboot check runs only after the success check.
+        /// </summary>
+        public List<int> RebootCodes;
+        private string m_ResourceName;
+        private string m_VersionDotNet;
+        private string m_Parameters;
+
+        public string ResourceName
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.m_ResourceName;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.m_ResourceName = value;
+            }
+        }
+
+        public string VersionDotNet
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.m_VersionDotNet;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.m_VersionDotNet = value;
+            }
+        }
+
+        public string Parameters
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.m_Parameters;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.m_Parameters = value;
+            }
+        }
+
+        public override string Name
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15242);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public List<string> GetAllDotNetVersions()
+        {
+            List<string> result = new List<string>();
+
+            #region .Net Frameowrk
+            try
+            {
+                RegistryKey rk = Registry.LocalMachine.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(874));
+                if (rk != null)
+                {
+                    RegistryKey key = rk.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(962));
+                    if (key != null)
+                    {
+                        // The cast throws when the value is missing or not a DWORD, and the catch
+                        // below then returns the versions found so far.
+                        int release = (int) key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        if (release == 1)
+                        {
+                            // The string added here is what Define compares against VersionDotNet,
+                            // so VersionDotNet has to match one of these added strings exactly.
+                            result.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1004));
+                        }
+                    }
+                    key = rk.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1016));
+                    if (key != null)
+                    {
+                        int release = (int) key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        if (release == 1)
+                        {
+                            result.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1016));
+                        }
+                    }
+                    key = rk.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1028));
+                    if (key != null)
+                    {
+                        int release = (int) key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        if (release == 1)
+                        {
+                            result.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1028));
+                        }
+                    }
+                    key = rk.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1040));
+                    if (key != null)
+                    {
+                        int release = (int) key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        if (release == 1)
+                        {
+                            // The string added may differ from the subkey name that was opened, so
+                            // callers match against the added string.
+                            result.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1062));
+                        }
+                    }
+                    key = rk.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1088));
+                    if (key != null)
+                    {
+                        int release = (int) key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        if (release == 1)
+                        {
+                            result.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1106));
+                        }
+                    }
+
+                    // This opens the same subkey as the check above but also tests the version
+                    // string prefix, so one key can add two entries.
+                    key = rk.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1088));
+                    if (key != null)
+                    {
+                        var vers = (string)key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1128));
+
+                        int release = (int)key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        // A missing version value leaves vers null and StartsWith throws. That
+                        // ends the whole scan through the catch below.
+                        if (vers.StartsWith(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1146)) && release == 1)
+                        {
+                            result.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1156));
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Write(
+                    opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1168) + ex, Logger.MessageStatus.Error);
+            }
+            #endregion
+            
+            return result;
+        }
+
+
+        /// <summary>
+        /// Checks for the required framework and runs the bundled setup when it is absent. The temp
+        /// folder is always removed afterwards, even on failure or an early return.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void Define()
+        {
+            // When NoAddSoftware is set the requirement counts as met and nothing is checked or
+            // installed.
+            if (this.NoAddSoftware)
+            {
+                this.isAvailable = true;
+                this.isWarning = false;
+                this.BreakProccess = false;
+                Logger.Write(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15170) + this.Name + opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15352));
+                return;
+            }
+
+            string tmpFolder = string.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1232), Path.GetTempPath());
+            // The folder is removed with its contents in the finally block, so anything else
+            // placed there is lost.
+            if (!Directory.Exists(tmpFolder))
+            {
+                Directory.CreateDirectory(tmpFolder);
+            }
+
+            try
+            {
+                try
+                {
+                    List<string> dotNetVersions = this.GetAllDotNetVersions();
+                    if (!dotNetVersions.Contains(this.VersionDotNet))
+                    {
+                        byte[] resBytes = (byte[]) ResourcesProvider.GetResource(this.ResourceName);
+                        string tempFileName = string.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1282),
+                                tmpFolder,
+                                this.ResourceName);
+                        File.WriteAllBytes(tempFileName, resBytes);
+
+                        Process process = new Process()
+                        {
+                            StartInfo =
+                                new ProcessStartInfo
+                                        {
+                                            FileName = tempFileName,
+                                            Arguments = this.Parameters
+                                        }
+                        };
+                        process.Start();
+                        // This blocks until setup ends, with no timeout, so a setup that hangs
+                        // stalls the installer.
+                        process.WaitForExit();
+                        int exitCode = process.ExitCode;
+
+                        // A non-empty SuccessCodes list missing the exit code counts as failure
+                        // and stops the process. The reboot list is not consulted then.
+                        if (SuccessCodes != null && SuccessCodes.Count > 0 && !SuccessCodes.Contains(exitCode))
+                        {
+                            this.isAvailable = false;
+                            this.isWarning = true;
+                            this.WarningText = opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1308);
+                            this.BreakProccess = true;
+                            return;
+                        }
+
+                        // With no RebootCodes every accepted exit code counts as a plain success.
+                        this.NeedReboot = false;
+                        if (this.RebootCodes != null)
+                            this.NeedReboot = this.RebootCodes.Contains(exitCode);
+                        // A needed reboot also sets isAvailable to false and breaks the process,
+                        // so installation does not go on before the restart.
+                        if (this.NeedReboot)
+                        {
+                            this.isAvailable = false;
+                            this.isWarning = true;
+                            this.WarningText = opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15450);
+                            this.BreakProccess = true;
+                        }
+                        else
+                        {
+                            this.isAvailable = true;
+                            this.isWarning = false;
+                            this.BreakProccess = false;
+                        }
+                    }
+                    else
+                    {
+                        this.isAvailable = true;
+                        Logger.Write(string.Concat(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15170),
+                                this.Name,
+                                opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480), this.isAvailable));
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Logger.Write(string.Concat(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15170), this.Name,
+                            opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480), ex), Logger.MessageStatus.Warning);
+                }
+            }
+            finally
+            {
+                try
+                {
+                    // Deletion can fail while setup's child processes still hold files. That is
+                    // logged and not rethrown.
+                    if (Directory.Exists(tmpFolder))
+                    {
+                        Directory.Delete(tmpFolder, true);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Logger.Write(
+                        string.Concat(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(4474), tmpFolder,
+                            opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480), ex), Logger.MessageStatus.Error);
+                }
+            }
+        }
+    }
+}

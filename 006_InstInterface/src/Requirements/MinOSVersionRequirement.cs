@@ -1,0 +1,141 @@
+using InstResources;
+using Microsoft.Win32;
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Logger = InstInterface.InstallerActions.Logger;
+
+
+namespace InstInterface.Requirements
+{
+    /// <summary>
+    /// Требования к минимальной версии операционной системы
+    /// </summary>
+    public class MinOSVersionRequirement : ProductRequirement
+    {
+        /// <summary>
+        /// Список версий операционной системы
+        /// </summary>
+        public enum OSNamesEnum
+        {
+            /// <summary>
+            /// Windows 2000
+            /// </summary>
+            Windows2000 = 0,
+            /// <summary>
+            /// Windows XP
+            /// </summary>
+            WindowsXP = 1,
+            /// <summary>
+            /// Windows 2003
+            /// </summary>
+            Windows2003 = 2,
+            /// <summary>
+            /// Windows Vista
+            /// </summary>
+            WindowsVista = 3,
+            /// <summary>
+            /// Windows 2008
+            /// </summary>
+            Windows2008 = 4,
+            /// <summary>
+            /// Windows 7 (Server edition - Windows 2008 R2)
+            /// </summary>
+            Windows7OrWindows2008R2 = 5
+        }
+
+        /// <summary>
+        /// Maps each version to a dotted string of at least three integer parts. The first three
+        /// become major, minor and build.
+        /// </summary>
+        private readonly Dictionary<OSNamesEnum, string> m_OSNameList;
+        private readonly Dictionary<OSNamesEnum, string> m_DisplayNames;
+        private OSNamesEnum m_Version;
+        private int m_ServicePack;
+
+        /// <summary>
+        /// Минимальная версия
+        /// </summary>
+        public OSNamesEnum Version
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.m_Version;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.m_Version = value;
+            }
+        }
+
+        /// <summary>
+        /// Пакет обновления (SP)
+        /// </summary>
+        public int ServicePack
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.m_ServicePack;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.m_ServicePack = value;
+            }
+        }
+
+        /// <summary>
+        /// Throws KeyNotFoundException when m_DisplayNames has no entry for Version. The service
+        /// pack part is added only when ServicePack is above zero.
+        /// </summary>
+        public override string Name
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15806) + this.m_DisplayNames[this.Version] +
+                       (ServicePack > 0
+                               ? opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15896) + this.ServicePack
+                               : "") + opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(3688);
+            }
+        }
+
+        /// <summary>
+        /// Инициализация необходимых проверок
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void Define()
+        {
+            try
+            {
+                // A missing map entry, fewer than three parts or a non-numeric part throws here.
+                // The catch then only logs a warning and leaves isAvailable unchanged.
+                string[] strArray = this.m_OSNameList[this.Version].Split(new char[] {'.'});
+                // ServicePack goes in the revision slot, so it only breaks a tie when major, minor
+                // and build are equal. For example, 5.1.2600 with revision 3 passes only if the
+                // running OS revision is at least 3.
+                Version version1 = new Version(int.Parse(strArray[0]),
+                        int.Parse(strArray[1]),
+                        int.Parse(strArray[2]), this.ServicePack);
+                // Environment.OSVersion can report a lower version than the real one when the
+                // process has no compatibility manifest.
+                this.isAvailable = Environment.OSVersion.Version.CompareTo(version1) >= 0;
+
+                object[] objArray = new object[4];
+                objArray[0] = opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15170);
+                objArray[1] = this.Name;
+                objArray[2] = opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480);
+                objArray[3] = this.isAvailable;
+                Logger.Write(string.Concat(objArray));
+            }
+            catch (Exception ex)
+            {
+                Logger.Write(string.Concat(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15170), this.Name,
+                        opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480), ex), Logger.MessageStatus.Warning);
+            }
+        }
+    }
+}

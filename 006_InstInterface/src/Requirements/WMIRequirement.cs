@@ -1,0 +1,40 @@
+using System;
+using System.Management;
+
+namespace InstInterface.Requirements
+{
+    public class WMIRequirement : ProductRequirement
+    {
+        public override string Name
+        {
+            get { return "绯荤粺浜у搧鏍囪瘑鏌ヨ鐨勬敮鎸佹棤鏇存柊"; }
+        }
+
+        public override void Define()
+        {
+            isAvailable = CheckWmiAvailable("Win32_Product");
+        }
+
+        private bool CheckWmiAvailable(string cls)
+        {
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM " + cls);
+
+            try
+            {
+                // Forcing the query to run is the test: any exception here means the class cannot
+                // be queried.
+                ManagementObjectCollection resultCollection = searcher.Get();
+                // The result is touched only so the query is evaluated; its contents are never
+                // read.
+                string testStub = resultCollection.ToString();
+            }
+            catch (Exception exc)
+            {
+                Logger.Write("鏃犳硶纭鍐呭缁忎笉瀛樺湪" + Name + "寤虹珛浜嗕緷璧栧叧绯伙細" + exc, Logger.MessageStatus.Warning);
+                return false;
+            }
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace DiagnosticTools.DataTypes
+{
+    /// <summary>
+    /// Keys for the hardware details that are gathered.
+    /// </summary>
+    public enum HardData
+    {
+        Processor,
+        RAM,
+        HardDrive,
+        VideoCard,
+        RAMSize,        
+    }
+}

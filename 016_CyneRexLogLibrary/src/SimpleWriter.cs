@@ -1,0 +1,48 @@
+using System.IO;
+using System.Reflection;
+
+namespace CyneRex.LogLibrary
+{
+    [Obfuscation(Exclude = true, ApplyToMembers = true)]
+    public class SimpleWriter
+    {
+        private static readonly object SynchObj = new object();
+
+        private static StreamWriter _streamToFileWriter;
+
+        public static void Create(string path)
+        {
+            lock (SynchObj)
+            {
+                // This replaces any earlier writer without closing it. Write and Close throw if
+                // Create has not been called.
+                _streamToFileWriter = File.CreateText(path);
+            }
+        }
+        
+        public static void Write(string message)
+        {
+            lock (SynchObj)
+            {
+                _streamToFileWriter.Write(message);
+            }
+        }
+
+        public static void Close()
+        {
+            lock (SynchObj)
+            {
+                _streamToFileWriter.Close();
+            }
+        }
+
+        public static void AppendText(string message)
+        {
+            lock (SynchObj)
+            {
+                // The argument is used as a file path for appending, not as text to write.
+                _streamToFileWriter = File.AppendText(message);
+            }
+        }
+    }
+}
