@@ -1,0 +1,9 @@
+namespace CyneRex.InterfacesLibrary.Enums.Log
+{
+    public enum LogMessageType
+    {
+        Info,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,11 @@
+using System.ServiceModel;
+
+namespace CyneRex.InterfacesLibrary
+{
+    [ServiceContract]
+    public interface IWcfService
+    {
+        [OperationContract]
+        bool IsAlive();
+    }
+}

@@ -1,0 +1,6 @@
+namespace CyneRex.InterfacesLibrary.ProjectModel.Collections
+{
+    public interface ITables
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace CyneRex.InterfacesLibrary.ProjectModel.Enums
+{
+    public enum VariableGroupTypeV4
+    {
+        Summary
+    }
+}

@@ -1,0 +1,6 @@
+namespace CyneRex.InterfacesLibrary.ProjectModel
+{
+    public interface IProfile
+    {
+    }
+}

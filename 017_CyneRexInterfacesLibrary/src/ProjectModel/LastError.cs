@@ -1,0 +1,9 @@
+using System;
+
+namespace CyneRex.InterfacesLibrary.ProjectModel
+{
+    [Serializable]
+    public class LastError
+    {
+    }
+}
