@@ -21,7 +21,11 @@ namespace CyneRex.LogLibrary
         {
             Error = 0,
             Message = 1,
-            Warning = 2
+            Warning = 2,
+            Basic = 3,
+            path = 4,
+            wrong = 5,
+            info = 6
         }
 
         public const ErrorType ERROR = ErrorType.Error;

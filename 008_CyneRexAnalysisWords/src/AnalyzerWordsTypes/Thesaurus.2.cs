@@ -13,7 +13,7 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
     /// Word-to-count map whose members take a private lock around the inner dictionary; Keys,
     /// Values and Count read it without the lock.
     /// </summary>
-    public class Thesaurus : IDictionary<string, int>
+    public partial class Thesaurus : IDictionary<string, int>
     {
         private readonly object                   syncObject = new object();
         /// <summary>
@@ -77,157 +77,6 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
             return this.GetEnumerator();
         }
 
-        private static readonly Logger Log = LogManager.GetCurrentClassLogger();
-
-        /// <summary>
-        /// Writes a root "Thesaurus" element with one child per entry, named Item0, Item1 and so
-        /// on, each holding "word%#$count". Failures are logged, not thrown.
-        /// </summary>
-        public void SaveToFile(string path)
-        {
-            lock (this.syncObject)
-            {
-                try
-                {
-                    var doc = new XmlDocument();
-                    var firstNode = doc.CreateNode(XmlNodeType.Element, "Thesaurus", string.Empty);
-                    int i = -1;
-                    foreach (KeyValuePair<string, int> pair in this.words)
-                    {
-                        i++;
-                        // Element names come from the running index, e.g. the third entry becomes
-                        // Item2; the loader ignores these names and reads every child.
-                        var node = doc.CreateNode(XmlNodeType.Element, string.Format("Item{0}", i), string.Empty);
-                        node.InnerText = string.Format("{0}{1}{2}", pair.Key, separator, pair.Value);
-                        firstNode.AppendChild(node);
-                    }
-
-                    doc.AppendChild(firstNode);
-                    doc.Save(path);
-                }
-                catch (Exception ex)
-                {
-                    Log.ErrorException("Thesaurus SaveToFile", ex);
-                }
-            }
-        }
-
-        /// <summary>
-        /// Does nothing when the file is absent; otherwise the current entries are cleared before
-        /// parsing, so a file that then fails to load leaves the thesaurus empty.
-        /// </summary>
-        public void LoadFromFile(string path)
-        {
-            lock (this.syncObject)
-            {
-                try
-                {
-                    if (File.Exists(path))
-                    {
-                        this.words.Clear();
-                        var doc = new XmlDocument();
-                        // Stops the document from resolving external resources while loading.
-                        doc.XmlResolver = null;
-                        doc.Load(path);
-                        // FirstChild is taken as the root, so a file that begins with an XML
-                        // declaration or a comment yields that node instead and no entries.
-                        XmlNode root = doc.FirstChild;
-                        if (root != null)
-                        {
-                            foreach (XmlNode pairNode in root)
-                            {
-                                // RemoveEmptyEntries means text with an empty word or count splits
-                                // into one part and is skipped by the length check.
-                                var pair = pairNode.InnerText.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries);
-                                if (pair.Length == 2)
-                                {
-                                    // A count that does not parse as Int32, or a word already
-                                    // added, drops only that entry and loading goes on.
-                                    try
-                                    {
-                                        int value = Convert.ToInt32(pair[pair.Length - 1]);
-                                        this.words.Add(pair[0], value);
-                                    }
-                                    catch (Exception)
-                                    {
-                                    }
-                                }
-                            }
-                        }
-                    }
-                }
-                catch (Exception ex)
-                {
-                    Log.ErrorException("Thesaurus LoadFromFile", ex);
-                }
-            }
-        }
-
-        /// <summary>
-        /// Same parsing as LoadFromFile but from an XML string; entries are cleared before parsing,
-        /// so malformed text leaves the thesaurus empty.
-        /// </summary>
-        public void LoadFromText(string text)
-        {
-            lock (this.syncObject)
-            {
-                try
-                {
-                    this.words.Clear();
-                    var doc = new XmlDocument();
-                    doc.XmlResolver = null;
-                    doc.LoadXml(text);
-                    XmlNode root = doc.FirstChild;
-                    if (root != null)
-                    {
-                        foreach (XmlNode pairNode in root)
-                        {
-                            var pair = pairNode.InnerText.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries);
-                            if (pair.Length == 2)
-                            {
-                                try
-                                {
-                                    int value = Convert.ToInt32(pair[pair.Length - 1]);
-                                    this.words.Add(pair[0], value);
-                                }
-                                catch (Exception)
-                                {
-                                }
-                            }
-                        }
-                    }
-                }
-                catch (Exception ex)
-                {
-                    Log.ErrorException("Thesaurus LoadFromText", ex);
-                }
-            }
-        }
-
-        /// <summary>
-        /// Drops every word whose count is 5 or less, e.g. counts {a:5, b:6} leave only b.
-        /// </summary>
-        public void Normalize()
-        {
-            lock (this.syncObject)
-            {
-                try
-                {
-                    // Matches are copied into a list first because removing from a Dictionary
-                    // while enumerating it throws.
-                    var removeItems = this.words.Where(pair => pair.Value <= 5).ToList();
-                    foreach (var removeItem in removeItems)
-                    {
-                        this.words.Remove(removeItem.Key);
-                    }
-                }
-                catch (Exception ex)
-                {
-                    Log.ErrorException("Thesaurus Normalize", ex);
-                }
-            }
-        }
-
         /// <summary>
         /// A key already present is ignored rather than throwing or overwriting; use the indexer to
         /// replace a count.
@@ -288,6 +137,10 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
 
         public void CopyTo(KeyValuePair<string, int>[] array, int arrayIndex)
         {
+            lock (this.syncObject)
+            {
+                ((ICollection<KeyValuePair<string, int>>)this.words).CopyTo(array, arrayIndex);
+            }
         }
 
         public bool Remove(string key)
@@ -316,8 +169,10 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
 
         public bool TryGetValue(string key, out int value)
         {
-            value = 0;
-            return false;
+            lock (this.syncObject)
+            {
+                return this.words.TryGetValue(key, out value);
+            }
         }
 
         /// <summary>

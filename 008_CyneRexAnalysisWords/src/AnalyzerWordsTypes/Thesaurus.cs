@@ -10,7 +10,7 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
     /// <summary>
     /// Word to frequency map stored as tab-separated lines.
     /// </summary>
-    public class Thesaurus : Dictionary<string, int>
+    public partial class Thesaurus
     {
         #region Save and Load
         public void SaveToFile(string path)

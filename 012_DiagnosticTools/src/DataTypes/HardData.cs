@@ -5,10 +5,10 @@ namespace DiagnosticTools.DataTypes
     /// </summary>
     public enum HardData
     {
-        Processor,
+        CPU,
         RAM,
-        HardDrive,
-        VideoCard,
-        RAMSize,        
+        Storage,
+        GPU,
+        TotalRAM,        
     }
 }
