@@ -16,6 +16,22 @@ namespace Examples
             string[] rest = args.Skip(1).ToArray();
             switch (args[0])
             {
+                case "thesaurus":
+                    return SmalllibsExamples.Thesaurus(rest);
+                case "buildlog":
+                    return SmalllibsExamples.BuildLog(rest);
+                case "stacktrace":
+                    return SmalllibsExamples.StackTrace(rest);
+                case "domainmatch":
+                    return SmalllibsExamples.DomainMatch(rest);
+                case "config":
+                    return SmalllibsExamples.Config(rest);
+                case "groupchain":
+                    return SmalllibsExamples.GroupChain(rest);
+                case "perfomancetest":
+                    return WmiExample.PerfomanceTest(rest);
+                case "hardware":
+                    return WmiExample.Hardware(rest);
                 default:
                     Console.WriteLine("unknown example: " + args[0]);
                     return 1;
