@@ -27,7 +27,7 @@ internal static class AppLauncher
 	public static void InitRequirementsCheck()
 	{
 		var osReq = new InstInterface.Requirements.MinOSVersionRequirement();
-		osReq.Version = InstInterface.Requirements.MinOSVersionRequirement.OSNamesEnum.Windows98;
+		osReq.Version = InstInterface.Requirements.MinOSVersionRequirement.OSNamesEnum.Windows2000;
 		osReq.Define();
 
 		// Skin support is enabled and the Office skins registered only when the minimum OS check

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using InstGlobal;
+using Global;
 using InstInterface;
 using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors;
@@ -12,7 +12,7 @@ using System.Reflection;
 using System.Resources;
 using DevExpress.Utils.Frames;
 using SupportLib;
-using SupportLib.UserAreaFunctions;
+using UserAreaLocalization = SupportLib.UserAreaFunctions.UserAreaLocalization;
 
 namespace InstHost
 {
@@ -27,18 +27,18 @@ namespace InstHost
         {
             if (AppSettings.Instance.Demo)
             {
-                c4tuLx8Sns.Text = "Choose demo products";
-                jIbuMbBXaI.Text = "Manage demo storages";
-                QREuaHSmEm.Text = "Demo installation completed";
+                productListPage.Text = "Choose demo products";
+                checkInstalledPage.Text = "Manage demo storages";
+                completionPage.Text = "Demo installation completed";
             }
             else
             {
-                c4tuLx8Sns.Text = "Choose products";
-                jIbuMbBXaI.Text = "Manage storages";
-                QREuaHSmEm.Text = "Installation completed";
+                productListPage.Text = "Choose products";
+                checkInstalledPage.Text = "Manage storages";
+                completionPage.Text = "Installation completed";
             }
 
-            rg0ur7Nh7d.SelectedPage = ypiu4uaB0H;
+            wizardControl.SelectedPage = welcomePage;
         }
 
         #endregion
@@ -66,7 +66,7 @@ namespace InstHost
 
                 // Once an instruction has been kept, later matching types are still instantiated
                 // but then skipped, so only the first one found in the assembly is processed.
-                if (k6JuSyiQim != null)
+                if (loadedProduct != null)
                     continue;
 
                 newProduct = instr.ProductDescription;
@@ -74,18 +74,18 @@ namespace InstHost
                 // Only the first product processed sets the localization; later products do not
                 // override a value that is already set.
                 if (String.IsNullOrEmpty(UserAreaLocalization.Localization))
-                    UserAreaLocalization.Localization = newProduct.Localization;
+                    UserAreaLocalization.Localization = newProduct.Locale;
 
                 instr.InstructionProcessor = this;
-                Logger.Write(String.Format("Found {0} version {1} ({2})", newProduct.ProductName, newProduct.Version, newProduct.BuildDate.ToShortDateString()));
+                Logger.Write(String.Format("Found {0} version {1} ({2})", newProduct.Name, newProduct.Version, newProduct.BuildDate.ToShortDateString()));
 
-                productIsRegistered = Utils.CheckProductRegistration(newProduct.ProductGuid, newProduct.Localization, newProduct.ProductName, instr.ProductDescription.Version, out describingProduct, out dependency);
+                productIsRegistered = SupportLib.Utils.CheckProductRegistration(newProduct.Manufacturer, newProduct.Locale, newProduct.Name, instr.ProductDescription.Version, out describingProduct, out dependency);
 
                 if (AppSettings.Instance.Demo)
                 {
                     if (productIsRegistered)
                     {
-                        Logger.Write(String.Format("Installed {0} version {1} ({2})", describingProduct.ProductName, describingProduct.Version, describingProduct.BuildDate.ToShortDateString()));
+                        Logger.Write(String.Format("Installed {0} version {1} ({2})", describingProduct.Name, describingProduct.Version, describingProduct.BuildDate.ToShortDateString()));
 
                         // In demo mode an update happens only when the version strings match
                         // exactly (ordinal) and the new build date is later. A higher version, or
@@ -96,44 +96,44 @@ namespace InstHost
                             // InstallDir may hold the folder followed by a new line and the
                             // localization; only the text before that separator is reused as the
                             // target folder.
-                            string directory = describingProduct.InstallDir.Split(new string[] {Environment.NewLine + describingProduct.Localization}, StringSplitOptions.RemoveEmptyEntries)[0];
-                            instr.InstructionProcessor.DefaultInstallDir = directory;
+                            string directory = describingProduct.InstallDir.Split(new string[] {Environment.NewLine + describingProduct.Locale}, StringSplitOptions.RemoveEmptyEntries)[0];
+                            instr.InstructionProcessor.InstallPath = directory;
                             instr.Status = ProductInstructionStatusEnum.Changed;
-                            Logger.Write(String.Format("Changed - {0}", newProduct.ProductName));
+                            Logger.Write(String.Format("Changed - {0}", newProduct.Name));
                         }
                         else
                         {
                             instr.Status = ProductInstructionStatusEnum.Unchanged;
-                            Logger.Write(String.Format("Unchanged - {0}", newProduct.ProductName));
+                            Logger.Write(String.Format("Unchanged - {0}", newProduct.Name));
                         }
                     }
                     else
                     {
                         instr.Status = ProductInstructionStatusEnum.Unchanged;
-                        Logger.Write(String.Format("Unchanged - {0}", newProduct.ProductName));
+                        Logger.Write(String.Format("Unchanged - {0}", newProduct.Name));
                     }
                 }
                 else if (productIsRegistered)
                 {
-                    Logger.Write(String.Format("Installed {0} version {1} ({2})", describingProduct.ProductName, describingProduct.Version, describingProduct.BuildDate.ToShortDateString()));
+                    Logger.Write(String.Format("Installed {0} version {1} ({2})", describingProduct.Name, describingProduct.Version, describingProduct.BuildDate.ToShortDateString()));
                     instr.Status = ProductInstructionStatusEnum.Unchanged;
-                    Logger.Write(String.Format("Unchanged - {0}", newProduct.ProductName));
+                    Logger.Write(String.Format("Unchanged - {0}", newProduct.Name));
                 }
                 else if (dependency.Count <= 0)
                 {
                     instr.Status = ProductInstructionStatusEnum.Ready;
-                    Logger.Write(String.Format("Ready - {0}", newProduct.ProductName));
+                    Logger.Write(String.Format("Ready - {0}", newProduct.Name));
                 }
                 else
                 {
                     instr.Status = ProductInstructionStatusEnum.Broken;
-                    Logger.Write(String.Format("Broken - {0}", newProduct.ProductName));
+                    Logger.Write(String.Format("Broken - {0}", newProduct.Name));
                 }
 
                 // Dependencies are collected whatever status was assigned, including for Unchanged
                 // products.
-                JbkugG8sli.AddRange(dependency);
-                k6JuSyiQim = instr;
+                otherProducts.AddRange(dependency);
+                loadedProduct = instr;
             }
         }
 

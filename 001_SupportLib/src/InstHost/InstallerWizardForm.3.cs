@@ -27,111 +27,111 @@ namespace InstHost
             Exception error = null;
 
             Logger.Write("Page changing to " + ((Control)e.Page).Text);
-            if (e.Page == QREuaHSmEm)
+            if (e.Page == completionPage)
             {
                 Logger.Write("Completion page reached");
-                o6fu0oNdSn.ShowReport();
+                finalReportControl.RefreshResult();
             }
 
             // The completion-page report above still runs when this flag is set; only the routing
             // below is skipped.
-            if (BqnulkhUmf)
+            if (closeRequested)
                 return;
 
-            if (!AppSettings.Instance.UseLimits)
+            if (!AppSettings.Instance.Uninstall)
             {
-                if (e.Page == c4tuLx8Sns)
+                if (e.Page == productListPage)
                 {
-                    hH8uUVITZd.ProductSelectChanged = djduIATaj4;
-                    hH8uUVITZd.RefreshProducts();
+                    productListControl.ProductSelectChanged = OnProductsSelectionChanged;
+                    productListControl.RefreshList();
                 }
 
-                if (e.Page == ErcVycOb3h)
+                if (e.Page == termsPage)
                 {
                     // Only the first selected product is checked for updates, and this throws if
                     // none is selected.
-                    IProductInstallInstruction instr = hH8uUVITZd.ProductsSelected[0];
+                    IProductInstallInstruction instr = productListControl.ProductsSelected[0];
 
                     if ((instr.Status == ProductInstructionStatusEnum.Install
                         && instr.UpdatedProduct == null
-                        && hH8uUVITZd.HasUpdates)
-                        || instr.UpdateAvailable)
+                        && productListControl.HasUpdates)
+                        || instr.Status == ProductInstructionStatusEnum.Changed)
                     {
-                        if (MessageBox.Show("There is an update available for product " + hH8uUVITZd.SelectedProductName, "Really download?", MessageBoxButtons.YesNo,
+                        if (MessageBox.Show("There is an update available for product " + productListControl.SelectedProductName, "Really download?", MessageBoxButtons.YesNo,
                             MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                         {
-                            instr.UpdatedProduct = hH8uUVITZd.SelectedUpdate;
+                            instr.UpdatedProduct = productListControl.SelectedUpdate;
                         }
                     }
                     // Next on this page stays disabled until the agreement control reports
                     // acceptance, and it is re-evaluated on each entry.
-                    e.Page.AllowNext = T9sVvDPjGp.IsAgree;
+                    e.Page.AllowNext = termsOfServicesControl.IsAgree;
                 }
 
                 // Leaving this page forward goes to the requirements page when any selected
                 // product has requirements. It goes next to the path page when the FindAll filter
                 // matches a product, and otherwise goes straight to setup.
-                if (e.PrevPage == ErcVycOb3h && e.Direction == Direction.Forward)
+                if (e.PrevPage == termsPage && e.Direction == Direction.Forward)
                 {
                     if (checkProductsRequirements())
-                        e.Page = EcuuEWyskO;
+                        e.Page = requirementsPage;
                     else if (emptyCreated())
-                        e.Page = x1PuRo1QEK;
+                        e.Page = choosePathPage;
                     else
                     {
-                        k8su93wwEJ.Clear();
-                        k8su93wwEJ.AddRange(hH8uUVITZd.ProductsSelected);
+                        selectedProducts.Clear();
+                        selectedProducts.AddRange(productListControl.ProductsSelected);
                         e.Page = setupOrComplete();
                     }
                 }
 
-                if (e.Page == EcuuEWyskO && e.PrevPage == ErcVycOb3h)
+                if (e.Page == requirementsPage && e.PrevPage == termsPage)
                 {
                     // Requirements are checked again only when the flag is set or the selection
                     // changed since the last check. Back and Next stay locked until that check
                     // ends.
-                    if (EKpuosjZup || !Utils.Compare(k8su93wwEJ, hH8uUVITZd.ProductsSelected))
+                    if (recheckRequirements || !Utils.Compare(selectedProducts, productListControl.ProductsSelected))
                     {
-                        k8su93wwEJ.Clear();
-                        k8su93wwEJ.AddRange(hH8uUVITZd.ProductsSelected);
+                        selectedProducts.Clear();
+                        selectedProducts.AddRange(productListControl.ProductsSelected);
 
-                        EcuuEWyskO.AllowBack = false;
-                        EcuuEWyskO.AllowNext = false;
-                        SAOu75XVmF.Soft = k8su93wwEJ;
+                        requirementsPage.AllowBack = false;
+                        requirementsPage.AllowNext = false;
+                        requirementsControl.Soft = selectedProducts;
                         Logger.Write("Requirements list updated");
 
-                        SAOu75XVmF.Defined = jG4upnEXPt;
-                        SAOu75XVmF.CheckRequirements();
+                        requirementsControl.Defined = ProcessPageSequence;
+                        requirementsControl.Define();
                     }
                 }
 
-                if (e.PrevPage == EcuuEWyskO)
+                if (e.PrevPage == requirementsPage)
                 {
                     if (e.Direction == Direction.Forward)
-                        e.Page = emptyCreated() ? (WizardPage)x1PuRo1QEK : setupOrComplete();
+                        e.Page = emptyCreated() ? (WizardPage)choosePathPage : setupOrComplete();
                     else
-                        e.Page = ErcVycOb3h;
+                        e.Page = termsPage;
                 }
 
-                if (e.Page == x1PuRo1QEK && e.PrevPage == ErcVycOb3h)
+                if (e.Page == choosePathPage && e.PrevPage == termsPage)
                 {
-                    k8su93wwEJ.Clear();
-                    k8su93wwEJ.AddRange(hH8uUVITZd.ProductsSelected);
+                    selectedProducts.Clear();
+                    selectedProducts.AddRange(productListControl.ProductsSelected);
                 }
 
-                if (e.PrevPage == x1PuRo1QEK && e.Direction == Direction.Backward)
-                    e.Page = ErcVycOb3h;
+                if (e.PrevPage == choosePathPage && e.Direction == Direction.Backward)
+                    e.Page = termsPage;
 
-                if (e.PrevPage == x1PuRo1QEK && e.Direction == Direction.Forward)
+                if (e.PrevPage == choosePathPage && e.Direction == Direction.Forward)
                 {
-                    path = iHQuzG0JSh.UserSelectedInstallPath;
+                    path = choosePathControl.UserSelectedInstallPath;
                     Regex invalidChars = new Regex("[<>\"|?*]");
                     bool pathValid = false;
 
-                    // Only drive-letter paths pass, with at least three characters and ':' second,
-                    // as in "C:\x". UNC paths and relative paths are rejected before any disk
-                    // access.
-                    if (path.Length >= 3 && path[1] == ':' && !invalidChars.IsMatch(path))
+                    // Only rooted paths pass, with at least three characters and ':' second, as in
+                    // "C:\x", or the root separator first where there are no drive letters. UNC
+                    // paths and relative paths are rejected before any disk access.
+                    if (path.Length >= 3 && (path[1] == ':' || path[0] == Path.VolumeSeparatorChar) && !invalidChars.IsMatch(path))
                     {
                         try
                         {
@@ -164,7 +164,7 @@ namespace InstHost
 
                     if (pathValid)
                     {
-                        Logger.Write("Install path: " + iHQuzG0JSh.UserSelectedInstallPath);
+                        Logger.Write("Install path: " + choosePathControl.UserSelectedInstallPath);
                         e.Page = setupOrComplete();
                     }
                     else
@@ -176,40 +176,46 @@ namespace InstHost
                     }
                 }
 
-                if (e.PrevPage == Yj4uTGaFWl && e.Direction == Direction.Forward)
+                if (e.PrevPage == supportPage && e.Direction == Direction.Forward)
                 {
                     // The license is read from the support page only on forward navigation, so
                     // each forward pass adds another entry.
-                    o9HubkxmHw.Licenses.Add(t8MuKoRqPM.GetLicense());
-                    e.Page = uk6xmy6Hs5();
+                    currentProduct.Licenses.Add(supportControl.ProductLicense);
+                    e.Page = GetInstallPage();
                 }
 
-                if (e.PrevPage == ktgu5j3fvh && e.Direction == Direction.Forward)
+                if (e.PrevPage == runAfterPage && e.Direction == Direction.Forward)
+                {
+                    runAfterControl.RunSelected();
+                    e.Page = GetNextProductPage();
+                }
+
+                if (e.PrevPage == shortcutsPage && e.Direction == Direction.Forward)
                 {
                     Logger.Write("Creating shortcuts");
-                    akFuqCDVCY.CreateShortcuts();
+                    shortcutsControl.CreateSelectedShortcuts();
                     // The custom parameter must be exactly "True", since the comparison is
                     // case-sensitive.
-                    e.Page = o9HubkxmHw.GetCustomParam("createLogOnUninstall") == "True" ? xRZucrtU03() : EZuxqEoN1I();
+                    e.Page = currentProduct.GetCustomParam("createLogOnUninstall") == "True" ? TestInstalledPage() : GetRunAfterPage();
                 }
             }
             else
             {
                 // This branch handles the limited mode, which offers uninstall only.
-                if (e.Page == c4tuLx8Sns)
+                if (e.Page == productListPage)
                 {
-                    hH8uUVITZd.ProductSelectChanged = FmcuX8qeOc;
-                    hH8uUVITZd.RefreshProducts();
+                    productListControl.ProductSelectChanged = ValidateProductSelection;
+                    productListControl.RefreshList();
 
-                    k8su93wwEJ.Clear();
-                    k8su93wwEJ.AddRange(hH8uUVITZd.ProductsSelected);
+                    selectedProducts.Clear();
+                    selectedProducts.AddRange(productListControl.ProductsSelected);
                 }
 
-                if (e.PrevPage == c4tuLx8Sns && e.Direction == Direction.Forward)
+                if (e.PrevPage == productListPage && e.Direction == Direction.Forward)
                     e.Page = uninstalOrComplete();
 
-                if (e.PrevPage == jOSVVvPG41)
-                    e.Page = e.Direction == Direction.Forward ? setupOrComplete() : c4tuLx8Sns;
+                if (e.PrevPage == uninstallDetailsPage)
+                    e.Page = e.Direction == Direction.Forward ? setupOrComplete() : productListPage;
             }
         }
 
@@ -217,7 +223,7 @@ namespace InstHost
         {
             List<ProductRequirement> proRs = new List<ProductRequirement>();
 
-            foreach (IProductInstallInstruction instr in hH8uUVITZd.ProductsSelected)
+            foreach (IProductInstallInstruction instr in productListControl.ProductsSelected)
                 proRs.AddRange(instr.GetRequirements());
 
             // Returns true when at least one selected product declares a requirement. Products
@@ -227,25 +233,25 @@ namespace InstHost
 
         private bool emptyCreated()
         {
-            return hH8uUVITZd.ProductsSelected.FindAll(zsTuG4hTCK).Count > 0;
+            return productListControl.ProductsSelected.FindAll(IsNewInstall).Count > 0;
         }
 
         private WizardPage uninstalOrComplete()
         {
-            WrdV6dTQUD.AllowBack = WrdV6dTQUD.AllowNext = false;
+            filesOperationsPage.AllowBack = filesOperationsPage.AllowNext = false;
 
-            return jOSVVvPG41;
+            return uninstallDetailsPage;
         }
 
         private WizardPage setupOrComplete()
         {
             // The first selected product becomes the current instruction. Both paths are taken
             // from that page's Location, and this throws when the selection is empty.
-            o9HubkxmHw = hH8uUVITZd.ProductsSelected[0];
+            currentProduct = productListControl.ProductsSelected[0];
 
-            o9HubkxmHw.InstallationPath = WrdV6dTQUD.Location;
+            InstallPath = choosePathControl.UserSelectedInstallPath;
 
-            o9HubkxmHw.RealInstallationPath = WrdV6dTQUD.Location;
+            ChosenPath = choosePathControl.UserSelectedInstallPath;
 
             return defaultConfigPage();
         }
@@ -255,37 +261,37 @@ namespace InstHost
             AbortPending = false;
 
             // In limited mode the support page is skipped even for service products.
-            if (AppSettings.Instance.UseLimits)
+            if (AppSettings.Instance.Uninstall)
             {
-                Logger.Write(string.Format("Product version: {0}", o9HubkxmHw.ProductDescription.Version));
-                return uk6xmy6Hs5();
+                Logger.Write(string.Format("Product version: {0}", currentProduct.ProductDescription.Version));
+                return GetInstallPage();
             }
 
-            Logger.Write("On welcome form, selected " + o9HubkxmHw.ProductDescription.Name);
+            Logger.Write("On welcome form, selected " + currentProduct.ProductDescription.Name);
 
-            if (o9HubkxmHw.ProductDescription.ProductType == ProductTypeEnum.Service)
+            if (currentProduct.ProductDescription.ProductType == ProductTypeEnum.Service)
                 return configureSupportPage();
 
-            return uk6xmy6Hs5();
+            return GetInstallPage();
         }
 
         private WizardPage configureSupportPage()
         {
             Logger.Write("changed refresh");
 
-            if (o9HubkxmHw.GetCustomParam("ProductSettings") == "True")
+            if (currentProduct.GetCustomParam("ProductSettings") == "True")
                 Logger.Write("Changed refresh");
 
             // The same "True" test from above decides whether product settings are shown.
-            t8MuKoRqPM.FillSetingUpReportPage(o9HubkxmHw, o9HubkxmHw.GetCustomParam("ProductSettings") == "True");
+            supportControl.Init(currentProduct, currentProduct.GetCustomParam("ProductSettings") == "True");
 
-            Yj4uTGaFWl.AllowBack = false;
-            Yj4uTGaFWl.AllowNext = false;
+            supportPage.AllowBack = false;
+            supportPage.AllowNext = false;
 
-            t8MuKoRqPM.HeaderText = "File operations... " + o9HubkxmHw.ProductDescription;
-            t8MuKoRqPM.Completed = cQyukoaGGp;
+            supportControl.HeaderText = "File operations... " + currentProduct.ProductDescription;
+            supportControl.LicenseReceived = UpdateLicensePage;
 
-            return Yj4uTGaFWl;
+            return supportPage;
         }
 
         /// <summary>
@@ -308,11 +314,11 @@ namespace InstHost
                 this.Invoke(mi);
             }
             else
-                UP2uCXAThl.ProgressState = progressState;
+                filesOperationsControl.Progress = progressState;
             // The operation text and log entry are written only on the UI thread.
             if (mi == null)
             {
-                UP2uCXAThl.OperationText = operationName;
+                filesOperationsControl.OperationText = operationName;
                 if (writeToLog)
                 {
                     object[] objArray1 = new object[4];

@@ -6,7 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraWizard;
-using InstGlobal;
+using Global;
 using InstInterface;
 
 namespace InstHost
@@ -15,6 +15,44 @@ namespace InstHost
     {
         #region Implementation of IProductInstallInstructionProcessor
 
+        public void InstallProcessError(string errorMessage)
+        {
+            // Only the first error is reported and rolled back. Later calls return here until
+            // AbortPending is cleared elsewhere.
+            if (AbortPending)
+            {
+                return;
+            }
+            // This is set before the modal dialog, so a second error raised while the message box
+            // is open returns early.
+            AbortPending = true;
+
+            MethodInvoker handleError = () =>
+                                            {
+                                                Logger.Write(
+                                                    Resources.STR_INSTALLATION_FAILED + errorMessage,
+                                                    Logger.MessageStatus.Error);
+
+                                                XtraMessageBox.Show(errorMessage, Resources.STR_WARNING,
+                                                                    MessageBoxButtons.OK,
+                                                                    MessageBoxIcon.Error);
+
+                                                Logger.Write(Resources.STR_ABORTING_INSTALLATION);
+
+                                                // Rollback runs on its own thread so the UI thread
+                                                // is free once the user closes the dialog.
+                                                var threadRollback = new Thread(currentProduct.RollbackActions);
+                                                threadRollback.Start();
+                                            };
+
+            if (InvokeRequired)
+            {
+                Invoke(handleError);
+                return;
+            }
+
+            handleError();
+        }
 
         /// <summary>
         /// Called from the install worker; re-enters itself on the UI thread so page changes and
@@ -32,41 +70,41 @@ namespace InstHost
             {
                 Logger.Write(Resources.STR_INSTALLATION_COMPLETED);
 
-                UP2uCXAThl.Progress = 100;
+                filesOperationsControl.Progress = 100;
                 // Cleared on both outcomes so a later cancel takes the page-switch path in
                 // ConfirmCancel instead of only setting IsAbortedByUser.
-                Kkeu2d9o10 = false;
+                isOperationRunning = false;
 
                 // A product that completes after an abort request is recorded in the second list,
                 // not the first, and its shortcuts page is skipped.
                 if (InstallSession.Current.IsAborted)
                 {
-                    UP2uCXAThl.StatusText = Resources.STR_ABORTING_INSTALLATION;
+                    filesOperationsControl.OperationText = Resources.STR_ABORTING_INSTALLATION;
 
-                    s5RuBhGIF4.Add(o9HubkxmHw);
+                    failedProducts.Add(currentProduct);
 
-                    rg0ur7Nh7d.SelectedPage = GetNextProductPage();
+                    wizardControl.SelectedPage = GetNextProductPage();
                 }
                 else
                 {
-                    UP2uCXAThl.StatusText = Resources.STR_INSTALLATION_COMPLETED;
+                    filesOperationsControl.OperationText = Resources.STR_INSTALLATION_COMPLETED;
 
-                    AW9uH5gJhT.Add(o9HubkxmHw);
+                    installedProducts.Add(currentProduct);
 
-                    rg0ur7Nh7d.SelectedPage = GetShortcutsPage();
+                    wizardControl.SelectedPage = GetShortcutsPage();
                 }
             }
             else
             {
-                Kkeu2d9o10 = false;
+                isOperationRunning = false;
 
                 Logger.Write(Resources.STR_INSTALLATION_COMPLETED_WITH_ERRORS, Logger.MessageStatus.Error);
 
-                UP2uCXAThl.Progress = 0;
+                filesOperationsControl.Progress = 0;
 
-                UP2uCXAThl.StatusText = InstallSession.Current.IsAborted ? Resources.STR_ABORTING_INSTALLATION : Resources.STR_INSTALLATION_COMPLETED_WITH_ERRORS;
+                filesOperationsControl.OperationText = InstallSession.Current.IsAborted ? Resources.STR_ABORTING_INSTALLATION : Resources.STR_INSTALLATION_COMPLETED_WITH_ERRORS;
 
-                rg0ur7Nh7d.SelectedPage = QREuaHSmEm;
+                wizardControl.SelectedPage = completionPage;
             }
         }
 
@@ -78,26 +116,49 @@ namespace InstHost
         {
             Logger.Write("Get shortcuts page");
 
-            if (o9HubkxmHw.ProductShortcuts.Count <= 0)
+            if (currentProduct.ProductShortcuts.Count <= 0)
                 return GetNextProductPage();
 
-            akFuqCDVCY.SelectedProduct = o9HubkxmHw;
-            akFuqCDVCY.Header = string.Format(Resources.STR_SHORTCUT_SECTION_HEADER, o9HubkxmHw.ProductDescription);
-            akFuqCDVCY.ShowShortcuts();
+            shortcutsControl.InstalledProduct = currentProduct;
+            shortcutsControl.Header = string.Format(Resources.STR_SHORTCUT_SECTION_HEADER, currentProduct.ProductDescription);
+            shortcutsControl.ShowShortcuts();
 
-            return ktgu5j3fvh;
+            return shortcutsPage;
         }
 
         private DevExpress.XtraWizard.BaseWizardPage GetRunAfterPage()
         {
             Logger.Write("Get run after page");
 
-            if (o9HubkxmHw.RunAfter == null) return GetNextProductPage();
+            if (currentProduct.GetRunAfterProcess() == null) return GetNextProductPage();
 
-            GBoVDSClYT.Initialize(o9HubkxmHw);
-            GBoVDSClYT.ShowRunAfter();
+            runAfterControl.InstalledProduct = currentProduct;
+            runAfterControl.ShowList();
 
-            return fpCVPd1ySe;
+            return runAfterPage;
+        }
+
+        private DevExpress.XtraWizard.BaseWizardPage GetInstallPage()
+        {
+            Logger.Write("Get install page");
+
+            isOperationRunning = true;
+            InstallSession.Start(this);
+
+            installProcess = new Thread(currentProduct.DoActions);
+            installProcess.Start();
+
+            return filesOperationsPage;
+        }
+
+        private static bool IsNewInstall(IProductInstallInstruction product)
+        {
+            return product.UpdatedProduct == null && product.Status != ProductInstructionStatusEnum.Uninstall;
+        }
+
+        private Thread GetTestingThread()
+        {
+            return testingThread;
         }
 
         private DevExpress.XtraWizard.BaseWizardPage GetNextProductPage()
@@ -107,22 +168,22 @@ namespace InstHost
             var productsLeft = new List<IProductInstallInstruction>(
                 DotNet4Replacement.Linq.Except(
                     DotNet4Replacement.Linq.Except(
-                        DotNet4Replacement.Linq.Except(k8su93wwEJ, AW9uH5gJhT),
-                        s5RuBhGIF4),
-                    u9vuncb9St));
+                        DotNet4Replacement.Linq.Except(selectedProducts, installedProducts),
+                        failedProducts),
+                    skippedProducts));
 
             if (productsLeft.Count > 0)
             {
-                o9HubkxmHw = productsLeft[0];
+                currentProduct = productsLeft[0];
 
-                return hbnxCLe4TP();
+                return GetInstallPage();
             }
 
             // Runs only when nothing is left, so the summary page is filled just before it is
             // shown.
-            o6fu0oNdSn.InitializeProducts();
+            finalReportControl.RefreshResult();
 
-            return QREuaHSmEm;
+            return completionPage;
         }
 
         private void wizardControl_FinishClick(object sender, CancelEventArgs e)
@@ -132,9 +193,9 @@ namespace InstHost
 
         private void InstallerWizardForm_Closing(object sender, CancelEventArgs e)
         {
-            // Closing goes ahead only on the summary page or when VRHuQFFy46 is set; otherwise it
+            // Closing goes ahead only on the summary page or when loadFailed is set; otherwise it
             // is cancelled and the user is asked instead.
-            if (rg0ur7Nh7d.SelectedPage == QREuaHSmEm || VRHuQFFy46)
+            if (wizardControl.SelectedPage == completionPage || loadFailed)
             {
                 return;
             }
@@ -157,7 +218,7 @@ namespace InstHost
 
                 // While an install is running the form stays on its page and only IsAbortedByUser
                 // is set; otherwise it jumps straight to the summary page.
-                if (Kkeu2d9o10)
+                if (isOperationRunning)
                 {
                     Logger.Write("Immediate Exit form");
 
@@ -165,9 +226,9 @@ namespace InstHost
                 }
                 else
                 {
-                    BqnulkhUmf = true;
+                    closeRequested = true;
 
-                    rg0ur7Nh7d.SelectedPage = QREuaHSmEm;
+                    wizardControl.SelectedPage = completionPage;
                 }
             }
         }
@@ -178,9 +239,9 @@ namespace InstHost
 
             if (disposing)
             {
-                if (HX4uNLaJJl != null)
+                if (components != null)
                 {
-                    HX4uNLaJJl.Dispose();
+                    components.Dispose();
                 }
             }
 
@@ -195,9 +256,9 @@ namespace InstHost
 
         private void AbortTestInstalledProductThread()
         {
-            if (FU1uFTBRGJ() != null)
+            if (GetTestingThread() != null)
             {
-                FU1uFTBRGJ().Abort();
+                GetTestingThread().Abort();
             }
         }
 
@@ -205,31 +266,31 @@ namespace InstHost
         {
             Logger.Write("Start TestInstalledProduct");
             
-            MSIVurSWOI.IsShowQuestion = true;
+            testInstalledSoftwareControl.IsShowQuestion = true;
 
-            return KZXVxBZBT2;
+            return testInstalledPage;
         }
 
         void TestInstalledProductDone(object sender, EventArgs e)
         {
             Logger.Write("Test is done");
 
-            rg0ur7Nh7d.SelectedPage = GetNextProductPage();
+            wizardControl.SelectedPage = GetNextProductPage();
         }
 
         void TestInstalledProductWorkStarted(object sender, EventArgs e)
         {
-            MSIVurSWOI.IsShowQuestion = false;
+            testInstalledSoftwareControl.IsShowQuestion = false;
 
             Logger.Write("Start detecting installed products");
 
             // The progress thread starts before the detection thread; it waits in NotStarted,
-            // polling every 100 ms, until z2ZuO2EUyb changes.
+            // polling every 100 ms, until testingState changes.
             new Thread(TestProgressThread).Start();
 
-            QF4u19n3Ah = new Thread(DoTestInstalledProductThread);
+            testingThread = new Thread(DoTestInstalledProductThread);
 
-            QF4u19n3Ah.Start();
+            testingThread.Start();
         }
 
         void TestProgressThread()
@@ -239,7 +300,7 @@ namespace InstHost
 
             while (true)
             {
-                switch (z2ZuO2EUyb)
+                switch (testingState)
                 {
                     case TestingStateEnum.NotStarted:
                         Thread.Sleep(100);
@@ -259,7 +320,7 @@ namespace InstHost
                         // example, after 150 s it is 90 * 150 / 300 = 45.
                         progress = (int)(90d * Math.Min(elapsed.TotalSeconds, 300d) / 300d);
 
-                        HcjuVPEJGQ(progress);
+                        SetProgress(progress);
 
                         Thread.Sleep(100);
 
@@ -281,7 +342,7 @@ namespace InstHost
                             // from 45 the steps go 45, 47, 50 and so on up to 100.
                             progress = startProgress + (int)(step * (100 - startProgress) / 20d);
 
-                            HcjuVPEJGQ(progress);
+                            SetProgress(progress);
 
                             Thread.Sleep(50);
                         }
@@ -296,11 +357,11 @@ namespace InstHost
             // state change and result reporting below still run.
             try
             {
-                QF4u19n3Ah.Abort();
+                testingThread.Abort();
 
                 List<Process> processes = DotNet4Replacement.Linq.ToList(Process.GetProcesses());
 
-                Process process = processes.Find(aucu3QIF64);
+                Process process = processes.Find(IsTargetProcess);
 
                 if (process != null)
                 {
@@ -311,15 +372,15 @@ namespace InstHost
             {
             }
 
-            oYbu6dLkHy("TestInstalledProduct", false, "");
+            NotifyTestResults("TestInstalledProduct", false, "");
 
             // Set after the first report so the progress state moves to Finished.
-            z2ZuO2EUyb = TestingStateEnum.Finished;
+            testingState = TestingStateEnum.Finished;
 
             // Pauses 2 s between the two reports.
             Thread.Sleep(2000);
 
-            oYbu6dLkHy("TestInstalledProduct", true, "Detection of installed products did not finish within " + 300 + " seconds");
+            NotifyTestResults("TestInstalledProduct", true, "Detection of installed products did not finish within " + 300 + " seconds");
         }
     }
 }

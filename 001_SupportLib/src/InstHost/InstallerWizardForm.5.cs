@@ -11,7 +11,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraWizard;
 
 using InstInterface;
-using InstUninstGlobal;
 using DotNet4Replacement;
 
 namespace InstHost
@@ -28,10 +27,10 @@ namespace InstHost
             int testResult, exitCode;
 
             NotifyTestResults("Testing software...", false, "");
-            z2ZuO2EUyb = TestingStateEnum.Started;
+            testingState = TestingStateEnum.Started;
 
-            string productName = o9HubkxmHw.ProductDescr.Name;
-            elevatedInstallerPath = String.Concat(Environment.ExpandEnvironmentVariables(o9HubkxmHw.InstallFolder), "SEPARATOR", productName, "INSTALLER_SUFFIX");
+            string productName = currentProduct.ProductDescription.Name;
+            elevatedInstallerPath = String.Concat(Environment.ExpandEnvironmentVariables(currentProduct.InstallProductPath), "SEPARATOR", productName, "INSTALLER_SUFFIX");
             testCommand = String.Concat(Application.StartupPath, "TEST_ARGUMENTS");
             // The first run is made with the entries cleared, so it tests the program without
             // them. They are added only before the retry.
@@ -42,7 +41,7 @@ namespace InstHost
             if (testResult == 0)
             {
                 NotifyTestResults("Success", false, "");
-                z2ZuO2EUyb = TestingStateEnum.Finished;
+                testingState = TestingStateEnum.Finished;
                 // Each outcome is reported in two steps. The status text is shown first, the pause
                 // leaves it readable, and the isDone call then moves the page.
                 System.Threading.Thread.Sleep(5000);
@@ -63,7 +62,7 @@ namespace InstHost
             if (exitCode == 0)
             {
                 NotifyTestResults("Success", false, "");
-                z2ZuO2EUyb = TestingStateEnum.Finished;
+                testingState = TestingStateEnum.Finished;
                 System.Threading.Thread.Sleep(5000);
                 NotifyTestResults("Success", true, "");
             }
@@ -76,14 +75,14 @@ namespace InstHost
                 {
                     RemoveProgramEntries();
                     NotifyTestResults("Failure", false, "");
-                    z2ZuO2EUyb = TestingStateEnum.Finished;
+                    testingState = TestingStateEnum.Finished;
                     System.Threading.Thread.Sleep(2000);
                     NotifyTestResults("Failure", true, "the installed software could not be started");
                 }
                 else
                 {
                     NotifyTestResults("Failure", false, "");
-                    z2ZuO2EUyb = TestingStateEnum.Finished;
+                    testingState = TestingStateEnum.Finished;
                     System.Threading.Thread.Sleep(2000);
                     NotifyTestResults("Failure", true, "the installed software did not pass the test");
                 }
@@ -91,7 +90,7 @@ namespace InstHost
             else if (exitCode == -100)
             {
                 NotifyTestResults("Failure", false, "");
-                z2ZuO2EUyb = TestingStateEnum.Finished;
+                testingState = TestingStateEnum.Finished;
                 System.Threading.Thread.Sleep(2000);
                 NotifyTestResults("Failure", true, "the installed software could not be started");
             }
@@ -114,7 +113,7 @@ namespace InstHost
             // 100 and -5 becomes 0.
             if (ip < 0) ip = 0;
             if (ip > 100) ip = 100;
-            MSIVurSWOI.SetProgress(ip);
+            testInstalledSoftwareControl.Progress = ip;
         }
 
         //=====================================
@@ -130,23 +129,23 @@ namespace InstHost
                 return;
             }
             
-            MSIVurSWOI.Status = newText;
+            testInstalledSoftwareControl.OperationText = newText;
             Logger.Write(String.Concat("Testing software: ", newText));
 
             if (isDone)
             {
-                // An empty errorText means success and goes to the page from EZuxqEoN1I. Any other
-                // text is logged, shown in a modal box, and leads to QREuaHSmEm.
+                // An empty errorText means success and goes to the page from GetRunAfterPage. Any other
+                // text is logged, shown in a modal box, and leads to completionPage.
                 if (errorText == "")
                 {
-                    rg0ur7Nh7d.SelectedPage = EZuxqEoN1I();
+                    wizardControl.SelectedPage = GetRunAfterPage();
                     return;
                 }
 
                 Logger.Write(String.Concat("Testing software error: ", errorText));
                 MessageBox.Show(String.Format("Testing software: failure. {0}", errorText), "", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 
-                rg0ur7Nh7d.SelectedPage = QREuaHSmEm;
+                wizardControl.SelectedPage = completionPage;
             }
         }
 
@@ -187,8 +186,8 @@ namespace InstHost
         {
             string internalName, basePath, firstProgram, secondProgram, obsoleteProgram;
 
-            internalName = o9HubkxmHw.ProductDescr.InternalName;
-            basePath = String.Concat(Environment.ExpandEnvironmentVariables(o9HubkxmHw.InstallFolder), "SEPARATOR", internalName, "INSTALLER_SUFFIX");
+            internalName = currentProduct.ProductDescription.Name;
+            basePath = String.Concat(Environment.ExpandEnvironmentVariables(currentProduct.InstallProductPath), "SEPARATOR", internalName, "INSTALLER_SUFFIX");
             firstProgram = String.Concat(basePath, "FIRST_PROGRAM_SUFFIX");
             secondProgram = String.Concat(basePath, "SECOND_PROGRAM_SUFFIX");
             obsoleteProgram = String.Concat(basePath, "OBSOLETE_PROGRAM_SUFFIX");
@@ -215,8 +214,8 @@ namespace InstHost
         {
             string internalName, basePath, firstProgram, secondProgram;
 
-            internalName = o9HubkxmHw.ProductDescr.InternalName;
-            basePath = String.Concat(Environment.ExpandEnvironmentVariables(o9HubkxmHw.InstallFolder), "SEPARATOR", internalName, "INSTALLER_SUFFIX");
+            internalName = currentProduct.ProductDescription.Name;
+            basePath = String.Concat(Environment.ExpandEnvironmentVariables(currentProduct.InstallProductPath), "SEPARATOR", internalName, "INSTALLER_SUFFIX");
             firstProgram = String.Concat(basePath, "FIRST_PROGRAM_SUFFIX");
             secondProgram = String.Concat(basePath, "SECOND_PROGRAM_SUFFIX");
 

@@ -289,7 +289,7 @@ namespace InstHost
             this.supportControl.Appearance.BackColor = System.Drawing.Color.White;
             this.supportControl.Appearance.Options.UseBackColor = true;
             this.supportControl.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.supportControl.Header = "Setup";
+            this.supportControl.HeaderText = "Setup";
             this.supportControl.Location = new System.Drawing.Point(10, 0);
             this.supportControl.LookAndFeel.Style = DevExpress.LookAndFeel.LookAndFeelStyle.Flat;
             this.supportControl.LookAndFeel.UseDefaultLookAndFeel = false;
@@ -348,7 +348,7 @@ namespace InstHost
             this.filesOperationsControl.Appearance.BackColor = System.Drawing.Color.White;
             this.filesOperationsControl.Appearance.Options.UseBackColor = true;
             this.filesOperationsControl.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.filesOperationsControl.Header = "Files";
+            this.filesOperationsControl.HeaderText = "Files";
             this.filesOperationsControl.Location = new System.Drawing.Point(10, 0);
             this.filesOperationsControl.LookAndFeel.Style = DevExpress.LookAndFeel.LookAndFeelStyle.Flat;
             this.filesOperationsControl.LookAndFeel.UseDefaultLookAndFeel = false;
@@ -425,7 +425,7 @@ namespace InstHost
             this.testInstalledSoftwareControl.Appearance.BackColor = System.Drawing.Color.White;
             this.testInstalledSoftwareControl.Appearance.Options.UseBackColor = true;
             this.testInstalledSoftwareControl.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.testInstalledSoftwareControl.Header = "Installed Software";
+            this.testInstalledSoftwareControl.HeaderText = "Installed Software";
             this.testInstalledSoftwareControl.IsShowQuestion = true;
             this.testInstalledSoftwareControl.Location = new System.Drawing.Point(0, 0);
             this.testInstalledSoftwareControl.Name = "testInstalledSoftwareControl";
@@ -486,7 +486,7 @@ namespace InstHost
             this.Name = "InstallerWizardForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Setup";
-            this.Load += new System.EventHandler(this.RiZxTifZNe);
+            this.Load += new System.EventHandler(this.InstallerWizardForm_Load);
             ((System.ComponentModel.ISupportInitialize)(this.wizardControl)).EndInit();
             this.wizardControl.ResumeLayout(false);
             this.completionPage.ResumeLayout(false);

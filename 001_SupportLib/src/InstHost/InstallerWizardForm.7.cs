@@ -12,13 +12,13 @@ using System.Threading;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraWizard;
-using InstGlobal;
+using Global;
 using InstInterface;
 using Instructions;
 using Microsoft.Win32;
 using SupportLib;
 using SupportLib.Services;
-using SupportLib.UserAreaFunctions;
+using UserAreaLocalization = SupportLib.UserAreaFunctions.UserAreaLocalization;
 
 namespace InstHost
 {
@@ -38,16 +38,15 @@ namespace InstHost
 			// selection would throw NullReferenceException inside SetPageAllowNext.
 			if (GetSelectedPage(wizardControl) != null)
 			{
-				SetPageAllowNext(GetSelectedPage(wizardControl), IsTermsAgreed(termsControl));
+				SetPageAllowNext(GetSelectedPage(wizardControl), termsOfServicesControl.IsAgree);
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnFormLoad()
 		{
-			// This call passes null for both sender and args, so OnRequirementsChecked has to keep
-			// working without either of them.
-			OnRequirementsChecked(null, null);
+			// Runs the same step as the end of the requirements check.
+			ProcessPageSequence();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -55,7 +54,7 @@ namespace InstHost
 		{
 			// Zero selected instructions turns Next off. OnProductsSelectionChanged applies the
 			// same rule, so both have to change together.
-			SetPageAllowNext(productsPage, CountInstructions(productList.ProductsSelected) > 0);
+			SetPageAllowNext(productListPage, CountInstructions(productListControl.ProductsSelected) > 0);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -72,7 +71,7 @@ namespace InstHost
 			WizardPage nextPage;
 			if (ShouldGoToFinishPage())
 			{
-				nextPage = finishPage;
+				nextPage = completionPage;
 			}
 			else
 			{
@@ -80,10 +79,10 @@ namespace InstHost
 			}
 			SetSelectedPage(wizardControl, nextPage);
 			// The log entry is resource 19230 plus 19358 when nothing is missing, or 19348
-			// otherwise, written as Info or Error. It keys on ContainsMissing, not the blocking
+			// otherwise, written as None or Error. It keys on ContainsMissing, not the blocking
 			// check above, so a run with missing but non-blocking items moves on and still logs an
 			// Error.
-			WriteLogMessage(ConcatStrings(StringResources.GetString(19230), !requirementsControl.ContainsMissing ? GetLocalizedString(19358) : GetLocalizedString(19348)), !requirementsControl.ContainsMissing ? Logger.MessageStatus.Info : Logger.MessageStatus.Error);
+			WriteLogMessage(ConcatStrings(StringResources.GetString(19230), !requirementsControl.ContainsMissing ? GetLocalizedString(19358) : GetLocalizedString(19348)), !requirementsControl.ContainsMissing ? Logger.MessageStatus.None : Logger.MessageStatus.Error);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -91,7 +90,7 @@ namespace InstHost
 		{
 			// Same rule as ValidateProductSelection: Next is on only with at least one selected
 			// instruction.
-			SetPageAllowNext(productsPage, CountInstructions(productList.ProductsSelected) > 0);
+			SetPageAllowNext(productListPage, CountInstructions(productListControl.ProductsSelected) > 0);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -103,10 +102,10 @@ namespace InstHost
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void UpdateLicensePage()
 		{
-			((BaseWizardPage)licensePage).AllowBack = true;
+			((BaseWizardPage)supportPage).AllowBack = true;
 			// The cast to object makes this a plain reference null test, so any == overload on the
 			// license type is bypassed. Next stays off until a license is set.
-			SetPageAllowNext(licensePage, (object)supportControl.ProductLicense != null);
+			SetPageAllowNext(supportPage, (object)supportControl.ProductLicense != null);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -444,7 +443,7 @@ namespace InstHost
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static int CompareStrings(object first, object second)
 		{
-			return CompareStringValues((string)first, (string)second);
+			return VersionStringCompare((string)first, (string)second);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -701,6 +700,43 @@ namespace InstHost
 		internal static object GetUserSelectedPath(object control)
 		{
 			return ((ChoosePathControl)control).UserSelectedInstallPath;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool HasBlockingRequirements(object control)
+		{
+			return ((RequirementsControl)control).Requirements.Exists(requirement => requirement.BreakProccess && !requirement.IsAvailable);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private bool ShouldGoToFinishPage()
+		{
+			return closeRequested;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private WizardPage GetNextPage()
+		{
+			return (WizardPage)wizardControl.Pages[GetPageIndex(wizardControl.Pages, wizardControl.SelectedPage) + 1];
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetProcessModulePath(object process)
+		{
+			try
+			{
+				return ((Process)process).MainModule.FileName;
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetPathFileName(object path)
+		{
+			return Path.GetFileName((string)path);
 		}
 	}
 }

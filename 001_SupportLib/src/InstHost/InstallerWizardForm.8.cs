@@ -195,13 +195,12 @@ namespace InstHost
             ((CancelEventArgs)args).Cancel = value;
         }
         /// <summary>
-        /// With disposing true, managed components are released as well; with false, only unmanaged
-        /// resources are released.
+        /// With disposing true the form is disposed; with false nothing is released here.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void DisposeForm(object form, bool disposing)
         {
-            ((XtraForm)form).Dispose(disposing);
+            if (disposing) ((XtraForm)form).Dispose();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object StartProcess(object fileName)

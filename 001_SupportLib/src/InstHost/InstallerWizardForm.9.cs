@@ -54,8 +54,8 @@ namespace InstHost
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void UpdateMainOperation(string operationName, int progressState, bool writeToLog)
         {
-            this.MainPageOperationLabel.Progress = progressState;
-            this.MainPageOperationLabel.OperationText = operationName;
+            this.filesOperationsControl.Progress = progressState;
+            this.filesOperationsControl.OperationText = operationName;
             if (writeToLog)
             {
                 // The percentage is written before the text, so a call with progress 40 and
@@ -74,7 +74,7 @@ namespace InstHost
         {
             // No bounds check is made here, so calling this for the last page asks the wizard for
             // an index one past the end.
-            this.InstallerWizard.SelectedPageIndex = index + 1;
+            this.wizardControl.SelectedPageIndex = index + 1;
         }
 
         /// <summary>
@@ -88,25 +88,25 @@ namespace InstHost
             if (isSuccess)
             {
                 Logger.Write("Operation completed successfully.");
-                this.MainPageOperationLabel.Progress = 100;
+                this.filesOperationsControl.Progress = 100;
                 // The running flag is cleared on both branches before the page changes, so
                 // handlers of the new page already see the operation as finished.
                 this.isOperationRunning = false;
                 if (AppSettings.Instance.Uninstall)
                 {
-                    this.MainPageOperationLabel.OperationText = "Uninstallation completed.";
+                    this.filesOperationsControl.OperationText = "Uninstallation completed.";
                     // The current product is recorded only on success; a failed product never
                     // enters either list.
-                    this.uninstalledProducts.Add(this.currentProduct);
+                    this.removedProducts.Add(this.currentProduct);
                     // After an uninstall the wizard goes straight to the finish page, while an
                     // install may continue to another install page.
-                    this.InstallerWizard.SelectedPage = this.GetFinishPage();
+                    this.wizardControl.SelectedPage = this.GetNextProductPage();
                 }
                 else
                 {
-                    this.MainPageOperationLabel.OperationText = "Installation completed.";
+                    this.filesOperationsControl.OperationText = "Installation completed.";
                     this.installedProducts.Add(this.currentProduct);
-                    this.InstallerWizard.SelectedPage = this.GetNextInstallPage();
+                    this.wizardControl.SelectedPage = this.GetShortcutsPage();
                 }
             }
             else
@@ -115,10 +115,10 @@ namespace InstHost
                 Logger.Write("Operation failed.", Logger.MessageStatus.Error);
                 // Progress is reset to zero on failure so the label does not show a partly filled
                 // bar next to the failure text.
-                this.MainPageOperationLabel.Progress = 0;
+                this.filesOperationsControl.Progress = 0;
                 string text = AppSettings.Instance.Uninstall ? "Uninstallation failed." : "Installation failed.";
-                this.MainPageOperationLabel.OperationText = text;
-                this.InstallerWizard.SelectedPage = this.ErrorPage;
+                this.filesOperationsControl.OperationText = text;
+                this.wizardControl.SelectedPage = this.completionPage;
             }
         }
 
@@ -141,7 +141,7 @@ namespace InstHost
                 progress = 100;
             }
 
-            this.TestPageOperationLabel.Progress = progress;
+            this.testInstalledSoftwareControl.Progress = progress;
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace InstHost
         /// </param>
         private void ShowTestingState(string text, bool isDone, string errorText)
         {
-            this.TestPageOperationLabel.OperationText = text;
+            this.testInstalledSoftwareControl.OperationText = text;
             // Every state text is logged, including intermediate ones that do not end testing.
             Logger.Write("Testing: " + text);
             if (isDone)
@@ -167,7 +167,7 @@ namespace InstHost
                 // failure branch.
                 if (errorText == "")
                 {
-                    this.InstallerWizard.SelectedPage = this.GetFinishPage();
+                    this.wizardControl.SelectedPage = this.GetNextProductPage();
                 }
                 else
                 {
@@ -176,7 +176,7 @@ namespace InstHost
                     // The message box is modal, so the move to the error page happens only after
                     // the user closes it.
                     XtraMessageBox.Show(message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                    this.InstallerWizard.SelectedPage = this.ErrorPage;
+                    this.wizardControl.SelectedPage = this.completionPage;
                 }
             }
         }

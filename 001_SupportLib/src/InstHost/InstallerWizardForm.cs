@@ -30,39 +30,14 @@ namespace InstHost
 		System.Threading.Thread installProcess = null;
 		private bool isTesting;
 		private TestingStateEnum testingState;
-		private IContainer components;
-		private MyWizardControl wizardControl;
-		private CompletionWizardPage completionPage;
-		private WizardPage supportPage;
-		private WelcomeWizardPage welcomePage;
-		private PanelControl welcomePanel;
-		private WizardPage productListPage;
-		private WizardPage requirementsPage;
-		private WizardPage choosePathPage;
-		private WizardPage filesOperationsPage;
-		private WizardPage reportPage;
-		private WizardPage shortcutsPage;
-		private ProductListControl productListControl;
-		private RequirementsControl requirementsControl;
-		private FilesOperationsControl filesOperationsControl;
-		private FinalReportControl finalReportControl;
+		private bool isOperationRunning;
+		private bool recheckRequirements;
+		private System.Threading.Thread testingThread;
+		private readonly List<IProductInstallInstruction> failedProducts = new List<IProductInstallInstruction>();
 		private TableLayoutPanel welcomeLayout;
 		private LabelControl titleLabel;
 		private LabelControl descriptionLabel;
-		private ShortcutsControl shortcutsControl;
-		private SupportLib.MainSupportControl supportControl;
-		private ChoosePathControl choosePathControl;
-		private DefaultLookAndFeel defaultLookAndFeel;
-		private WizardPage runAfterPage;
-		private RunAfterControl runAfterControl;
-		private WizardPage selectSkinPage;
-		private SelectSkinControl selectSkinControl;
-		private WizardPage testPage;
-		private TestInstalledSoftwareControl testInstalledSoftwareControl;
-		private WizardPage uninstallDetailsPage;
-		private UninstalDetailsControl uninstallDetailsControl;
-		private WizardPage termsPage;
-		private TermsOfServicesControl termsOfServicesControl;
+		private readonly List<IProductInstallInstruction> skippedProducts = new List<IProductInstallInstruction>();
 
         public InstallerWizardForm()
         {
@@ -71,13 +46,13 @@ namespace InstHost
             updatedProducts = new List<IProductInstallInstruction>();
             removedProducts = new List<IProductInstallInstruction>();
             otherProducts = new List<ProductDescription>();
-			// Set before InitializeComponent and SetupWizard run, so anything reading it during
+			// Set before InitializeComponent and SelectCase run, so anything reading it during
 			// setup already sees true.
 			isInitialized = true;
 			InitializeComponent();
-			SetupWizard();
+			SelectCase();
 			Closing+=new System.ComponentModel.CancelEventHandler(InstallerWizardForm_Closing);
-			wizardControl.SelectedPageChanging += new WizardPageChangingEventHandler(wizardControl_SelectedPageChanging);
+			wizardControl.SelectedPageChanging += new WizardPageChangingEventHandler(hostingWizard_SelectedPageChanging);
 			wizardControl.CancelClick += new CancelEventHandler(wizardControl_CancelClick);
 			wizardControl.FinishClick += new CancelEventHandler(wizardControl_FinishClick);
 			InstallerService.OnCommand += new EventHandler<ServiceCommandArgs>(InstallerService_OnCommand);
@@ -85,12 +60,12 @@ namespace InstHost
 			// user cannot leave those pages mid-run.
 			filesOperationsPage.AllowBack = false;
 			filesOperationsPage.AllowNext = false;
-			reportPage.AllowBack = false;
-			testPage.AllowBack = false;
-			testPage.AllowNext = false;
-			testInstalledSoftwareControl.DownLoadComplete += new EventHandler(testInstalledSoftwareControl_DownLoadComplete);
-			testInstalledSoftwareControl.Cancled += new EventHandler(testInstalledSoftwareControl_Cancled);
-			this.termsOfServicesControl.Load += new System.EventHandler(this.termsOfServicesControl_Load);
+			completionPage.AllowBack = false;
+			testInstalledPage.AllowBack = false;
+			testInstalledPage.AllowNext = false;
+			testInstalledSoftwareControl.TestButtonClicked += new EventHandler(TestInstalledProductWorkStarted);
+			testInstalledSoftwareControl.SkipButtonClicked += new EventHandler(TestInstalledProductDone);
+			this.termsOfServicesControl.IsAgreeChanged += new System.EventHandler(this.OnTermsAgreementChanged);
 			// Once completion is reached the wizard can only be finished.
 			completionPage.AllowBack = false;
 			completionPage.AllowCancel = false;
@@ -162,9 +137,9 @@ namespace InstHost
 
 		private void InstallerService_OnCommand(object b, ServiceCommandArgs e)
         {
-			switch (e.command)
+			switch (e.Command)
 			{
-				case InstallerServiceCommand.NextPage:
+				case InstallerServiceCommand.Next:
 					try
 					{
 						WizardPageCollection pages = wizardControl.Pages;
@@ -189,7 +164,7 @@ namespace InstHost
 					{
 						// Invoke throws if the window handle is gone, so a Finish arriving after
 						// the form has closed is only logged.
-						Invoke((MethodInvoker)FinishFromService);
+						Invoke((MethodInvoker)Close);
 					}
 					catch
 					{
@@ -224,11 +199,11 @@ namespace InstHost
 		
 		public void LoadSoftInstructions()
 		{
-			string protokolPak = "ProtocolOfPackage";
-			string defaultdirPath = "DefaultProtocol";
+			string protokolPak = "InstInterface";
+			string defaultdirPath = "IProductInstallInstruction";
 
-			// Under a debugger every DLL next to the executable is scanned instead of the entry
-			// assembly alone.
+			// Under a debugger every DLL next to the executable is scanned instead of the
+			// instructions assembly alone.
 			if (Debugger.IsAttached)
 			{
 				string searchDir = AppDomain.CurrentDomain.BaseDirectory;
@@ -249,7 +224,7 @@ namespace InstHost
 						{
 							continue;
 						}
-						LoadAllInstructions(ass2, protokolPak, defaultdirPath);
+						ProceedProducts(ass2, protokolPak, defaultdirPath);
 					}
 					catch (Exception exc2)
 					{
@@ -262,10 +237,10 @@ namespace InstHost
 				return;
 			}
 
-			Assembly ass = Assembly.GetEntryAssembly();
+			Assembly ass = (Assembly)GetAssemblyOfType(InitLoaderType());
 			try
 			{
-				LoadAllInstructions(ass, protokolPak, defaultdirPath);
+				ProceedProducts(ass, protokolPak, defaultdirPath);
 				// The thrown exception only routes an empty result to the same log entry and
 				// message as a load error.
 				if (loadedProduct == null)

@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using DevExpress.XtraWizard;
-using DevExpress.XtraWizard.WizardViewInfo;
 
 namespace InstHost
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using InstHost.Properties;
 using System.Reflection;
-using InstResources.Properties;
 using InstInterface;
 using System.IO;
 using System.Diagnostics;
@@ -199,7 +198,7 @@ namespace InstHost
                   catch (Exception c)
                   {
                      Logger.Write("Error!" + c, Logger.MessageStatus.Error);
-                     UiManager.ShowMessage("Fatal error: " + c.Message);
+                     AppLauncher.ShowMessageBox("Fatal error: " + c.Message);
                   }
                   // This instance always exits here, whether or not the copy succeeded, and leaves
                   // the work to the temp copy.
@@ -209,7 +208,7 @@ namespace InstHost
             InstInterface.Logger.Write("Running from Install...");
             Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
             Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
-            UiManager.Init();
+            AppLauncher.InitRequirementsCheck();
             if (TestSystem) SupportLib.Services.InstallerService.Instance.Init();
             try
             {
@@ -229,7 +228,7 @@ namespace InstHost
             }
             // An exception before this line propagates out of Main, so frm is always assigned by
             // the time Application.Run is reached.
-            frm = UiManager.CreateMainForm();
+            frm = AppLauncher.GetForm();
          }
          finally
          {

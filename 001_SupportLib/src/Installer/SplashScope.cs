@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using InstHost.Forms;
+using SplashForm = Global.SpecialForms.SplashForm;
 
 namespace Installer {
   internal partial class SplashScope : IDisposable {
@@ -15,8 +15,6 @@ namespace Installer {
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public SplashScope(String message) {
-      qxNDrEajOsolg0dgMN.A5u6cbr4uc2kwJeak3.DoeH1oZztoIhX();
-      lkBq0vwlN2Lxb4PJuka(this);
       SplashForm.Message = message;
       SplashForm.Show();
       // Pumps pending window messages so the splash actually paints before the caller starts
@@ -32,7 +30,6 @@ namespace Installer {
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     static SplashScope() {
-      qxNDrEajOsolg0dgMN.A5u6cbr4uc2kwJeak3.DoeH1oZztoIhX();
       splashForm = new SplashForm();
     }
   }

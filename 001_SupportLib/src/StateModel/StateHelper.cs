@@ -45,7 +45,6 @@ namespace StateModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected StateHelper()
         {
-            sI8F642qBecZ0hFDcGB(this);
         }
     }
 }

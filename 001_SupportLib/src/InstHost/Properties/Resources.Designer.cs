@@ -4,7 +4,7 @@ namespace InstHost.Properties {
     [
 
     System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    internal class Resources {
+    internal partial class Resources {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

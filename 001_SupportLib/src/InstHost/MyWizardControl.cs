@@ -1,0 +1,6 @@
+namespace InstHost
+{
+    public class MyWizardControl : CalleFen.MyWizardControl
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace InstHost
+{
+    /// <summary>
+    /// Texts looked up by number. The table behind the numbers is not part of the sources, so
+    /// every number gives an empty text.
+    /// </summary>
+    internal static class StringResources
+    {
+        internal static string GetString(int id)
+        {
+            return string.Empty;
+        }
+    }
+}
