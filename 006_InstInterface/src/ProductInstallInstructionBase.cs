@@ -67,8 +67,16 @@ namespace InstInterface {
 			get 
 			{
 				ProductDescription product = this.ProductDescription;
-				return string.Format(("{0}\\{4}\\{1} {2} {3}"), InstructionProcessor.InstallPath, product.Locale, product.Name, product.Version);
+				return string.Format(("{0}\\{4}\\{1} {2} {3}"), InstructionProcessor.InstallPath, product.Locale, product.Name, product.Version, product.Name);
 			}
+		}
+
+		/// <summary>
+		/// A demo that comes with a licence needs the licence page before its files are installed.
+		/// </summary>
+		public bool NeedLicense
+		{
+			get { return GetCustomParam("IsDemoWithLicense") == "true"; }
 		}
 
 		public List<ProductShortcut> ProductShortcuts
@@ -382,7 +390,7 @@ namespace InstInterface {
 			{
 				try
 				{
-					var installpath = string.Format(("{0}\\{4}\\{1} {2} {3}"), this.InstructionProcessor.ChosenPath, ProductDescription.Locale, ProductDescription.Name, ProductDescription.Version);
+					var installpath = string.Format(("{0}\\{4}\\{1} {2} {3}"), this.InstructionProcessor.ChosenPath, ProductDescription.Locale, ProductDescription.Name, ProductDescription.Version, ProductDescription.Name);
 
 					System.IO.Directory.Delete(installpath, true);
 					

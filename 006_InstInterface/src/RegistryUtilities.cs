@@ -70,27 +70,27 @@ namespace InstInterface
         static public RegistryKey RestoreKey(RegKeyDump dump)
         {
             RegistryKey newKey = null;
-            if (dump.Name.StartsWith(@"HKEY_CURRENT_USER"))
+            if (dump.Name.StartsWith(@"HKEY_CURRENT_USER\"))
             {
-                // Replace strips every occurrence of the hive name, not only the prefix; the
-                // leading backslash that remains is passed to CreateSubKey.
-                newKey = (RegistryKey)Registry.CurrentUser.CreateSubKey(dump.Name.Replace(@"HKEY_CURRENT_USER", ""));
+                // Replace strips every occurrence of the hive name and its backslash, not only the
+                // prefix.
+                newKey = (RegistryKey)Registry.CurrentUser.CreateSubKey(dump.Name.Replace(@"HKEY_CURRENT_USER\", ""));
             }
-            else if (dump.Name.StartsWith(@"HKEY_LOCAL_MACHINE"))
+            else if (dump.Name.StartsWith(@"HKEY_LOCAL_MACHINE\"))
             {
-                newKey = (RegistryKey)Registry.LocalMachine.CreateSubKey(dump.Name.Replace(@"HKEY_LOCAL_MACHINE", ""));
+                newKey = (RegistryKey)Registry.LocalMachine.CreateSubKey(dump.Name.Replace(@"HKEY_LOCAL_MACHINE\", ""));
             }
-            else if (dump.Name.StartsWith(@"HKEY_CURRENT_CONFIG"))
+            else if (dump.Name.StartsWith(@"HKEY_CURRENT_CONFIG\"))
             {
-                newKey = (RegistryKey)Registry.CurrentConfig.CreateSubKey(dump.Name.Replace(@"HKEY_CURRENT_CONFIG", ""));
+                newKey = (RegistryKey)Registry.CurrentConfig.CreateSubKey(dump.Name.Replace(@"HKEY_CURRENT_CONFIG\", ""));
             }
-            else if (dump.Name.StartsWith(@"HKEY_USERS"))
+            else if (dump.Name.StartsWith(@"HKEY_USERS\"))
             {
-                newKey = (RegistryKey)Registry.Users.CreateSubKey(dump.Name.Replace(@"HKEY_USERS", ""));
+                newKey = (RegistryKey)Registry.Users.CreateSubKey(dump.Name.Replace(@"HKEY_USERS\", ""));
             }
-            else if (dump.Name.StartsWith(@"HKEY_CLASSES_ROOT"))
+            else if (dump.Name.StartsWith(@"HKEY_CLASSES_ROOT\"))
             {
-                newKey = (RegistryKey)Registry.ClassesRoot.CreateSubKey(dump.Name.Replace(@"HKEY_CLASSES_ROOT", ""));
+                newKey = (RegistryKey)Registry.ClassesRoot.CreateSubKey(dump.Name.Replace(@"HKEY_CLASSES_ROOT\", ""));
             }
 
             // A name under any other root hive is not restored, and the caller gets null.

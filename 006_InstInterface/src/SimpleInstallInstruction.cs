@@ -16,6 +16,8 @@ namespace InstInterface
             Both
         }
 
+        protected const string DirSlashy = "\\";
+
         protected string SourceArchiveName;
 
         protected string SelfDllName;
@@ -77,7 +79,7 @@ namespace InstInterface
             {
                 var dSc = new ProductShortcut
                 {
-                    Destination = ShortcutDestinationEnum.Desctop,
+                    Destination = ShortcutDestinationEnum.Desktop,
                     Name = string.IsNullOrEmpty(ShortcutName) ? ProductDescription.Name : ShortcutName,
                     IconLocation = InstructionProcessor.InstallPath + DirSlashy + ProductDescription.Name + DirSlashy + ShortcutIconFile,
                     TargetPath = InstructionProcessor.InstallPath + DirSlashy + ProductDescription.Name + DirSlashy + ShortcutTargetFile

@@ -104,10 +104,7 @@ namespace InstHost
             try
             {
                 XmlDocument doc = new XmlDocument();
-                // The template already holds empty Uninstall and DefaultSelected elements, and the
-                // filled ones are appended after them, so the file has each name twice; Load keeps
-                // the later, filled value.
-                doc.LoadXml("<settings><Uninstall></Uninstall><DefaultSelected></DefaultSelected></settings>");
+                doc.LoadXml("<settings></settings>");
                 node = doc.CreateElement("Uninstall");
                 // Written as "True" or "False", which bool.Parse reads back.
                 node.InnerText = Uninstall.ToString();

@@ -10,7 +10,7 @@ namespace InstInterface.InstallerActions
     /// </summary>
     public class CompositeAction : InstallerAction
     {
-        protected List<InstallerAction> actions;
+        protected List<InstallerAction> actions = new List<InstallerAction>();
         public List<InstallerAction> Actions
         {
             get { return actions; }

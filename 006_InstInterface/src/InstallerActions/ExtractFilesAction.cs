@@ -248,8 +248,8 @@ namespace InstInterface.InstallerActions
             {
                 try
                 {
-                    // The arguments are reordered, so the key path reads Name\Version\Locale.
-                    string productVersion = String.Format(@"{1}\{2}\{0}", Product.ProductDescription.Locale, Product.ProductDescription.Name,
+                    // The key path reads Locale\Name\Version, the product's registration key.
+                    string productVersion = String.Format(@"{0}\{1}\{2}", Product.ProductDescription.Locale, Product.ProductDescription.Name,
                         Product.ProductDescription.Version);
 
                     if (Processor != null)
@@ -265,7 +265,7 @@ namespace InstInterface.InstallerActions
                             // marks it as a directory or a file.
                             using (RegistryKey disks = key.CreateSubKey("Files"))
                                 foreach (FileSystemInfo fsi in PathList)
-                                    disks.SetValue(fsi.FullName, (fsi is DirectoryInfo) ? "CommonResources.FileExtractIsDirectory" : "CommonResources.FileExtractIsFile");
+                                    disks.SetValue(fsi.FullName, (fsi is DirectoryInfo) ? Constants.INSTALLER_FILES_KEY_VALUE : "CommonResources.FileExtractIsFile");
                         }
                     }
                 }
@@ -291,7 +291,7 @@ namespace InstInterface.InstallerActions
         /// </summary>
         private bool IsInsideTargetDir(string path)
         {
-            string baseDir = Path.GetFullPath(TargetDir).TrimEnd('\\', '/') + "\\";
+            string baseDir = Path.GetFullPath(TargetDir).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             string fullPath = Path.GetFullPath(path);
             return fullPath.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase);
         }
@@ -331,7 +331,7 @@ namespace InstInterface.InstallerActions
             {
                 try
                 {
-                    string productVersion = String.Format(@"{1}\{2}\{0}", Product.ProductDescription.Locale, Product.ProductDescription.Name,
+                    string productVersion = String.Format(@"{0}\{1}\{2}", Product.ProductDescription.Locale, Product.ProductDescription.Name,
                         Product.ProductDescription.Version);
 
                     using (RegistryKey disks = Registry.CurrentUser.OpenSubKey(@"Software\" + Product.ProductDescription.Manufacturer + @"\" + productVersion

@@ -6,7 +6,7 @@ using Microsoft.Win32;
 
 namespace InstInterface.InstallerActions
 {
-	public class GetFileListAction : InstInterface.InstallerAction
+	public class GetFileListAction : InstInterface.InstallerActions.InstallerAction
 	{
 		readonly List<FileSystemInfo> _paths = new List<FileSystemInfo>();
 		public override string Name

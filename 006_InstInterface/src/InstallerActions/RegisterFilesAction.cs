@@ -7,6 +7,11 @@ namespace InstInterface.InstallerActions
     public class RegisterFilesAction : InstallerAction
     {
         /// <summary>
+        /// Parent of the manufacturer's key under HKCU that holds the product registrations.
+        /// </summary>
+        public static string UninstallLocation = @"Software\";
+
+        /// <summary>
         /// When null, Do creates no "File List" subkey and records nothing.
         /// </summary>
         private List<FileSystemInfo> fileList = null;
@@ -26,30 +31,31 @@ namespace InstInterface.InstallerActions
         {
             try
             {
-                // The key name ends with Locale_Name_Version, so Locale "en", Name "App" and
-                // Version "1.0" give "...\Uninstall\en_App_1.0".
+                // The key name is Locale\Name\Version, so Locale "en", Name "App" and Version
+                // "1.0" give the product's registration key "Software\Manufacturer\en\App\1.0".
                 string controlPanelKeyName = String.Format(
-                    @"Software\Microsoft\Windows\CurrentVersion\Uninstall\{0}_{1}_{2}",
+                    @"{0}\{1}\{2}",
                         Product.ProductDescription.Locale,
                         Product.ProductDescription.Name,
                         Product.ProductDescription.Version);
                 Processor.ReportProgress("Adding Control Panel entry", StartPercent, true);
 
-                // Opened writable because the "File List" subkey is created beneath it.
+                // Opened writable because the files subkey is created beneath it.
                 using (Microsoft.Win32.RegistryKey regKey = 
                     Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\" +
                     Product.ProductDescription.Manufacturer +
-                    @"\Windows\CurrentVersion\Uninstall\" + controlPanelKeyName, true))
+                    @"\" + controlPanelKeyName, true))
 
                     if (FileList != null)
                         using (Microsoft.Win32.RegistryKey subkey = 
-                            regKey.CreateSubKey("File List"))
+                            regKey.CreateSubKey(Constants.INSTALLER_FILES_KEY))
                         {
-                            // Each value name is the item's full path, with "dir" for folders and
-                            // empty data for files. A path listed twice overwrites the same value.
+                            // Each value name is the item's full path, with the directory mark for
+                            // folders and empty data for files. A path listed twice overwrites the
+                            // same value.
                             foreach (FileSystemInfo fsi in FileList)
                                 subkey.SetValue(fsi.FullName, 
-                                    (fsi is DirectoryInfo) ? "dir" : "");
+                                    (fsi is DirectoryInfo) ? Constants.INSTALLER_FILES_KEY_VALUE : "");
                         }
             }
             catch (Exception e)
@@ -71,17 +77,16 @@ namespace InstInterface.InstallerActions
             try
             {
                 string controlPanelKeyName = String.Format(
-                    @"Software\Microsoft\Windows\CurrentVersion\Uninstall\{0}_{1}_{2}",
+                    @"{0}\{1}\{2}",
                         Product.ProductDescription.Locale,
                         Product.ProductDescription.Name,
                         Product.ProductDescription.Version);
 
-                // Rollback deletes only the recorded values. The "File List" key itself is left in
-                // place.
+                // Rollback deletes only the recorded values. The files key itself is left in place.
                 using (Microsoft.Win32.RegistryKey regKey =
                     Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\" +
                     Product.ProductDescription.Manufacturer +
-                    @"\Windows\CurrentVersion\Uninstall\" + controlPanelKeyName + "\\File List", true))
+                    @"\" + controlPanelKeyName + "\\" + Constants.INSTALLER_FILES_KEY, true))
 
                     foreach (FileSystemInfo fsi in FileList)
                         regKey.DeleteValue(fsi.FullName, false);

@@ -45,17 +45,16 @@ namespace InstInterface.InstallerActions
 					Product.ProductDescription.Name,							// the name of the product
 					Product.ProductDescription.Version);						// the version of the product
 
-				// This is the vendor entry path under the manufacturer key, e.g.
-				// Software\en\Uninstall\X-1.0. Do creates it and Undo deletes it with the same
-				// format.
-				string productSubKeyName = string.Format(@"Software\{0}\Uninstall\{1}-{2}", Product.ProductDescription.Locale, Product.ProductDescription.Name, Product.ProductDescription.Version);
+				// This is the product's registration key under the manufacturer key, e.g.
+				// en\X\1.0. Do creates it and Undo deletes it with the same format.
+				string productSubKeyName = string.Format(@"{0}\{1}\{2}", Product.ProductDescription.Locale, Product.ProductDescription.Name, Product.ProductDescription.Version);
 
 				// Progress is reported before any registry access, so the step shows as started
 				// even if it fails right away.
 				Processor.ReportProgress("Registering product...", this.StartPercent, true);
 
 				string[] subkeyNames;
-				using (RegistryKey regKeySoftwareHCCB = Registry.CurrentUser.OpenSubKey("Software\\VeltaTec"))
+				using (RegistryKey regKeySoftwareHCCB = Registry.CurrentUser.CreateSubKey("Software"))
 				{
 					subkeyNames = regKeySoftwareHCCB.GetSubKeyNames();
 				}
@@ -105,16 +104,19 @@ namespace InstInterface.InstallerActions
 					using (RegistryKey regKey = regKeyUninstall.CreateSubKey(productSubKeyName))
 					{
 						// Register the product type
-						regKey.SetValue("0", Product.ProductDescription.TypeID);
+						regKey.SetValue("TypeID", Product.ProductDescription.TypeID);
 
 						// Register the product version
 						regKey.SetValue("Version", Product.ProductDescription.Version);
 
 						// Register the locale
-						regKey.SetValue("6", Product.ProductDescription.Locale);
+						regKey.SetValue("Locale", Product.ProductDescription.Locale);
 
 						// Register the build date
-						regKey.SetValue("5", this.Product.ProductDescription.BuildDate.ToBinary());
+						regKey.SetValue("BuildDate", this.Product.ProductDescription.BuildDate.ToBinary().ToString());
+
+						// Register the product folder
+						regKey.SetValue(Constants.INSTALLER_INSTALL_DIR, Product.InstallProductPath);
 
 						// Register the product path
 						regKey.SetValue("UninstallString", productPath);
@@ -122,7 +124,7 @@ namespace InstInterface.InstallerActions
 				}
 
 				// Now register this app in the registry
-				using (RegistryKey regKeyApps = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall"))
+				using (RegistryKey regKeyApps = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall"))
 				{
 					subkeyNames = regKeyApps.GetSubKeyNames();
 
@@ -196,8 +198,8 @@ namespace InstInterface.InstallerActions
 		{
 			try
 			{
-				string productKeyName = string.Format("{0} ({1})", Product.ProductDescription.Name, Product.ProductDescription.Version);
-				string productSubKeyName = string.Format(@"Software\{0}\Uninstall\{1}-{2}", Product.ProductDescription.Locale, Product.ProductDescription.Name, Product.ProductDescription.Version);
+				string productKeyName = string.Format("{0}:{1} ({2})", Product.ProductDescription.Name, Product.ProductDescription.Locale, Product.ProductDescription.Version);
+				string productSubKeyName = string.Format(@"{0}\{1}\{2}", Product.ProductDescription.Locale, Product.ProductDescription.Name, Product.ProductDescription.Version);
 				string uninstallKeyInstall = @"Software\" + Product.ProductDescription.Manufacturer;
 
 				// The manufacturer key is opened writable because its product subtree gets

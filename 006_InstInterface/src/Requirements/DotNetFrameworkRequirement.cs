@@ -5,7 +5,7 @@ using System.IO;
 using InstResources;
 using Microsoft.Win32;
 using System.Runtime.CompilerServices;
-using Logger = InstInterface.InstallerActions.Logger;
+using Logger = InstInterface.Logger;
 
 
 namespace InstInterface.Requirements

@@ -3,7 +3,7 @@ using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Logger = InstInterface.InstallerActions.Logger;
+using Logger = InstInterface.Logger;
 
 
 namespace InstInterface.Requirements
@@ -52,6 +52,29 @@ namespace InstInterface.Requirements
         private readonly Dictionary<OSNamesEnum, string> m_DisplayNames;
         private OSNamesEnum m_Version;
         private int m_ServicePack;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public MinOSVersionRequirement()
+        {
+            this.m_OSNameList = new Dictionary<OSNamesEnum, string>
+            {
+                { OSNamesEnum.Windows2000, "5.0.2195" },
+                { OSNamesEnum.WindowsXP, "5.1.2600" },
+                { OSNamesEnum.Windows2003, "5.2.3790" },
+                { OSNamesEnum.WindowsVista, "6.0.6000" },
+                { OSNamesEnum.Windows2008, "6.0.6001" },
+                { OSNamesEnum.Windows7OrWindows2008R2, "6.1.7600" }
+            };
+            this.m_DisplayNames = new Dictionary<OSNamesEnum, string>
+            {
+                { OSNamesEnum.Windows2000, "Windows 2000" },
+                { OSNamesEnum.WindowsXP, "Windows XP" },
+                { OSNamesEnum.Windows2003, "Windows 2003" },
+                { OSNamesEnum.WindowsVista, "Windows Vista" },
+                { OSNamesEnum.Windows2008, "Windows 2008" },
+                { OSNamesEnum.Windows7OrWindows2008R2, "Windows 7 (Windows 2008 R2)" }
+            };
+        }
 
         /// <summary>
         /// Минимальная версия

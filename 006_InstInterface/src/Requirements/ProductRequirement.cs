@@ -9,7 +9,7 @@ namespace InstInterface.Requirements
 
         /// <summary>
         /// This is false until Define sets it, so a Define that throws leaves the requirement
-        /// unavailable.
+        /// unavailable. The caller sets the properties and then calls Define.
         /// </summary>
         public bool IsAvailable { [MethodImpl(MethodImplOptions.NoInlining)] get { return isAvailable; } }
         public bool IsWarning { [MethodImpl(MethodImplOptions.NoInlining)] get { return isWarning; } }
@@ -44,9 +44,6 @@ namespace InstInterface.Requirements
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected ProductRequirement()
         {
-            // Define runs from the base constructor before any derived constructor body or field
-            // initializer, so an override must not depend on derived-class state set there.
-            Define();
         }
     }
 }

@@ -89,6 +89,8 @@ namespace InstInterface.Requirements
 
                 // It's ok
                 isAvailable = true;
+                isWarning = false;
+                BreakProccess = false;
             }
             catch (Exception ex)
             {
