@@ -32,6 +32,14 @@ namespace SupportLib
     private TextEdit passwordEdit;
     private LinkLabel registrationLink;
 
+    public AuthorizationControl()
+    {
+      InitializeComponent();
+      loginEdit.TextChanged += OnCredentialsChanged;
+      passwordEdit.TextChanged += OnCredentialsChanged;
+      InstallerService.OnCommand += OnServiceCommand;
+    }
+
     public string Login
     {
       // Trimmed and lower-cased on every read, so callers never see the raw text; a remote

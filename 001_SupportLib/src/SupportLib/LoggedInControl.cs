@@ -18,6 +18,12 @@ namespace SupportLib
 
 		private DotNet4Replacement.Action _clickGetLicense;
 
+		public LoggedInControl()
+		{
+			InitializeComponent();
+			SupportLib.Services.InstallerService.OnCommand += ProductsControl_ServiceCommand;
+		}
+
 		public DotNet4Replacement.Action ClickGetLicense
 		{
 			get { return _clickGetLicense; }

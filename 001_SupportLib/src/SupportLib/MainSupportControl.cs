@@ -6,7 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
-using InstGlobal;
+using Global;
 using InstInterface;
 using Microsoft.Win32;
 using SupportLib.Properties;
@@ -534,7 +534,7 @@ namespace SupportLib
 		{
 			Invoke(new MethodInvoker(delegate
 										{
-                                            if (errCode != ErrCode.Success)
+                                            if (errCode != ErrCode.None)
                                             {
                                                 InfoMessage.Show(errCode, ControlName, MessageBoxIcon.Error);
                                                 
@@ -739,7 +739,7 @@ namespace SupportLib
 			OperationLabel.Text = "OperationLabel";
 
 			pictureEdit.Anchor = AnchorStyles.Top;
-			pictureEdit.EditValue = Resources.LoadingImage;
+			pictureEdit.EditValue = SupportLib.Properties.Resources.LoadingImage;
 			pictureEdit.Location = new Point(99, 44);
 			pictureEdit.Name = "pictureEdit";
 			pictureEdit.Properties.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;

@@ -11,7 +11,7 @@ namespace SupportLib
     /// </summary>
     public class SaleHardwareAccessibility
     {
-        private readonly List<ISaleOperation> _operations;
+        private readonly List<ISaleOperation> _operations = new List<ISaleOperation>();
         private ResultValue<HardwareDescription> _hardwareValue;
 
         public SaleDescription Sale { get; set; }

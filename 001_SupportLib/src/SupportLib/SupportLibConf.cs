@@ -30,5 +30,14 @@ namespace SupportLib {
                 return ((string)(this["Locale"]));
             }
         }
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://203.0.113.72:1011")]
+        public string LicenseServerUrl {
+            get {
+                return ((string)(this["LicenseServerUrl"]));
+            }
+        }
     }
 }

@@ -7,12 +7,14 @@ using System.Globalization;
 
 using InstInterface;
 using SupportLib;
-using InstGlobal;
+using Global;
 
 namespace SupportLib
 {
 	public partial class UserAreaFunctions
 	{
+		private const string ERROR_PREFIX = "UserAreaFunctions: ";
+
 		private static UserAreaFunctions Inst = new UserAreaFunctions();
 
 		public static UserAreaFunctions Instance { get { return Inst; } }
@@ -133,7 +135,7 @@ namespace SupportLib
 				xmlResponseDocument.LoadXml(ans);
 
 				XmlNode SalesDataNode = xmlResponseDocument.SelectSingleNode("/data");
-				string status = SalesDataNode.Attributes[InstGlobal.Const.STATUS].Value;
+				string status = SalesDataNode.Attributes[Global.Const.STATUS].Value;
 				// The status may come with the error prefix; stripping it leaves the bare code for
 				// ToErrCode.
 				if (status.StartsWith(Const.ResponseStatus.ERROR))

@@ -17,7 +17,7 @@ namespace SupportLib
 	public static class Utils
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static ErrCode ToErrCode(string errorText)
+		public static ErrCode ToErrCode(this string errorText)
 		{
 			// A null errorText throws here. Matching is case-insensitive and ignores surrounding
 			// whitespace.
@@ -33,13 +33,13 @@ namespace SupportLib
 				case "": return ErrCode.None;
 				case "no such user.": return ErrCode.NoSuchUser;
 				case "no such key.": return ErrCode.NoSuchUser;
-				case "no such user": return ErrCode.NoSuchProduct;
-				case "no product installed for this user.": return ErrCode.ThisHardwareIsVirtualPc;
-				case "this hardware is virtual pc.": return ErrCode.CanNotDeleteHardware;
-				case "cannot delete a hardware, because it is the only one hardware of this sale.": return ErrCode.DemoExpired;
-				case "demo mode expired. to enter product, please create a new user.": return ErrCode.UserAlreadyExists;
-				case "user already exists": return ErrCode.NoSuchHardwareForThisSale;
-				case "no such hardware for this sale": return ErrCode.InvalidHardwareFile;
+				case "no such user": return ErrCode.NoSuchUser;
+				case "no product installed for this user.": return ErrCode.NoSuchProduct;
+				case "this hardware is virtual pc.": return ErrCode.ThisHardwareIsVirtualPc;
+				case "cannot delete a hardware, because it is the only one hardware of this sale.": return ErrCode.CanNotDeleteHardware;
+				case "demo mode expired. to enter product, please create a new user.": return ErrCode.DemoExpired;
+				case "user already exists": return ErrCode.UserAlreadyExists;
+				case "no such hardware for this sale": return ErrCode.NoSuchHardwareForThisSale;
 			}
 
 			// Only texts matching no case reach this log line.

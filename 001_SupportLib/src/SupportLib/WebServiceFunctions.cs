@@ -83,7 +83,7 @@ namespace SupportLib
 			        {
 			        	"http://ru-server.example/IVC",
 			        	"http://en-server.example/IVC",
-						"http://203.0.113.72:1011"
+						SupportLibConf.Default.LicenseServerUrl
 			        };
 		}
 
@@ -231,13 +231,13 @@ namespace SupportLib
 					queue.Enqueue("http://en-server.example/IVC");
 					break;
 				case LocalizationType.Cn:
-					queue.Enqueue("http://203.0.113.72:1011");
+					queue.Enqueue(SupportLibConf.Default.LicenseServerUrl);
 					break;
 			}
 
 			foreach(string url in urls)
 			{
-				if(!url.Equals("http://203.0.113.72:1011") && !queue.Contains(url))
+				if(!url.Equals(SupportLibConf.Default.LicenseServerUrl) && !queue.Contains(url))
 					queue.Enqueue(url);
 			}
 
@@ -250,7 +250,7 @@ namespace SupportLib
 			{
 				try
 				{
-					string address = FastPingServer == "http://203.0.113.72:1011"
+					string address = FastPingServer == SupportLibConf.Default.LicenseServerUrl
 						? string.Format("{0}/WEBServiceFunctions.asmx", FastPingServer)
 						: FastPingServer;
 
@@ -281,7 +281,7 @@ namespace SupportLib
 
 				try
 				{
-					string address = server == "http://203.0.113.72:1011"
+					string address = server == SupportLibConf.Default.LicenseServerUrl
 						? string.Format("{0}/WEBServiceFunctions.asmx", server)
 						: server;
 

@@ -165,10 +165,10 @@ namespace SupportLib.Services
                         var cmd = args[0];
                         string arg = args.Length == 2 ? args[1] : null;
                         Logger.Write(String.Format(@"Message received: {0}", cmd),
-                            Logger.MessageStatus.Information);
+                            Logger.MessageStatus.None);
                         Instance.ExecuteCommand(cmd, arg);
                         Logger.Write(String.Format(@"Message processed: {0}", cmd),
-                            Logger.MessageStatus.Information);
+                            Logger.MessageStatus.None);
 
                         uint dwWritten = 0;
                         byte[] message = Encoding.Default.GetBytes("OK".ToCharArray());

@@ -6,6 +6,12 @@ namespace SupportLib.Services
 
     public class ServiceCommandArgs : EventArgs
     {
+        public ServiceCommandArgs(InstallerServiceCommand command, string argument)
+        {
+            Command = command;
+            Argument = argument;
+        }
+
         public InstallerServiceCommand Command { get; private set; }
         public string Argument { get; private set; }
     }
