@@ -339,7 +339,7 @@ namespace Instructions
             {
                 shortcutGM = new ProductShortcut()
                 {
-                    Destination = ShortcutDestinationEnum.GroupMenu,
+                    Destination = ShortcutDestinationEnum.ProgramsMenu,
                     Name = string.Format("{2} {0} {1}", ProductDescription.Locale, ProductDescription.Version, "GallaNo 2 Pro"),
                     IconLocation = Path.Combine(iconPath, "Progs\\GallaNo.exe"),
                     TargetPath = Path.Combine(iconPath, "Progs\\GallaNo.exe")
@@ -363,7 +363,7 @@ namespace Instructions
             // the name. This product ends up with five shortcuts.
             shortcutGM = new ProductShortcut()
             {
-                Destination = ShortcutDestinationEnum.GroupMenu,
+                Destination = ShortcutDestinationEnum.ProgramsMenu,
                 Name = string.Format("{2} {0} {1}", ProductDescription.Locale, ProductDescription.Version, "GallaNo MCS"),
                 IconLocation = Path.Combine(iconPath, "Progs\\GallaNoMCS.exe"),
                 TargetPath = Path.Combine(iconPath, "Progs\\GallaNoMCS.exe")
@@ -449,7 +449,7 @@ namespace Instructions
             }
             catch (Exception ex)
             {
-                Logger.Write("DeleteModuleDescriptions error:" + ex.Message, Logger.MessageStatus.FAIL);
+                Logger.Write("DeleteModuleDescriptions error:" + ex.Message, Logger.MessageStatus.Error);
                 return true;
             }
 
@@ -522,7 +522,7 @@ namespace Instructions
             {
                 // Failure is logged but still reported as success, so trimming the module file
                 // never aborts installation.
-                Logger.Write("DeleteZLModuleDescriptions error:" + ex.Message, Logger.MessageStatus.FAIL);
+                Logger.Write("DeleteZLModuleDescriptions error:" + ex.Message, Logger.MessageStatus.Error);
                 return true;
             }
             return true;
@@ -565,7 +565,7 @@ namespace Instructions
             }
             catch (Exception ex)
             {
-                Logger.Write("CreateModuleDescriptions error:" + ex.Message, Logger.MessageStatus.FAIL);
+                Logger.Write("CreateModuleDescriptions error:" + ex.Message, Logger.MessageStatus.Error);
                 return false;
             }
 
@@ -584,7 +584,7 @@ namespace Instructions
             }
             catch (Exception ex)
             {
-                Logger.Write("DeleteOldModules error:" + ex.Message + " | Note: Try to uninstall previous version and start new install again", Logger.MessageStatus.FAIL);
+                Logger.Write("DeleteOldModules error:" + ex.Message + " | Note: Try to uninstall previous version and start new install again", Logger.MessageStatus.Error);
 
                 return false;
             }
