@@ -119,5 +119,46 @@ namespace Global
 			}
 			return false;
 		}
+
+		private static string GetRegPath(string manufacturer, string locale, string productName)
+		{
+			return string.Format(@"SOFTWARE\{0}\{1}\{2}", string.IsNullOrEmpty(manufacturer) ? "CyneRex" : manufacturer, locale, productName);
+		}
+
+		public static bool StoreAuthInfoToRegistry(string manufacturer, string locale, string productName, string login, string passwordHash)
+		{
+			try
+			{
+				var rkMy = Registry.CurrentUser.CreateSubKey(GetRegPath(manufacturer, locale, productName));
+				if (rkMy == null) return false;
+				rkMy.SetValue("login", login);
+				rkMy.SetValue("passwordHash", passwordHash);
+				rkMy.Close();
+				return true;
+			}
+			catch (Exception ex)
+			{
+				Log.DebugException("StoreAuthInfoToRegistry", ex);
+			}
+			return false;
+		}
+
+		public static bool GetAuthInfoFromRegistry(string manufacturer, string locale, string productName, ref string login, ref string passwordHash)
+		{
+			try
+			{
+				var rkMy = Registry.CurrentUser.OpenSubKey(GetRegPath(manufacturer, locale, productName));
+				if (rkMy == null) return false;
+				login = rkMy.GetValue("login") as string;
+				passwordHash = rkMy.GetValue("passwordHash") as string;
+				rkMy.Close();
+				return true;
+			}
+			catch (Exception ex)
+			{
+				Log.DebugException("GetAuthInfoFromRegistry", ex);
+			}
+			return false;
+		}
 	}
 }

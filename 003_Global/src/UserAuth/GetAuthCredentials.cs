@@ -21,6 +21,8 @@ namespace Global.UserAuth
 		private System.Windows.Forms.Panel panel1;
 		private SimpleButton _sbCancel;
 		private SimpleButton _sbOk;
+		private readonly string _locale;
+		private readonly string _productName;
 
 		public GetAuthCredentials()
 		{
@@ -36,6 +38,22 @@ namespace Global.UserAuth
 			_tePass.TextChanged += TePassOnTextChanged;
 		}
 
+		public GetAuthCredentials(string locale, string productName)
+		{
+			_locale = locale;
+			_productName = productName;
+			InitializeComponent();
+			string login = null;
+			string pwdHash = null;
+			if (UserAuthInfo.GetAuthInfoFromRegistry("CyneRex", locale, productName, ref login, ref pwdHash))
+			{
+				_isHash = !string.IsNullOrEmpty(pwdHash);
+				_teLogin.EditValue = login ?? "";
+				_tePass.EditValue = pwdHash ?? "";
+			}
+			_tePass.TextChanged += TePassOnTextChanged;
+		}
+
 		private void TePassOnTextChanged(object sender, EventArgs eventArgs)
 		{
 			_isHash = false;
@@ -45,7 +63,10 @@ namespace Global.UserAuth
 		{
 			var passwordHash = _isHash ? _tePass.EditValue.ToString() : _tePass.EditValue.ToString().GetMD5Hash();
 
-			if (!UserAuthInfo.StoreAuthInfoToRegistry("CyneRex", _teLogin.EditValue.ToString(), passwordHash))
+			var stored = _productName == null
+				? UserAuthInfo.StoreAuthInfoToRegistry("CyneRex", _teLogin.EditValue.ToString(), passwordHash)
+				: UserAuthInfo.StoreAuthInfoToRegistry("CyneRex", _locale, _productName, _teLogin.EditValue.ToString(), passwordHash);
+			if (!stored)
 			{
 				XtraMessageBox.Show("Не могу сохранить данные учетной записи", "Ошибка", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
 				return;

@@ -46,7 +46,7 @@ namespace Global.WcfHelpers
                 host = serviceObj != null ? new ServiceHost(serviceObj, baseAddress) : new ServiceHost(serviceType, baseAddress);
                 // 10485760 bytes is 10 MiB; the same limit is applied to buffers, messages and
                 // reader quotas so that no smaller quota rejects messages first.
-                int maxBufferSize = GlobalSettings.Settings.ReadSetting("ZenvalorPoster", "Threads", "MaxBufferSize", 10485760);
+                int maxBufferSize = GlobalSettings.Settings.ReadSetting<int>("ZenvalorPoster", "Threads", "MaxBufferSize", 10485760);
                 binding = new NetNamedPipeBinding
                               {
                                   MaxConnections = info.MaxConnections,
@@ -151,7 +151,7 @@ namespace Global.WcfHelpers
                 object callbackObj = info.CallbackObj;
                 // The client limits must match the host limits, or large messages fail on the
                 // client side.
-                int maxBufferSize = GlobalSettings.Settings.ReadSetting("ZenvalorPoster", "Threads", "MaxBufferSize", 10485760);
+                int maxBufferSize = GlobalSettings.Settings.ReadSetting<int>("ZenvalorPoster", "Threads", "MaxBufferSize", 10485760);
                 binding = new NetNamedPipeBinding
                               {
                                   MaxConnections = info.MaxConnections,
