@@ -8,7 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using CalleFen;
 using NLog;
-using CyneRex.UniPacker;
+using InstUniPacker;
 
 namespace Launcher
 {

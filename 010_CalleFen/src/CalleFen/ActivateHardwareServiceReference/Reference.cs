@@ -26,6 +26,19 @@ namespace CalleFen.ActivateHardwareServiceReference
     }
 
     /// <remarks/>
+    [global::System.Runtime.Serialization.DataContractAttribute(Namespace="http://tempuri.org/")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public class GetPurchasedProductsRequestBody
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public GetPurchasedProductsRequestBody()
+        {
+        }
+    }
+
+    /// <remarks/>
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [global::System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
