@@ -32,8 +32,6 @@ namespace DevExpress.LookAndFeel
 
     public class DefaultLookAndFeel : Component
     {
-        public DefaultLookAndFeel() { }
-
         public DefaultLookAndFeel(IContainer container)
         {
             if (container != null) container.Add(this);

@@ -129,7 +129,7 @@ namespace DevExpress.XtraEditors.Controls
             Kind = kind;
         }
 
-        public ButtonPredefines Kind { get; }
+        internal ButtonPredefines Kind { get; }
     }
 
     public class EditorButtonCollection : List<EditorButton>
@@ -145,11 +145,11 @@ namespace DevExpress.XtraEditors.Controls
             ImageIndex = imageIndex;
         }
 
-        public string Description { get; }
+        internal string Description { get; }
 
-        public object Value { get; }
+        internal object Value { get; }
 
-        public int ImageIndex { get; }
+        internal int ImageIndex { get; }
     }
 
     public class ImageComboBoxItemCollection : List<ImageComboBoxItem>

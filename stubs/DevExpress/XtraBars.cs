@@ -32,11 +32,11 @@ namespace DevExpress.XtraBars.Alerter
             Image = image;
         }
 
-        public string Caption { get; set; }
+        public string Caption { get; }
 
-        public string Text { get; set; }
+        public string Text { get; }
 
-        public Image Image { get; set; }
+        public Image Image { get; }
     }
 
     public class AlertButton
@@ -64,15 +64,12 @@ namespace DevExpress.XtraBars.Alerter
 
     public class AlertButtonClickEventArgs : EventArgs
     {
-        internal AlertButtonClickEventArgs(AlertButton button, AlertForm alertForm)
+        internal AlertButtonClickEventArgs(AlertButton button)
         {
             Button = button;
-            AlertForm = alertForm;
         }
 
         public AlertButton Button { get; }
-
-        public AlertForm AlertForm { get; }
     }
 
     public delegate void AlertButtonClickEventHandler(object sender, AlertButtonClickEventArgs e);
@@ -136,7 +133,7 @@ namespace DevExpress.XtraBars.Alerter
 
         internal void RaiseButtonClick(AlertButton button, AlertForm form)
         {
-            if (ButtonClick != null) ButtonClick(this, new AlertButtonClickEventArgs(button, form));
+            if (ButtonClick != null) ButtonClick(this, new AlertButtonClickEventArgs(button));
         }
 
         private Point NextLocation(Form owner, Size size)
@@ -237,10 +234,11 @@ namespace DevExpress.XtraBars.Alerter
                 Text = text,
                 Image = image,
                 FlatStyle = FlatStyle.Flat,
-                Size = new Size(image == null ? Math.Max(18, TextRenderer.MeasureText(text, Font).Width + 6) : image.Width + 6, image == null ? 18 : image.Height + 6),
+                Size = new Size(image == null ? Math.Max(22, TextRenderer.MeasureText(text, Font).Width + 12) : image.Width + 8, image == null ? 22 : image.Height + 8),
                 Anchor = AnchorStyles.Top | AnchorStyles.Right,
                 TabStop = false,
-                BackColor = Color.Transparent
+                BackColor = BackColor,
+                ForeColor = ForeColor
             };
             button.FlatAppearance.BorderSize = owner.AllowHotTrack ? 1 : 0;
             button.Location = new Point(right - button.Width, 2);

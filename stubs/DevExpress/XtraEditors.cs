@@ -1,7 +1,6 @@
 // Windows Forms stand-in for the DevExpress controls: DevExpress.XtraEditors forms, labels, buttons,
 // editors, panels, list boxes and the message box, each built on the nearest Windows Forms control.
 using System;
-using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -257,11 +256,11 @@ namespace DevExpress.XtraEditors
     {
         private readonly RepositoryItemTextEdit properties;
         private bool syncing;
-        protected readonly TextBox Box;
+        private protected readonly TextBox Box;
 
         public TextEdit() : this(new RepositoryItemTextEdit(), new TextBox()) { }
 
-        protected TextEdit(RepositoryItemTextEdit properties, TextBox box)
+        private protected TextEdit(RepositoryItemTextEdit properties, TextBox box)
         {
             this.properties = properties;
             Box = box;
@@ -383,8 +382,8 @@ namespace DevExpress.XtraEditors
             {
                 ApplyAppearance(properties, box);
                 box.Text = properties.Caption;
-                box.AutoSize = properties.AutoWidth;
                 box.Enabled = !properties.ReadOnly;
+                if (properties.AutoWidth) Width = box.PreferredSize.Width;
             };
         }
 
@@ -540,7 +539,7 @@ namespace DevExpress.XtraEditors
         void ISupportInitialize.EndInit() { }
     }
 
-    public class CheckedListBoxItemCollection : IEnumerable
+    public class CheckedListBoxItemCollection
     {
         private readonly CheckedListBoxControl owner;
 
@@ -561,11 +560,6 @@ namespace DevExpress.XtraEditors
         public void Clear()
         {
             owner.BaseItems.Clear();
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return owner.BaseItems.GetEnumerator();
         }
     }
 }

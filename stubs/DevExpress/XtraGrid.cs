@@ -214,8 +214,6 @@ namespace DevExpress.XtraGrid.Columns
             this.view = view;
         }
 
-        public GridColumn this[int index] { get { return (GridColumn)List[index]; } }
-
         public GridColumn this[string fieldName]
         {
             get
