@@ -32,6 +32,8 @@ namespace Examples
                     return WmiExample.PerfomanceTest(rest);
                 case "hardware":
                     return WmiExample.Hardware(rest);
+                case "updater":
+                    return UpdaterExample.Update(rest);
                 default:
                     Console.WriteLine("unknown example: " + args[0]);
                     return 1;

@@ -190,7 +190,7 @@ namespace CyneRex.ModulesUpdater
                     remoteFiles = (List<ModuleInfo>)serializer.Deserialize(sr);
                 }
 
-                File.WriteAllText(LocalDir + "\\update.xml", updateManifest);
+                File.WriteAllText(Path.Combine(LocalDir, "update.xml"), updateManifest);
 
                 if (!Directory.Exists(LocalDir))
                 {
@@ -236,7 +236,7 @@ namespace CyneRex.ModulesUpdater
                 foreach (var file in preparedForDownloading)
                 {
                     string downloadUri = RemoteDir + "/" + file.Name; 
-                    string updatedFileName = LocalDir + "\\" + file.Name;
+                    string updatedFileName = Path.Combine(LocalDir, file.Name);
                     string tempFile = null;
                     bool isSuccessDownload = false;
 
