@@ -200,6 +200,7 @@ namespace InstInterface {
 			switch (this.Status)
 			{
 				case ProductInstructionStatusEnum.Install:
+				case ProductInstructionStatusEnum.Refresh:
 					actions.AddRange(this.InstallActions());
 
 					shortcuts.AddRange(GetShortcuts());

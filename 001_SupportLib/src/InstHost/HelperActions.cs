@@ -5,9 +5,9 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.DXErrorProvider;
 using DotNet4Replacement;
-using InstGlobal;
-using InstGlobal.SpecialForms;
-using InstGlobal.UserAuth;
+using Global;
+using Global.SpecialForms;
+using Global.UserAuth;
 using InstInterface;
 using InstInterface.InstallerActions;
 using InstResources;
@@ -39,7 +39,7 @@ namespace InstHost
             {
                 UserAreaFunctions.UserAreaLocalization.Localization = locale;
 
-                var completed = Utils.CheckProductRegistration(null, locale, productName, version, out ProductDescription product, out allProducts);
+                var completed = SupportLib.Utils.CheckProductRegistration(null, locale, productName, version, out ProductDescription product, out allProducts);
                 if (!completed || product == null)
                 {
                     XtraMessageBox.Show(string.Format(UserAreaLocalization.CantCheckProductRegInOurDB, productName, locale, version), UserAreaLocalization.Error);
@@ -48,7 +48,7 @@ namespace InstHost
                 }
 
                 var now = DateTime.Now;
-                var fromLicenseHelper = Utils.GetLastLicenseHelperStart(null, locale, productName, version);
+                var fromLicenseHelper = SupportLib.Utils.GetLastLicenseHelperStart(null, locale, productName, version);
                 var time = new TimeSpan(0, 2, 0);
                 // A start within the last two minutes makes the call return false and leaves
                 // everything untouched. A stored start later than now does not block, so a clock
@@ -63,7 +63,7 @@ namespace InstHost
 
                 // The start time is stored before any network work is done, so a run that fails
                 // later still blocks a retry for two minutes.
-                Utils.SetLastLicenseHelperStart(null, locale, productName, version, now);
+                SupportLib.Utils.SetLastLicenseHelperStart(null, locale, productName, version, now);
 
                 var saleid = "";
                 try
@@ -139,22 +139,22 @@ namespace InstHost
                     {
                         hardware = userArea.GetHardware(login, password, saleDescr, fileContent, out errCode);
                     }
-                    if (errCode != ErrCode.NoError)
+                    if (errCode != ErrCode.None)
                     {
-                        string errMessage = Utils.ToMessage(errCode);
+                        string errMessage = SupportLib.Utils.ToMessage(errCode);
                         XtraMessageBox.Show(string.Format("Не удалось получить доступ к оборудованию: {0}", errMessage), UserAreaLocalization.Error);
                         return;
                     }
 
-                    // An all-zero id means this hardware is not activated yet. After activation
-                    // the callback returns without setting result, so the outer call returns false
-                    // even when GetAndActivateHardware succeeds.
+                    // An all-zero id means this hardware is not activated yet. The activation
+                    // result becomes the result of the outer call.
                     if (hardware.Id == "00000000-0000-0000-0000-000000000000")
                     {
                         Logger.Write("Оборудование не активировано, выполняется активация");
-                        if (!GetAndActivateHardware(userArea, login, password, product, fileContent, out errCode))
+                        result = GetAndActivateHardware(userArea, login, password, product, fileContent, out errCode);
+                        if (!result)
                         {
-                            string errMessage = Utils.ToMessage(errCode);
+                            string errMessage = SupportLib.Utils.ToMessage(errCode);
                             XtraMessageBox.Show(string.Format("Не удалось активировать оборудование: {0}", errMessage), UserAreaLocalization.Error);
                         }
                         return;
@@ -166,9 +166,9 @@ namespace InstHost
                         licenses = userArea.DownloadLiscenseFiles(login, password,
                             product.Version, saleDescr, hardware, out errCode);
                     }
-                    if (errCode != ErrCode.NoError || licenses == null)
+                    if (errCode != ErrCode.None || licenses == null)
                     {
-                        string errMessage = errCode != ErrCode.NoError ? Utils.ToMessage(errCode) : "лицензии не получены";
+                        string errMessage = errCode != ErrCode.None ? SupportLib.Utils.ToMessage(errCode) : "лицензии не получены";
                         XtraMessageBox.Show(string.Format("Не удалось загрузить лицензии: {0}", errMessage), UserAreaLocalization.Error);
                         return;
                     }
@@ -215,7 +215,7 @@ namespace InstHost
             };
 
             List<SaleDescription> rights = userArea.GetSalesForUser(user.Login, user.PasswordHash, product, out errCode);
-            if (errCode != ErrCode.NoError)
+            if (errCode != ErrCode.None)
                 return false;
 
             // Keying by SaleDescription means that two equal sale entries would make Add throw.
@@ -226,7 +226,7 @@ namespace InstHost
                 var hardware = userArea.GetHardware(user.Login, user.PasswordHash, sale, hardwareXml, out errCode);
                 // One failing sale stops the whole search, even if another sale could have been
                 // used.
-                if (errCode != ErrCode.NoError)
+                if (errCode != ErrCode.None)
                     return false;
 
                 hardwares.Add(sale, hardware);

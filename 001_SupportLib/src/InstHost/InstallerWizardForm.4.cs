@@ -138,7 +138,7 @@ namespace InstHost
             return runAfterPage;
         }
 
-        private DevExpress.XtraWizard.BaseWizardPage GetInstallPage()
+        private WizardPage GetInstallPage()
         {
             Logger.Write("Get install page");
 

@@ -68,7 +68,7 @@ namespace InstHost
 			{
 				return;
 			}
-			WizardPage nextPage;
+			BaseWizardPage nextPage;
 			if (ShouldGoToFinishPage())
 			{
 				nextPage = completionPage;
@@ -715,9 +715,9 @@ namespace InstHost
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private WizardPage GetNextPage()
+		private BaseWizardPage GetNextPage()
 		{
-			return (WizardPage)wizardControl.Pages[GetPageIndex(wizardControl.Pages, wizardControl.SelectedPage) + 1];
+			return wizardControl.Pages[GetPageIndex(wizardControl.Pages, wizardControl.SelectedPage) + 1];
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

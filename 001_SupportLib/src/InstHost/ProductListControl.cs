@@ -186,6 +186,27 @@ namespace InstHost
 
         public List<ProductDescription> OtherProducts { get; set; }
 
+        /// <summary>
+        /// True when the list offers another version of the product to update.
+        /// </summary>
+        public bool HasUpdates
+        {
+            get { return productsInList.Exists(p => p != null); }
+        }
+
+        /// <summary>
+        /// The first other version the list offers, or null.
+        /// </summary>
+        public ProductDescription SelectedUpdate
+        {
+            get { return productsInList.Find(p => p != null); }
+        }
+
+        public string SelectedProductName
+        {
+            get { return ProductLoaded.ProductDescription.ToString(); }
+        }
+
         public bool OnlyOldInstallerStyleUpdate
         {
             get

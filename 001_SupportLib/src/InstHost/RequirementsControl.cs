@@ -29,6 +29,11 @@ namespace InstHost
         public List<IProductInstallInstruction> Soft { get; set; }
 
         /// <summary>
+        /// Whether the page's Next button starts enabled before the check has run.
+        /// </summary>
+        public bool NeedEnableNext { get; set; }
+
+        /// <summary>
         /// Reads requirements with no lock, so it is only meaningful once Defined has fired.
         /// </summary>
         public bool ContainsMissing { get { return Requirements.ConvertAll(requirement => requirement.IsAvailable).Contains(false); } }

@@ -22,6 +22,16 @@ namespace SupportLib
 		public static class UserAreaLocalization
 		{
 			public static string Localization { get; set; }
+
+			public static string Error { get { return "Error"; } }
+			public static string CantCheckProductRegInOurDB { get { return "Cannot check the registration of {0} ({1}, version {2})."; } }
+			public static string CannotDetermineSaleID { get { return "Cannot determine the sale ID: "; } }
+			public static string NoSaleID { get { return "The product has no sale ID."; } }
+			public static string WaitConnectUserArea { get { return "Connecting to the user area..."; } }
+			public static string HardwareGenerationAndLicensing { get { return "Hardware generation and licensing"; } }
+			public static string HardwareCreation { get { return "Creating the hardware description..."; } }
+			public static string LicensesNotFound { get { return "No licences were found."; } }
+			public static string CaughtException { get { return "Error: {0}"; } }
 		}
 
 		public string NameOfUsing

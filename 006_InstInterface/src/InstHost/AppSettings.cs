@@ -25,6 +25,18 @@ namespace InstHost
         }
 
 
+        private bool demo;
+
+        /// <summary>
+        /// A demo install updates an installed product only to a later build of the same version.
+        /// </summary>
+        public bool Demo
+        {
+            get { return demo; }
+            set { demo = value; }
+        }
+
+
         private string defaultSelected;
 
         public string DefaultSelected
@@ -86,6 +98,11 @@ namespace InstHost
                             // bool.Parse accepts "True"/"False" in any case; anything else throws
                             // and stops reading later elements.
                             Uninstall = bool.Parse((string)node.InnerText);
+                        }
+                        else
+                            if (node.Name == "Demo")
+                        {
+                            Demo = bool.Parse((string)node.InnerText);
                         }
                     }
                 }
