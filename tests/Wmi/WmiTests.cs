@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Diagnostic.DataCollectors;
 using DiagnosticTools.DataTypes;
+using InstInterface.Requirements;
 using PerfomanceTest;
 using Xunit;
 
@@ -47,6 +48,14 @@ namespace Tests.Wmi
                 var bytes = long.Parse(File.ReadAllText(Path.Combine(block, "size")).Trim()) * 512;
                 Assert.Contains(string.Format("Size: {0} Gb", Math.Round(bytes / 1024.0 / 1024 / 1024, 2)), info[HardData.Storage]);
             }
+        }
+
+        [Fact]
+        public void WmiRequirementIsAvailable()
+        {
+            var requirement = new WMIRequirement();
+            requirement.Define();
+            Assert.True(requirement.IsAvailable);
         }
     }
 }
