@@ -58,7 +58,7 @@ namespace Global.FileSystem
                     string name = string.Empty;
                     string extention = string.Empty;
                     // Get file name and extention
-                    Regex r = new Regex(@"(?<=\\)[^\\]+");
+                    Regex r = new Regex(@"(?<=[\\/])[^\\/]+");
                     MatchCollection mc = r.Matches(tempPath);
                     if (mc.Count > 0)
                     {
