@@ -34,6 +34,8 @@ namespace Examples
                     return WmiExample.Hardware(rest);
                 case "updater":
                     return UpdaterExample.Update(rest);
+                case "rsaunipacker":
+                    return UniPackerExample.RoundTrip(rest);
                 default:
                     Console.WriteLine("unknown example: " + args[0]);
                     return 1;
