@@ -331,6 +331,7 @@ namespace SupportLib
 				res = false;
 
 				string responseFromServer = new StreamReader(response.GetResponseStream()).ReadToEnd();
+				response.Close();
 
 				return responseFromServer;
 			}
@@ -339,6 +340,7 @@ namespace SupportLib
 				res = true;
 
 				string responseFromServer = new StreamReader(e.Response.GetResponseStream()).ReadToEnd();
+				e.Response.Close();
 
 				return responseFromServer;
 			}
