@@ -100,7 +100,7 @@ namespace Tests.Updater
                 return _requests.Count(r => r.StartsWith(path + " "));
         }
 
-        private string RunUpdate(List<string> fileUpdated = null)
+        private string RunUpdate(List<string> fileUpdated = null, Action<UpdatesManager> start = null)
         {
             var manager = new UpdatesManager
             {
@@ -116,8 +116,9 @@ namespace Tests.Updater
             manager.UpdateError += (s, e) => { outcome = "error"; done.Set(); };
             if (fileUpdated != null)
                 manager.FileUpdated += (s, e) => fileUpdated.Add(e.Module.Name);
-            manager.Update();
+            (start ?? (m => m.Update()))(manager);
             Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)));
+            manager.SetPeriodicUpdate(false);
             return outcome;
         }
 
@@ -177,6 +178,21 @@ namespace Tests.Updater
             Assert.Equal(new[] { "Module.dll" }, updated);
             lock (_requests)
                 Assert.Contains("/mirror/Module.dll mirror=7", _requests);
+        }
+
+        [Fact]
+        public void PeriodicModeUpdatesOnceTheIntervalHasPassed()
+        {
+            var content = Encoding.UTF8.GetBytes("module body");
+            Publish("Module.dll", Md5(content), "1.0", content);
+
+            var updated = new List<string>();
+            Assert.Equal("success", RunUpdate(updated, m =>
+            {
+                m.PeriodicUpdateInterval = TimeSpan.Zero;
+                m.SetPeriodicUpdate(true);
+            }));
+            Assert.Equal(new[] { "Module.dll" }, updated);
         }
 
         [Fact]
