@@ -409,18 +409,18 @@ namespace Instructions
                 return new RunAfterProcessDesc()
                 {
                     Name = "Запустить программу после установки",
-                    Path = this.InstructionProcessor.InstallPath + "\\" + this.ProductDescription.Name + "\\Progs\\GallaNoMCS.exe",
+                    Path = InstallProductPath + "\\Progs\\GallaNoMCS.exe",
                     Checked = true
                 };
             }
             else
             {
-                // The path is built as InstallPath\GallaNo Demo\Progs\GallaNo.exe, and the
+                // The path is the product folder's Progs\GallaNo.exe, where the shortcuts point, and the
                 // launch box starts checked.
                 return new RunAfterProcessDesc()
                 {
                     Name = "Запустить программу после установки",
-                    Path = this.InstructionProcessor.InstallPath + "\\" + this.ProductDescription.Name + "\\Progs\\GallaNo.exe",
+                    Path = InstallProductPath + "\\Progs\\GallaNo.exe",
                     Checked = true
                 };
             }

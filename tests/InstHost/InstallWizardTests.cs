@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using DevExpress.XtraEditors;
+using InstHost;
+using InstInterface;
+using Microsoft.Win32;
+using Xunit;
+
+namespace Tests.InstHostWizard
+{
+    public class InstallWizardTests : IDisposable
+    {
+        private readonly string target = Path.Combine(Path.GetTempPath(), "insthost-" + Guid.NewGuid().ToString("N"));
+
+        public InstallWizardTests()
+        {
+            Program.NoAddSoftware = true;
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
+            Unregister();
+        }
+
+        public void Dispose()
+        {
+            Unregister();
+            if (Directory.Exists(target))
+                Directory.Delete(target, true);
+        }
+
+        private static void Unregister()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(@"Software\CyneRex\RU\GallaNo Demo", false);
+            Registry.CurrentUser.DeleteSubKeyTree(@"Software\Microsoft\Windows\CurrentVersion\Uninstall\GallaNo Demo:RU (2.6.2.0)", false);
+        }
+
+        private static bool IsRegistered()
+        {
+            ProductDescription installed;
+            List<ProductDescription> others;
+            return global::SupportLib.Utils.CheckProductRegistration("CyneRex", "RU", "GallaNo Demo", "2.6.2.0", out installed, out others);
+        }
+
+        /// <summary>
+        /// Next, terms, requirements and folder pages up to the start of the install.
+        /// </summary>
+        private static void WalkToInstall(WizardDriver w, string folder)
+        {
+            Assert.True(w.At("welcomePage"));
+            w.Next();
+            Assert.True(w.At("productListPage"));
+            w.Next();
+            Assert.True(w.At("termsPage"));
+            Assert.False(w.Page.AllowNext);
+            w.Get<TermsOfServicesControl>("termsOfServicesControl").IsAgree = true;
+            Assert.True(w.Page.AllowNext);
+            w.Next();
+            Assert.True(w.WaitFor(() => w.At("choosePathPage")), "the requirements check did not lead to the folder page");
+            w.Get<ChoosePathControl>("choosePathControl").UserSelectedInstallPath = folder;
+            w.Next();
+        }
+
+        [Fact]
+        public void NextThroughTheWizardInstallsTheProduct()
+        {
+            using (var w = new WizardDriver())
+            {
+                WalkToInstall(w, target);
+                Assert.True(w.WaitFor(() => w.At("shortcutsPage")), "the install did not reach the shortcuts page");
+                w.Next();
+                Assert.True(w.At("runAfterPage"));
+                w.GetOf<CheckEdit>(w.Get<RunAfterControl>("runAfterControl"), "chkRun").Checked = false;
+                w.Next();
+                Assert.True(w.At("completionPage"));
+                Assert.Empty(w.Boxes);
+            }
+
+            string program = Assert.Single(Directory.GetFiles(target, "GallaNo.exe", SearchOption.AllDirectories));
+            string desktop = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
+            Assert.Contains(File.ReadAllLines(Path.Combine(desktop, "GallaNo 2 Demo RU 2.6.2.0.lnk")), line => line.Replace('\\', '/') == "TargetPath=" + program);
+            Assert.True(IsRegistered());
+            string config = Assert.Single(Directory.GetFiles(target, "inst_host.config", SearchOption.AllDirectories));
+            var settings = new AppSettings();
+            settings.Load(config);
+            Assert.True(settings.Uninstall);
+        }
+    }
+}
