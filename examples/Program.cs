@@ -36,6 +36,8 @@ namespace Examples
                     return UpdaterExample.Update(rest);
                 case "rsaunipacker":
                     return UniPackerExample.RoundTrip(rest);
+                case "global":
+                    return GlobalExample.Run(rest);
                 default:
                     Console.WriteLine("unknown example: " + args[0]);
                     return 1;
