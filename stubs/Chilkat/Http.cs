@@ -179,9 +179,6 @@ namespace Chilkat
                     case "user-agent":
                         request.UserAgent = header.Value;
                         break;
-                    case "referer":
-                        request.Referer = header.Value;
-                        break;
                     default:
                         request.Headers[header.Key] = header.Value;
                         break;
