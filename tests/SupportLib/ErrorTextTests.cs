@@ -3,7 +3,6 @@ using Xunit;
 
 namespace Tests.SupportLib
 {
-    [Collection("SupportLib")]
     public class ErrorTextTests
     {
         [Theory]

@@ -14,7 +14,6 @@ using Xunit;
 
 namespace Tests.SupportLib
 {
-    [Collection("SupportLib")]
     public class LicencePageTests
     {
         private readonly string _manufacturer = "SupportLibTests" + Guid.NewGuid().ToString("N");
