@@ -232,9 +232,15 @@ namespace DevExpress.XtraEditors
             if (EditValueChanged != null) EditValueChanged(this, EventArgs.Empty);
         }
 
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            base.OnLayout(levent);
+            foreach (Control inner in Controls) inner.Bounds = ClientRectangle;
+        }
+
         protected void Host(Control inner)
         {
-            inner.Dock = DockStyle.Fill;
+            inner.Bounds = ClientRectangle;
             inner.KeyDown += (s, e) => OnKeyDown(e);
             inner.KeyUp += (s, e) => OnKeyUp(e);
             inner.KeyPress += (s, e) => OnKeyPress(e);
@@ -304,7 +310,8 @@ namespace DevExpress.XtraEditors
             ApplyAppearance(properties, Box);
             Box.PasswordChar = properties.PasswordChar;
             Box.ReadOnly = properties.ReadOnly;
-            Box.BorderStyle = properties.BorderStyle.ToWinForms(System.Windows.Forms.BorderStyle.Fixed3D);
+            System.Windows.Forms.BorderStyle border = properties.BorderStyle.ToWinForms(System.Windows.Forms.BorderStyle.Fixed3D);
+            if (Box.BorderStyle != border) Box.BorderStyle = border;
         }
     }
 
@@ -383,7 +390,7 @@ namespace DevExpress.XtraEditors
                 ApplyAppearance(properties, box);
                 box.Text = properties.Caption;
                 box.Enabled = !properties.ReadOnly;
-                if (properties.AutoWidth) Width = box.PreferredSize.Width;
+                if (properties.AutoWidth) Width = TextRenderer.MeasureText(box.Text, box.Font).Width + 24;
             };
         }
 
