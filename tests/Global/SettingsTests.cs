@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using DevExpress.XtraEditors;
 using Global;
 using Global.SettingsManager;
 using Global.SettingsManager.Enums;
@@ -107,6 +108,35 @@ namespace Tests.Global
 
             Assert.Equal("False True", output);
             Assert.True(File.Exists(Path.Combine(program.Dir, "Settings", "new_FirstRunMessageShowed")));
+        }
+
+        [Fact]
+        public void BoundEditorsShowTheSettingAndSaveTheirChanges()
+        {
+            var before = SettingsLocationManager.Instance.BaseLocation;
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            SettingsLocationManager.Instance.Init(dir);
+            try
+            {
+                GlobalSettings.Load(CopyOfShipped());
+                var check = new CheckEdit();
+                var spin = new SpinEdit();
+                GlobalSettings.Settings.Bind<bool>(check, "Ui", "Main", "Flag", true);
+                GlobalSettings.Settings.Bind<int>(spin, "Ui", "Main", "Threads", 4);
+                Assert.Equal(true, check.EditValue);
+                Assert.Equal(4m, spin.Value);
+
+                check.EditValue = false;
+                spin.Value = 9;
+                var saved = new SettingsDataStructure();
+                Assert.True(saved.LoadFromFile(SettingsLocationManager.Instance.GetFilePath(SettingsType.Settings, "globalsettings.settings")));
+                Assert.False(saved.ReadSetting<bool>("Ui", "Main", "Flag"));
+                Assert.Equal(9, saved.ReadSetting<int>("Ui", "Main", "Threads"));
+            }
+            finally
+            {
+                SettingsLocationManager.Instance.Init(before);
+            }
         }
 
         [Fact]
