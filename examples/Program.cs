@@ -38,6 +38,8 @@ namespace Examples
                     return UniPackerExample.RoundTrip(rest);
                 case "global":
                     return GlobalExample.Run(rest);
+                case "saleplanner":
+                    return SupportLibExample.SalePlanner(rest);
                 default:
                     Console.WriteLine("unknown example: " + args[0]);
                     return 1;
