@@ -67,7 +67,7 @@ namespace InstInterface {
 			get 
 			{
 				ProductDescription product = this.ProductDescription;
-				return string.Format(("{0}\\{4}\\{1} {2} {3}"), InstructionProcessor.InstallPath, product.Locale, product.Name, product.Version, product.Name);
+				return string.Format(("{0}\\{4}\\{1} {2} {3}"), InstructionProcessor.InstallPath, product.Locale, product.Name, product.Version, product.Name + "\\" + product.Locale);
 			}
 		}
 
@@ -391,7 +391,7 @@ namespace InstInterface {
 			{
 				try
 				{
-					var installpath = string.Format(("{0}\\{4}\\{1} {2} {3}"), this.InstructionProcessor.ChosenPath, ProductDescription.Locale, ProductDescription.Name, ProductDescription.Version, ProductDescription.Name);
+					var installpath = string.Format(("{0}\\{4}\\{1} {2} {3}"), this.InstructionProcessor.ChosenPath, ProductDescription.Locale, ProductDescription.Name, ProductDescription.Version, ProductDescription.Name + "\\" + ProductDescription.Locale);
 
 					System.IO.Directory.Delete(installpath, true);
 					

@@ -30,6 +30,25 @@ namespace Tests.Installer
         }
 
         [Fact]
+        public void UpdateTakesTheInstallPathBackFromTheOldProductFolder()
+        {
+            string root = Scratch.NewFolder();
+            var old = new StepsInstruction { InstructionProcessor = new TestProcessor { InstallPath = root } };
+            var processor = new TestProcessor();
+            var update = new StepsInstruction
+            {
+                InstructionProcessor = processor,
+                Status = InstInterface.ProductInstructionStatusEnum.Update,
+                UpdatedProduct = new InstInterface.ProductDescription { Name = "Steps", InstallDir = old.InstallProductPath }
+            };
+
+            update.DoActions();
+
+            Assert.True(processor.Success);
+            Assert.Equal(root, processor.InstallPath);
+        }
+
+        [Fact]
         public void RedistributableIsDefinedOnlyWhenAskedAndSkippedWithNoAdd()
         {
             var requirement = new RedistributableRequirement { ResourceName = "vcredist2010x86", Version = "2010 x86", SuccessCodes = new List<int> { 0 } };
