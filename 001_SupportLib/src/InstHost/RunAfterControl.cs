@@ -37,16 +37,19 @@ namespace InstHost
         {
             if (runAfter == null || !chkRun.Checked)
                 return;
+            // The recipe joins its paths with backslashes; the started program gets its folder
+            // from the path, so it is given with this system's separator.
+            string path = runAfter.Path.Replace('\\', Path.DirectorySeparatorChar);
             try
             {
-                if (File.Exists(runAfter.Path))
-                    Process.Start(new ProcessStartInfo(runAfter.Path) { WorkingDirectory = Path.GetDirectoryName(runAfter.Path) });
+                if (File.Exists(path))
+                    Process.Start(new ProcessStartInfo(path) { WorkingDirectory = Path.GetDirectoryName(path) });
                 else
-                    Logger.Write("Run after: file not found " + runAfter.Path, Logger.MessageStatus.Warning);
+                    Logger.Write("Run after: file not found " + path, Logger.MessageStatus.Warning);
             }
             catch (Exception ex)
             {
-                Logger.Write("Run after: cannot start " + runAfter.Path + ": " + ex.Message, Logger.MessageStatus.Error);
+                Logger.Write("Run after: cannot start " + path + ": " + ex.Message, Logger.MessageStatus.Error);
             }
         }
 
