@@ -40,6 +40,8 @@ namespace Examples
                     return GlobalExample.Run(rest);
                 case "saleplanner":
                     return SupportLibExample.SalePlanner(rest);
+                case "installer":
+                    return InstallerExample.Install(rest);
                 default:
                     Console.WriteLine("unknown example: " + args[0]);
                     return 1;
