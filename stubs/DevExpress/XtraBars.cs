@@ -269,7 +269,16 @@ namespace DevExpress.XtraBars.Alerter
             fadeTimer.Stop();
             closeTimer.Stop();
             base.OnFormClosed(e);
-            Dispose();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                fadeTimer.Dispose();
+                closeTimer.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }

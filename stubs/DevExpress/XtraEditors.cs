@@ -291,9 +291,10 @@ namespace DevExpress.XtraEditors
             set
             {
                 base.EditValue = value;
-                if (syncing) return;
+                string text = value == null ? "" : value.ToString();
+                if (syncing || Box.Text == text) return;
                 syncing = true;
-                try { Box.Text = value == null ? "" : value.ToString(); }
+                try { Box.Text = text; }
                 finally { syncing = false; }
                 OnTextChanged(EventArgs.Empty);
             }

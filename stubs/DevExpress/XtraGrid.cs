@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Data;
 using DevExpress.Utils;
@@ -494,10 +495,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             if (GridControl == null) return;
             layoutFont = GridControl.Font;
-            visibleColumns = new List<GridColumn>();
-            foreach (GridColumn column in columns)
-                if (column.Visible) visibleColumns.Add(column);
-            visibleColumns.Sort((a, b) => a.VisibleIndex.CompareTo(b.VisibleIndex));
+            visibleColumns = columns.Cast<GridColumn>().Where(column => column.Visible).OrderBy(column => column.VisibleIndex).ToList();
 
             int left = optionsView.ShowIndicator ? IndicatorWidth : 0;
             int free = Math.Max(0, clientWidth - left - SystemInformation.VerticalScrollBarWidth);
