@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using CyneRex.LogLibrary;
 using Global;
 using Global.FileRegistration;
 using IeVersion = Global.IE.Version;
@@ -70,6 +72,33 @@ namespace Tests.Global
             FileRegistrationHelper.Deassociate(extension);
             Assert.Null(Registry.ClassesRoot.OpenSubKey(extension));
             Assert.Null(Registry.ClassesRoot.OpenSubKey(progId));
+        }
+
+        [Fact]
+        public void ErrorReportingDialogIsSwitchedOffAndOn()
+        {
+            const string wer = @"Software\Microsoft\Windows\Windows Error Reporting";
+            var existed = Registry.CurrentUser.OpenSubKey(wer) != null;
+            Registry.CurrentUser.CreateSubKey(wer).Close();
+            var errors = new List<string>();
+            Action<InternalErrorStruct> handler = e => errors.Add(e.ErrorWay);
+            InternalError.ErrorPutted += handler;
+            try
+            {
+                ErrorReporting.DisableErrorReporting(new List<string>());
+                using (var key = Registry.CurrentUser.OpenSubKey(wer))
+                    Assert.Equal(1, key.GetValue("DontShowUI"));
+                ErrorReporting.EnableErrorReporting();
+                ErrorReporting.DisableErrorReporting(new List<string> { "app.exe" });
+                using (var key = Registry.CurrentUser.OpenSubKey(wer))
+                    Assert.Equal(0, key.GetValue("DontShowUI"));
+                Assert.Equal(new[] { "Disable error report" }, errors);
+            }
+            finally
+            {
+                InternalError.ErrorPutted -= handler;
+                if (!existed) Registry.CurrentUser.DeleteSubKeyTree(wer);
+            }
         }
 
         [Fact]
