@@ -238,7 +238,7 @@ namespace DevExpress.XtraEditors
             foreach (Control inner in Controls) inner.Bounds = ClientRectangle;
         }
 
-        protected void Host(Control inner)
+        private protected void Host(Control inner)
         {
             inner.Bounds = ClientRectangle;
             inner.KeyDown += (s, e) => OnKeyDown(e);
@@ -306,7 +306,7 @@ namespace DevExpress.XtraEditors
             set { if (Box == null) base.Text = value; else EditValue = value; }
         }
 
-        protected virtual void ApplyProperties()
+        private void ApplyProperties()
         {
             ApplyAppearance(properties, Box);
             Box.PasswordChar = properties.PasswordChar;
