@@ -83,5 +83,38 @@ namespace Tests.InstHostWizard
             settings.Load(config);
             Assert.True(settings.Uninstall);
         }
+
+        [Fact]
+        public void FailingStepRollsBackTheCompletedOnes()
+        {
+            Directory.CreateDirectory(target);
+            File.WriteAllText(Path.Combine(target, "GallaNo Demo"), "a file where the product folder goes");
+            using (var w = new WizardDriver())
+            {
+                WalkToInstall(w, target);
+                Assert.True(w.WaitFor(() => w.At("completionPage")), "the failed install did not end on the completion page");
+                Assert.Contains("Warning", w.Boxes);
+                Assert.Empty(w.Get<List<IProductInstallInstruction>>("installedProducts"));
+            }
+
+            Assert.False(IsRegistered());
+        }
+
+        [Fact]
+        public void CancelDuringTheInstallAbortsIt()
+        {
+            using (var w = new WizardDriver())
+            {
+                WalkToInstall(w, target);
+                Assert.True(w.At("filesOperationsPage"));
+                w.Click("CancelButton");
+                Assert.True(w.Form.IsAbortedByUser);
+                Assert.Contains("Setup", w.Boxes);
+                Assert.True(w.WaitFor(() => w.At("completionPage")), "the aborted install did not end on the completion page");
+                Assert.Empty(w.Get<List<IProductInstallInstruction>>("installedProducts"));
+            }
+
+            Assert.False(IsRegistered());
+        }
     }
 }

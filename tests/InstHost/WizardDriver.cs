@@ -15,17 +15,15 @@ namespace Tests.InstHostWizard
     internal sealed class WizardDriver : IDisposable
     {
         private static readonly BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-        private readonly System.Windows.Forms.Timer boxCloser = new System.Windows.Forms.Timer { Interval = 100 };
+        private readonly MessageBoxes boxes = new MessageBoxes();
 
         public readonly InstallerWizardForm Form;
         public readonly WizardControl Wizard;
-        public readonly List<string> Boxes = new List<string>();
-        public DialogResult Answer = DialogResult.Yes;
+
+        public List<string> Boxes { get { return boxes.Captions; } }
 
         public WizardDriver()
         {
-            boxCloser.Tick += CloseBoxes;
-            boxCloser.Start();
             Form = new InstallerWizardForm();
             Wizard = Get<WizardControl>("wizardControl");
             Form.Show();
@@ -77,30 +75,45 @@ namespace Tests.InstHostWizard
             return true;
         }
 
-        private void CloseBoxes(object sender, EventArgs e)
+        public void Dispose()
         {
-            foreach (Form open in new List<Form>(EnumerateForms()))
-            {
-                if (open == Form || !open.Modal)
-                    continue;
-                Boxes.Add(open.Text);
-                open.DialogResult = Answer;
-            }
+            typeof(InstallerWizardForm).GetField("loadFailed", Any).SetValue(Form, true);
+            Form.Close();
+            Form.Dispose();
+            boxes.Dispose();
         }
+    }
 
-        private static IEnumerable<Form> EnumerateForms()
+    /// <summary>
+    /// Answers Yes to every modal box opened on the test thread and keeps their captions.
+    /// </summary>
+    internal sealed class MessageBoxes : IDisposable
+    {
+        private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+        public readonly List<string> Captions = new List<string>();
+
+        public MessageBoxes()
         {
-            foreach (Form open in Application.OpenForms)
-                yield return open;
+            timer.Tick += (sender, e) =>
+            {
+                var open = new List<Form>();
+                foreach (Form form in Application.OpenForms)
+                    open.Add(form);
+                foreach (Form form in open)
+                {
+                    if (!form.Modal)
+                        continue;
+                    Captions.Add(form.Text);
+                    form.DialogResult = DialogResult.Yes;
+                }
+            };
+            timer.Start();
         }
 
         public void Dispose()
         {
-            boxCloser.Stop();
-            typeof(InstallerWizardForm).GetField("loadFailed", Any).SetValue(Form, true);
-            Form.Close();
-            Form.Dispose();
-            boxCloser.Dispose();
+            timer.Stop();
+            timer.Dispose();
         }
     }
 }
