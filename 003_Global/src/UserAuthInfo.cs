@@ -29,7 +29,7 @@ namespace Global
 			string path = Application.StartupPath;
 			try
 			{
-				string[] prms = path.Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
+				string[] prms = path.Split(new[] { '\\', '/' }, StringSplitOptions.RemoveEmptyEntries);
 				int ind = Array.IndexOf(prms, "Progs");
 				productName = prms[ind - 2];
 			}

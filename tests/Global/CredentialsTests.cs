@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using Global;
@@ -52,6 +53,25 @@ namespace Tests.Global
             Assert.Equal("first@example.com", login);
             Assert.Equal("h1", hash);
             Assert.False(UserAuthInfo.GetAuthInfoFromRegistry("Absent" + _manufacturer, out login, out hash));
+        }
+
+        [Fact]
+        public void InstalledProgramKeepsCredentialsUnderItsProductKey()
+        {
+            var program = new ProgramFolder(true, Path.Combine(_product, "RU " + _product + " 1.0", "Progs"));
+            string output;
+            program.Run("UserAuthInfo.StoreAuthInfoToRegistry(\"" + _manufacturer + "\", \"user@example.com\", \"h\"); Console.Write(UserAuthInfo.RegPathToVariant);", out output);
+            try
+            {
+                Assert.Equal(@"SOFTWARE\CyneRex\RU\" + _product, output);
+                string login = null, hash = null;
+                Assert.True(UserAuthInfo.GetAuthInfoFromRegistry("CyneRex", "RU", _product, ref login, ref hash));
+                Assert.Equal("user@example.com", login);
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\CyneRex\RU\" + _product, false);
+            }
         }
 
         [Fact]

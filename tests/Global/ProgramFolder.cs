@@ -17,9 +17,9 @@ namespace Tests.Global
 
         public string Dir { get; private set; }
 
-        public ProgramFolder(bool withSettings = true)
+        public ProgramFolder(bool withSettings = true, string under = "")
         {
-            Dir = Path.Combine(Path.GetTempPath(), "GlobalProgram" + Guid.NewGuid().ToString("N"));
+            Dir = Path.Combine(Path.GetTempPath(), "GlobalProgram" + Guid.NewGuid().ToString("N"), under);
             Directory.CreateDirectory(Dir);
             var bin = Path.GetDirectoryName(typeof(ProgramFolder).Assembly.Location);
             foreach (var library in Libraries)
