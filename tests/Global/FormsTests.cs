@@ -69,6 +69,28 @@ namespace Tests.Global
         }
 
         [Fact]
+        public void QueuedAlertAppearsOverTheParentForm()
+        {
+            using (var parent = new Form())
+            {
+                parent.Show();
+                AlertNotificator.Instance.ParentForm = parent;
+                AlertNotificator.Instance.DisplayAlert("Queued", "Done", null, 0);
+
+                AlertForm alert = null;
+                for (var i = 0; i < 100 && alert == null; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                    alert = Application.OpenForms.OfType<AlertForm>().FirstOrDefault(f => f.AlertInfo.Caption == "Queued");
+                }
+                Assert.NotNull(alert);
+                Assert.Equal("Done", alert.AlertInfo.Text);
+                alert.Close();
+            }
+        }
+
+        [Fact]
         public void TimeWarningShowsTheCorrectTime()
         {
             using (var warning = new global::Global.TimeSync.Message())
