@@ -85,6 +85,32 @@ namespace Tests.Installer
         }
 
         [Fact]
+        public void BitGuardRunningGivesAWarningButStaysAvailable()
+        {
+            var requirement = new BitGuardWarningRequirement();
+            requirement.Define();
+            Assert.False(requirement.IsWarning);
+
+            string bg = System.IO.Path.Combine(Scratch.NewFolder(), "bg");
+            System.IO.File.Copy("/bin/sleep", bg);
+            using (var process = Process.Start(new ProcessStartInfo(bg, "30") { UseShellExecute = false }))
+            {
+                try
+                {
+                    // a process that exits while the list is read makes Define give up; ask again then
+                    for (int i = 0; i < 5 && !requirement.IsWarning; i++)
+                        requirement.Define();
+                    Assert.True(requirement.IsWarning);
+                    Assert.True(requirement.IsAvailable);
+                }
+                finally
+                {
+                    process.Kill();
+                }
+            }
+        }
+
+        [Fact]
         public void RunningProcessRequirementFailsOnlyWhileThatProcessRuns()
         {
             var running = new RunningProcessRequirement { ProcessName = Process.GetCurrentProcess().ProcessName };
