@@ -10,6 +10,8 @@ using Global.FileSystem;
 using Global.Helpers;
 using Global.HotKeys;
 using Global.Network;
+using Global.Queues;
+using Global.Queues.EventsService;
 using Global.SpecialClass;
 using Global.Statistics;
 using Global.ZenvalorExtensions;
@@ -124,6 +126,19 @@ namespace Tests.Global
                 Environment.Exit(0);", out output);
             Assert.Equal(0, code);
             Assert.Equal("fifo:abc latest:c ", output);
+        }
+
+        [Fact]
+        public void EventsServiceQueueIsAFifoOfItsOwn()
+        {
+            var first = new EventsServiceEventArgs { Value = 1 };
+            var second = new EventsServiceEventArgs { Value = 2 };
+            EventsServiceEventQueue.Events.Enqueue(first);
+            EventsServiceEventQueue.Events.Enqueue(second);
+            Assert.Null(EventQueue<EventsServiceEventArgs>.Instance.Dequeue());
+            Assert.Same(first, EventsServiceEventQueue.Events.Dequeue());
+            Assert.Same(second, EventsServiceEventQueue.Events.Dequeue());
+            Assert.Null(EventsServiceEventQueue.Events.Dequeue());
         }
 
         [Fact]
