@@ -191,6 +191,20 @@ namespace Tests.Global
         }
 
         [Fact]
+        public void TableDataGivesTheGridLetteredColumnsAndSparseCells()
+        {
+            var view = new DevExpress.XtraGrid.Views.Grid.GridView();
+            var table = new TableData(view, null);
+            Assert.Equal(256, view.Columns.Count);
+            Assert.Equal(new[] { "A", "Z", "AA", "IV" }, new[] { 0, 25, 26, 255 }.Select(i => view.Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().ElementAt(i).FieldName));
+
+            table.SetCell(4, 2, "x");
+            Assert.Equal("x", table.GetCell(4, 2));
+            Assert.Null(table.GetCell(4, 3));
+            Assert.Equal(new[] { 3, 5 }, new[] { table.Width, table.Height });
+        }
+
+        [Fact]
         public void ClonersMakeIndependentCopies()
         {
             var list = new List<string> { "a" };
