@@ -116,5 +116,41 @@ namespace Tests.InstHostWizard
 
             Assert.False(IsRegistered());
         }
+
+        [Fact]
+        public void UninstallerWizardRemovesTheInstalledProduct()
+        {
+            using (var w = new WizardDriver())
+            {
+                WalkToInstall(w, target);
+                Assert.True(w.WaitFor(() => w.At("shortcutsPage")), "the install did not reach the shortcuts page");
+            }
+            string program = Assert.Single(Directory.GetFiles(target, "GallaNo.exe", SearchOption.AllDirectories));
+            string config = Assert.Single(Directory.GetFiles(target, "inst_host.config", SearchOption.AllDirectories));
+
+            AppSettings.Instance.Load(config);
+            try
+            {
+                Assert.True(AppSettings.Instance.Uninstall);
+                using (var w = new WizardDriver())
+                {
+                    w.Next();
+                    Assert.True(w.At("productListPage"));
+                    Assert.Equal(ProductInstructionStatusEnum.Uninstall, w.Get<IProductInstallInstruction>("loadedProduct").Status);
+                    w.Next();
+                    Assert.True(w.At("uninstallDetailsPage"));
+                    w.Next();
+                    Assert.True(w.WaitFor(() => w.At("completionPage")), "the uninstall did not reach the completion page");
+                    Assert.Single(w.Get<List<IProductInstallInstruction>>("installedProducts"));
+                }
+            }
+            finally
+            {
+                AppSettings.Instance.Uninstall = false;
+            }
+
+            Assert.False(File.Exists(program));
+            Assert.False(IsRegistered());
+        }
     }
 }

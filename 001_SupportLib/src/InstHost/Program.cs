@@ -66,8 +66,8 @@ namespace InstHost
             // handlers.
             string fileName = commandLine[2];
             // Splitting C:\A\B\C\D\E gives [C:, A, B, C, D, E]. The last folder is skipped, so
-            // first=B, second=C and third=D.
-            string[] parts = Application.StartupPath.Split(new string[] { @"\" }, StringSplitOptions.RemoveEmptyEntries);
+            // first=B, second=C and third=D. A path with this system's separator splits the same way.
+            string[] parts = Application.StartupPath.Split(new string[] { @"\", Path.DirectorySeparatorChar.ToString() }, StringSplitOptions.RemoveEmptyEntries);
             // At least five segments are needed so that the drive and the three folders used below
             // all exist.
             if (parts.Length > 4)
@@ -164,7 +164,7 @@ namespace InstHost
                string temp = Path.Combine(Path.GetTempPath(), "AppData");
                // The relaunched copy runs from the temp folder and fails this test. That stops it
                // from copying and relaunching itself again.
-               if (current.TrimEnd('\\') != temp)
+               if (current.TrimEnd('\\', Path.DirectorySeparatorChar) != temp)
                {
                   try
                   {
