@@ -16,11 +16,6 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
     public partial class Thesaurus : IDictionary<string, int>
     {
         private readonly object                   syncObject = new object();
-        /// <summary>
-        /// Joins word and count in one element's text, so a word containing this sequence will not
-        /// survive a save and load.
-        /// </summary>
-        private const    string                   separator  = "%#$";
         private readonly Dictionary<string, int> words;
 
         public Thesaurus()
