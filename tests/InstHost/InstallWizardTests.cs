@@ -152,5 +152,44 @@ namespace Tests.InstHostWizard
             Assert.False(File.Exists(program));
             Assert.False(IsRegistered());
         }
+
+        [Fact]
+        public void UpdateOverAnOlderRegistrationInstallsThenRemovesTheOldVersion()
+        {
+            string oldDir = Path.Combine(target, "GallaNo Demo", "RU", "RU GallaNo Demo 2.6.1.0");
+            string oldFile = Path.Combine(oldDir, "old.txt");
+            Directory.CreateDirectory(oldDir);
+            File.WriteAllText(oldFile, "2.6.1.0");
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\CyneRex\RU\GallaNo Demo\2.6.1.0"))
+            {
+                key.SetValue("Version", "2.6.1.0");
+                key.SetValue("Locale", "RU");
+                key.SetValue("BuildDate", new DateTime(2016, 6, 1).ToBinary().ToString());
+                key.SetValue("InstallDir", target + @"\GallaNo Demo\RU\RU GallaNo Demo 2.6.1.0");
+                using (RegistryKey files = key.CreateSubKey("Files"))
+                {
+                    files.SetValue(oldFile, "");
+                    files.SetValue(oldDir, "Dir");
+                }
+            }
+
+            using (var w = new WizardDriver())
+            {
+                w.Next();
+                Assert.True(w.At("productListPage"));
+                IProductInstallInstruction product = w.Get<IProductInstallInstruction>("loadedProduct");
+                Assert.Equal(ProductInstructionStatusEnum.Update, product.Status);
+                Assert.Equal("2.6.1.0", product.UpdatedProduct.Version);
+                w.Next();
+                w.Get<TermsOfServicesControl>("termsOfServicesControl").IsAgree = true;
+                w.Next();
+                Assert.True(w.WaitFor(() => w.At("shortcutsPage")), "the update did not reach the shortcuts page");
+            }
+
+            Assert.Single(Directory.GetFiles(Path.Combine(target, "GallaNo Demo", "RU", "RU GallaNo Demo 2.6.2.0"), "GallaNo.exe", SearchOption.AllDirectories));
+            Assert.False(File.Exists(oldFile));
+            Assert.Null(Registry.CurrentUser.OpenSubKey(@"Software\CyneRex\RU\GallaNo Demo\2.6.1.0"));
+            Assert.True(IsRegistered());
+        }
     }
 }

@@ -172,7 +172,7 @@ namespace SupportLib
 										current.BuildDate = DateTime.FromBinary(long.Parse((string)k.GetValue("BuildDate")));
 										current.Version = (string)k.GetValue("Version");
 										current.Locale = (string)k.GetValue("Locale");
-										current.Manufacturer = @"torvatia";
+										current.Manufacturer = manufacturer;
 										current.RegistryPath = string.Format(@"{0}\{1}", basePath, v);
 										current.InstallDir = (string)k.GetValue("InstallDir");
 										Version cur = new Version(current.Version);
