@@ -40,5 +40,39 @@ namespace Tests.InstHostWizard
                 Registry.CurrentUser.DeleteSubKeyTree(TrialKey, false);
             }
         }
+
+        [Fact]
+        public void ActivationIsRefusedByTheLicenceServerAndEndsFalse()
+        {
+            const string product = @"Software\RU\GallaNo Demo\2.6.2.0";
+            const string credentials = @"SOFTWARE\CyneRex\RU\GallaNo Demo";
+            try
+            {
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(product))
+                {
+                    key.SetValue("Version", "2.6.2.0");
+                    key.SetValue("Locale", "RU");
+                    key.SetValue("BuildDate", new DateTime(2017, 1, 27).ToBinary().ToString());
+                    key.SetValue("InstallDir", "/nonexistent");
+                    key.SetValue("RelatedSaleID", "1");
+                }
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(credentials))
+                {
+                    key.SetValue("login", "someone@example.org");
+                    key.SetValue("passwordHash", "0123456789abcdef");
+                }
+
+                using (var boxes = new MessageBoxes())
+                {
+                    Assert.False(HelperActions.ActivateHardwareAndReloadLicenses("RU", "GallaNo Demo", "2.6.2.0"));
+                    Assert.Equal(new[] { "Get Auth Credentials" }, boxes.Captions);
+                }
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(@"Software\RU", false);
+                Registry.CurrentUser.DeleteSubKeyTree(credentials, false);
+            }
+        }
     }
 }
