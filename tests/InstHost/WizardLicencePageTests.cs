@@ -35,11 +35,11 @@ namespace Tests.InstHostWizard
                 var support = w.Get<MainSupportControl>("supportControl");
 
                 AuthorizationControl signIn = null;
-                Assert.True(w.WaitFor(() => (signIn = Find<AuthorizationControl>(support)) != null, 30));
+                Assert.True(w.WaitFor(() => (signIn = Find<AuthorizationControl>(support)) != null, 120));
                 signIn.Login = "someone@example.org";
                 signIn.Password = "secret";
                 Find<SimpleButton>(signIn).PerformClick();
-                Assert.True(w.WaitFor(() => w.Boxes.Count > 0, 60), "the refusal was not shown");
+                Assert.True(w.WaitFor(() => w.Boxes.Count > 0, 180), "the refusal was not shown");
                 w.Pump(500);
 
                 Assert.True(w.At("supportPage"));

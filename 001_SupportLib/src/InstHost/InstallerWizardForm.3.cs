@@ -215,7 +215,16 @@ namespace InstHost
                     e.Page = uninstalOrComplete();
 
                 if (e.PrevPage == uninstallDetailsPage)
+                {
+                    // The choices on the details page go to every selected product before its
+                    // uninstall starts.
+                    foreach (IProductInstallInstruction product in productListControl.ProductsSelected)
+                    {
+                        SetDeleteFromProgramFiles(product, GetUninstallProgramFiles(uninstallDetailsControl));
+                        SetDeleteFromAppData(product, GetUninstallAppData(uninstallDetailsControl));
+                    }
                     e.Page = e.Direction == Direction.Forward ? setupOrComplete() : productListPage;
+                }
             }
         }
 
