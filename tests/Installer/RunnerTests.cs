@@ -74,6 +74,16 @@ namespace Tests.Installer
         }
 
         [Fact]
+        public void DotNetFrameworkMissingWithoutItsSetupIsReportedNotThrown()
+        {
+            var requirement = new DotNetFrameworkRequirement { VersionDotNet = "v4.0 Full", ResourceName = "dotnet", Parameters = "/norestart", SuccessCodes = new List<int> { 0, 1641, 3010 } };
+
+            requirement.Define();
+
+            Assert.False(requirement.IsAvailable);
+        }
+
+        [Fact]
         public void MinimumOsVersionComparesWithTheRunningSystem()
         {
             var requirement = new MinOSVersionRequirement { Version = MinOSVersionRequirement.OSNamesEnum.WindowsXP };

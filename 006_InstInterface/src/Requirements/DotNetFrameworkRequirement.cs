@@ -192,17 +192,17 @@ namespace InstInterface.Requirements
             }
 
             string tmpFolder = string.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1232), Path.GetTempPath());
-            // The folder is removed with its contents in the finally block, so anything else
-            // placed there is lost.
-            if (!Directory.Exists(tmpFolder))
-            {
-                Directory.CreateDirectory(tmpFolder);
-            }
-
             try
             {
                 try
                 {
+                    // The folder is removed with its contents in the finally block, so anything else
+                    // placed there is lost.
+                    if (!Directory.Exists(tmpFolder))
+                    {
+                        Directory.CreateDirectory(tmpFolder);
+                    }
+
                     List<string> dotNetVersions = this.GetAllDotNetVersions();
                     if (!dotNetVersions.Contains(this.VersionDotNet))
                     {
