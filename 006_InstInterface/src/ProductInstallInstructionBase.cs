@@ -67,7 +67,7 @@ namespace InstInterface {
 			get 
 			{
 				ProductDescription product = this.ProductDescription;
-				return string.Format(("{0}\\{4}\\{1} {2} {3}"), InstructionProcessor.InstallPath, product.Locale, product.Name, product.Version, product.Name + "\\" + product.Locale);
+				return string.Format(("{0}\\{1}\\{2}\\{3}"), InstructionProcessor.InstallPath, product.Locale, product.Name, product.Version);
 			}
 		}
 
@@ -391,7 +391,7 @@ namespace InstInterface {
 			{
 				try
 				{
-					var installpath = string.Format(("{0}\\{4}\\{1} {2} {3}"), this.InstructionProcessor.ChosenPath, ProductDescription.Locale, ProductDescription.Name, ProductDescription.Version, ProductDescription.Name + "\\" + ProductDescription.Locale);
+					var installpath = string.Format(("{0}\\{1}\\{2}\\{3}"), this.InstructionProcessor.ChosenPath, ProductDescription.Locale, ProductDescription.Name, ProductDescription.Version);
 
 					System.IO.Directory.Delete(installpath, true);
 					

@@ -79,6 +79,7 @@ namespace Tests.InstHostWizard
             Assert.Contains(File.ReadAllLines(Path.Combine(desktop, "GallaNo 2 Demo RU 2.6.2.0.lnk")), line => line.Replace('\\', '/') == "TargetPath=" + program);
             Assert.True(IsRegistered());
             string config = Assert.Single(Directory.GetFiles(target, "inst_host.config", SearchOption.AllDirectories));
+            Assert.Equal(Path.Combine(target, "RU", "GallaNo Demo", "2.6.2.0", "Uninstall", "inst_host.config"), config);
             var settings = new AppSettings();
             settings.Load(config);
             Assert.True(settings.Uninstall);
@@ -88,7 +89,7 @@ namespace Tests.InstHostWizard
         public void FailingStepRollsBackTheCompletedOnes()
         {
             Directory.CreateDirectory(target);
-            File.WriteAllText(Path.Combine(target, "GallaNo Demo"), "a file where the product folder goes");
+            File.WriteAllText(Path.Combine(target, "RU"), "a file where the product folder goes");
             using (var w = new WizardDriver())
             {
                 WalkToInstall(w, target);
@@ -156,7 +157,7 @@ namespace Tests.InstHostWizard
         [Fact]
         public void UpdateOverAnOlderRegistrationInstallsThenRemovesTheOldVersion()
         {
-            string oldDir = Path.Combine(target, "GallaNo Demo", "RU", "RU GallaNo Demo 2.6.1.0");
+            string oldDir = Path.Combine(target, "RU", "GallaNo Demo", "2.6.1.0");
             string oldFile = Path.Combine(oldDir, "old.txt");
             Directory.CreateDirectory(oldDir);
             File.WriteAllText(oldFile, "2.6.1.0");
@@ -165,7 +166,7 @@ namespace Tests.InstHostWizard
                 key.SetValue("Version", "2.6.1.0");
                 key.SetValue("Locale", "RU");
                 key.SetValue("BuildDate", new DateTime(2016, 6, 1).ToBinary().ToString());
-                key.SetValue("InstallDir", target + @"\GallaNo Demo\RU\RU GallaNo Demo 2.6.1.0");
+                key.SetValue("InstallDir", target + @"\RU\GallaNo Demo\2.6.1.0");
                 using (RegistryKey files = key.CreateSubKey("Files"))
                 {
                     files.SetValue(oldFile, "");
@@ -186,7 +187,7 @@ namespace Tests.InstHostWizard
                 Assert.True(w.WaitFor(() => w.At("shortcutsPage")), "the update did not reach the shortcuts page");
             }
 
-            Assert.Single(Directory.GetFiles(Path.Combine(target, "GallaNo Demo", "RU", "RU GallaNo Demo 2.6.2.0"), "GallaNo.exe", SearchOption.AllDirectories));
+            Assert.Single(Directory.GetFiles(Path.Combine(target, "RU", "GallaNo Demo", "2.6.2.0"), "GallaNo.exe", SearchOption.AllDirectories));
             Assert.False(File.Exists(oldFile));
             Assert.Null(Registry.CurrentUser.OpenSubKey(@"Software\CyneRex\RU\GallaNo Demo\2.6.1.0"));
             Assert.True(IsRegistered());

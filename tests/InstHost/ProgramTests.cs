@@ -44,7 +44,8 @@ namespace Tests.InstHostWizard
         [Fact]
         public void ActivationIsRefusedByTheLicenceServerAndEndsFalse()
         {
-            const string product = @"Software\RU\GallaNo Demo\2.6.2.0";
+            const string product = @"Software\CyneRex\RU\GallaNo Demo\2.6.2.0";
+            const string sale = @"Software\RU\GallaNo Demo\2.6.2.0";
             const string credentials = @"SOFTWARE\CyneRex\RU\GallaNo Demo";
             try
             {
@@ -54,8 +55,9 @@ namespace Tests.InstHostWizard
                     key.SetValue("Locale", "RU");
                     key.SetValue("BuildDate", new DateTime(2017, 1, 27).ToBinary().ToString());
                     key.SetValue("InstallDir", "/nonexistent");
-                    key.SetValue("RelatedSaleID", "1");
                 }
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(sale))
+                    key.SetValue("RelatedSaleID", "1");
                 using (RegistryKey key = Registry.CurrentUser.CreateSubKey(credentials))
                 {
                     key.SetValue("login", "someone@example.org");

@@ -39,7 +39,7 @@ namespace InstHost
             {
                 UserAreaFunctions.UserAreaLocalization.Localization = locale;
 
-                var completed = SupportLib.Utils.CheckProductRegistration(null, locale, productName, version, out ProductDescription product, out allProducts);
+                var completed = SupportLib.Utils.CheckProductRegistration(Names.Manufacturer, locale, productName, version, out ProductDescription product, out allProducts);
                 if (!completed || product == null)
                 {
                     XtraMessageBox.Show(string.Format(UserAreaLocalization.CantCheckProductRegInOurDB, productName, locale, version), UserAreaLocalization.Error);
@@ -48,7 +48,7 @@ namespace InstHost
                 }
 
                 var now = DateTime.Now;
-                var fromLicenseHelper = SupportLib.Utils.GetLastLicenseHelperStart(null, locale, productName, version);
+                var fromLicenseHelper = SupportLib.Utils.GetLastLicenseHelperStart(Names.Manufacturer, locale, productName, version);
                 var time = new TimeSpan(0, 2, 0);
                 // A start within the last two minutes makes the call return false and leaves
                 // everything untouched. A stored start later than now does not block, so a clock
@@ -63,7 +63,7 @@ namespace InstHost
 
                 // The start time is stored before any network work is done, so a run that fails
                 // later still blocks a retry for two minutes.
-                SupportLib.Utils.SetLastLicenseHelperStart(null, locale, productName, version, now);
+                SupportLib.Utils.SetLastLicenseHelperStart(Names.Manufacturer, locale, productName, version, now);
 
                 var saleid = "";
                 try

@@ -12,7 +12,7 @@ namespace Resources
         public const string SaveUninstallSettingsAction = "Save uninstall settings";
         public const string SaveUninstallSettingsActionError = "Cannot save the uninstall settings to {0}";
 
-        public const string UninstallPathFormat = "{0}\\{2}\\{1}\\{1} {2} {3}";
+        public const string UninstallPathFormat = "{0}\\{1}\\{2}\\{3}";
         public const string UninstallFolderName = "\\Uninstall";
         public const string UninstallSettingsFileName = "\\Uninstall\\inst_host.config";
         public const string UninstallSourceFileName = "\\Uninstall\\InstHost.exe";
