@@ -182,6 +182,7 @@ namespace Tests.InstHostWizard
                 Assert.Equal(ProductInstructionStatusEnum.Update, product.Status);
                 Assert.Equal("2.6.1.0", product.UpdatedProduct.Version);
                 w.Next();
+                Assert.Contains("Really download?", w.Boxes);
                 w.Get<TermsOfServicesControl>("termsOfServicesControl").IsAgree = true;
                 w.Next();
                 Assert.True(w.WaitFor(() => w.At("shortcutsPage")), "the update did not reach the shortcuts page");

@@ -55,7 +55,7 @@ namespace InstHost
                     if ((instr.Status == ProductInstructionStatusEnum.Install
                         && instr.UpdatedProduct == null
                         && productListControl.HasUpdates)
-                        || instr.Status == ProductInstructionStatusEnum.Changed)
+                        || instr.Status == ProductInstructionStatusEnum.Update)
                     {
                         if (MessageBox.Show("There is an update available for product " + productListControl.SelectedProductName, "Really download?", MessageBoxButtons.YesNo,
                             MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
