@@ -140,6 +140,7 @@ namespace Tests.InstHostWizard
                     Assert.Equal(ProductInstructionStatusEnum.Uninstall, w.Get<IProductInstallInstruction>("loadedProduct").Status);
                     w.Next();
                     Assert.True(w.At("uninstallDetailsPage"));
+                    w.Get<UninstalDetailsControl>("uninstallDetailsControl").ProgramFiles = true;
                     w.Next();
                     Assert.True(w.WaitFor(() => w.At("completionPage")), "the uninstall did not reach the completion page");
                     Assert.Single(w.Get<List<IProductInstallInstruction>>("installedProducts"));
@@ -151,6 +152,7 @@ namespace Tests.InstHostWizard
             }
 
             Assert.False(File.Exists(program));
+            Assert.False(Directory.Exists(Path.Combine(target, "RU", "GallaNo Demo", "2.6.2.0")));
             Assert.False(IsRegistered());
         }
 

@@ -116,6 +116,10 @@ namespace InstHost
                 else if (productIsRegistered)
                 {
                     Logger.Write(String.Format("Installed {0} version {1} ({2})", describingProduct.Name, describingProduct.Version, describingProduct.BuildDate.ToShortDateString()));
+                    // The registered folder is <install path>\<locale>\<name>\<version>: its install
+                    // path becomes the folder the uninstall or reinstall works in.
+                    string[] dirs = describingProduct.InstallDir.Split(new string[] { "\\" }, StringSplitOptions.RemoveEmptyEntries);
+                    choosePathControl.UserSelectedInstallPath = string.Join("\\", dirs, 0, dirs.Length - 3);
                     instr.Status = ProductInstructionStatusEnum.Unchanged;
                     Logger.Write(String.Format("Unchanged - {0}", newProduct.Name));
                 }
