@@ -128,6 +128,7 @@ namespace Tests.InstHostWizard
             }
             string program = Assert.Single(Directory.GetFiles(target, "GallaNo.exe", SearchOption.AllDirectories));
             string config = Assert.Single(Directory.GetFiles(target, "inst_host.config", SearchOption.AllDirectories));
+            File.WriteAllText(Path.Combine(Path.GetDirectoryName(program), "written-by-the-product.log"), "");
 
             AppSettings.Instance.Load(config);
             try
