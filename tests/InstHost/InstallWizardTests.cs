@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using DevExpress.XtraEditors;
 using InstHost;
 using InstInterface;
@@ -45,6 +46,12 @@ namespace Tests.InstHostWizard
         /// </summary>
         private static void WalkToInstall(WizardDriver w, string folder)
         {
+            WalkToFolder(w, folder);
+            w.Next();
+        }
+
+        private static void WalkToFolder(WizardDriver w, string folder)
+        {
             Assert.True(w.At("welcomePage"));
             w.Next();
             Assert.True(w.At("productListPage"));
@@ -56,7 +63,6 @@ namespace Tests.InstHostWizard
             w.Next();
             Assert.True(w.WaitFor(() => w.At("choosePathPage")), "the requirements check did not lead to the folder page");
             w.Get<ChoosePathControl>("choosePathControl").UserSelectedInstallPath = folder;
-            w.Next();
         }
 
         [Fact]
@@ -104,11 +110,19 @@ namespace Tests.InstHostWizard
         [Fact]
         public void CancelDuringTheInstallAbortsIt()
         {
+            // The install worker logs before each step under the installer log's lock; while this
+            // (UI) thread holds it, the worker waits before its first step, so the abort reaches
+            // the extraction, which checks it.
+            object logLock = typeof(Logger).GetField("_lockThread", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             using (var w = new WizardDriver())
             {
-                WalkToInstall(w, target);
-                Assert.True(w.At("filesOperationsPage"));
-                w.Click("CancelButton");
+                WalkToFolder(w, target);
+                lock (logLock)
+                {
+                    w.Next();
+                    Assert.True(w.At("filesOperationsPage"));
+                    w.Click("CancelButton");
+                }
                 Assert.True(w.Form.IsAbortedByUser);
                 Assert.Contains("Setup", w.Boxes);
                 Assert.True(w.WaitFor(() => w.At("completionPage")), "the aborted install did not end on the completion page");
