@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using InstHost;
 using InstInterface;
@@ -52,6 +53,13 @@ namespace Tests.InstHostWizard
                     Assert.Contains("Found GallaNo Demo", File.ReadAllText(log));
                     Assert.False(installer.HasExited);
                     Assert.Empty(Directory.GetFiles(folder, "*.dll"));
+
+                    Assembly self = typeof(Program).Assembly;
+                    object carried = self.GetType("InstHost.EmbeddedAssemblies").GetMethod("Find").Invoke(null, new object[] { "InstResources" });
+                    Assembly resources = Assembly.Load((byte[])self.GetType("InstHost.AssemblyDecoder").GetMethod("Decode").Invoke(null, new[] { carried }));
+                    Assert.Equal("", resources.Location);
+                    using (var pack = (Stream)resources.GetType("InstResources.ResourcesProvider").GetMethod("GetStream").Invoke(null, new object[] { "Product.pack" }))
+                        Assert.True(pack.Length > 0);
                 }
                 finally
                 {
