@@ -257,6 +257,9 @@ namespace Tests.Global
             Assert.Equal(Path.Combine(dir, "report(1).txt"), second);
             File.WriteAllText(second, "");
             Assert.Equal(Path.Combine(dir, "report(2).txt"), helper.CreatePath(file, dir, "sync"));
+
+            string longName = Path.Combine(dir, new string('n', 16) + ".txt");
+            Assert.Equal(longName.Length - 6, helper.CreatePath(longName, dir, "sync", longName.Length - 5).Length);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using InstUniPacker;
 using Xunit;
 
@@ -36,6 +37,9 @@ namespace Tests.Launcher
             Assert.False(reply.IsErrorDecryption);
             Assert.True(reply.IsSigned);
             Assert.Equal("OK:42", reply.DecriptionResult);
+
+            Assert.Equal("login=abc", server.DecryptData2(client.EncryptData(Encoding.Unicode.GetBytes("login=abc"))).DecriptionResult);
+            Assert.Equal(20000, server.DecryptData2(client.EncryptData(new byte[40000])).DecriptionResult.Length);
         }
 
         [Fact]

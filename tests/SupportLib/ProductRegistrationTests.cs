@@ -43,6 +43,10 @@ namespace Tests.SupportLib
             Assert.Equal(product.ProductDescription.TypeID, found.TypeID);
             Assert.Equal("2.6.2.0", found.Version);
             Assert.Equal(product.InstallProductPath, found.InstallDir);
+
+            using (RegistryKey files = Registry.CurrentUser.CreateSubKey(found.RegistryPath + @"\Files"))
+                files.SetValue(product.InstallProductPath + @"\Progs\GallaNo.exe", "");
+            Assert.False(Utils.CheckProductRegistration(_manufacturer, "RU", "GallaNo Demo", "2.6.2.0", out found, out older));
         }
 
         [Fact]

@@ -78,6 +78,12 @@ namespace Tests.SupportLib
             var plan = Plan(Sale(2, 1, 1, Hardware("newer", 1, false), Hardware("oldest", 9, true)), new HardwareDescription { Id = "pc" });
 
             Assert.Equal(100 + 50 + 10, plan.Cost);
+
+            var monthsApart = Sale(2, 1, 1, Hardware("newer", 1, false), Hardware("oldest", 1000, true));
+            plan = Plan(monthsApart, new HardwareDescription { Id = "pc" });
+
+            Assert.Equal(100 + 50 + 10, plan.Cost);
+            Assert.Equal("oldest", monthsApart.HardwareList[0].Id);
         }
 
         [Fact]

@@ -259,7 +259,7 @@ namespace InstUniPacker
                     {
                         byte[] buffer = new byte[32768];
                         readCount = binaryReader.Read(buffer, 0, 32768);
-                        plainBytes.AddRange(buffer);
+                        plainBytes.AddRange(DotNet4Replacement.Linq.Take<byte>(buffer, readCount));
                     }
 
                     result.DecriptionResult = BytesToString(plainBytes.ToArray());

@@ -65,7 +65,7 @@ namespace SupportLib
                     if (Sale.HardwareList.Count > 1)
                     {
                         Sale.HardwareList.Sort(
-                            (b, e) => (int)(b.UsageDate - e.UsageDate).TotalMilliseconds);
+                            (b, e) => b.UsageDate.CompareTo(e.UsageDate));
                     }
 
                     removedHardware = Sale.HardwareList[0];
@@ -107,12 +107,11 @@ namespace SupportLib
             if (activatedHardwareList.Count == Sale.ActivatedLimit)
             {
                 // Oldest first: the sort compares by usage date, so index 0 is the device used
-                // longest ago. The millisecond difference is cast to int and can overflow for
-                // dates about 25 days apart or more.
+                // longest ago.
                 if (activatedHardwareList.Count > 1)
                 {
                     activatedHardwareList.Sort(
-                        (b, e) => (int)(b.UsageDate - e.UsageDate).TotalMilliseconds);
+                        (b, e) => b.UsageDate.CompareTo(e.UsageDate));
                 }
 
                 var hardwareToDeactivate = activatedHardwareList[0];

@@ -79,7 +79,7 @@ namespace Global.FileSystem
                         // Trims just enough that the path is one shorter than maxLen. Example:
                         // length 260 with maxLen 255 removes 6 characters. It throws if the name
                         // is shorter than the overflow.
-                        name = name.Substring(0, name.Length - (tempPath.Length - maxLen - 1));
+                        name = name.Substring(0, name.Length - (tempPath.Length - maxLen + 1));
                         tempPath = Path.Combine(dirPath, string.Format("{0}{1}", name, extention));
                     }
 
@@ -115,7 +115,7 @@ namespace Global.FileSystem
                                 tempPath = Path.Combine(dirPath, string.Format("{0}({1}){2}", name, ++countNum, extention));
 
                             if (tempPath.Length >= maxLen)
-                                name = name.Substring(0, name.Length - (tempPath.Length - maxLen - 1) - (countNum > 0 ? countNum.ToString(CultureInfo.InvariantCulture).Length + 2: 0));
+                                name = name.Substring(0, name.Length - (tempPath.Length - maxLen + 1) - (countNum > 0 ? countNum.ToString(CultureInfo.InvariantCulture).Length + 2: 0));
                             else if (!File.Exists(tempPath))
                                 break;
                         }
