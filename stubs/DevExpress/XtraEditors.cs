@@ -120,7 +120,7 @@ namespace DevExpress.XtraEditors
 
         private void FitHeight()
         {
-            if (autoSizeMode != LabelAutoSizeMode.Vertical || Width <= 0) return;
+            if (autoSizeMode != LabelAutoSizeMode.Vertical || Width <= 0 || Dock == DockStyle.Fill) return;
             Size text = TextRenderer.MeasureText(Text, Font, new Size(Width, int.MaxValue), TextFormatFlags.WordBreak);
             Height = text.Height + Padding.Vertical;
         }
