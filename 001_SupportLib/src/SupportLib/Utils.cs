@@ -134,10 +134,9 @@ namespace SupportLib
 							}
 						}
 
-						// Only registered entries under the install directory are checked, with
-						// this system's separator read as a backslash. The doubled backslash is
-						// collapsed so an InstallDir ending in a backslash still works:
-						// "C:\App\" + "\" gives "C:\App\\", which becomes "C:\App\".
+						// Only registered entries under the install directory are checked. The
+						// doubled backslash is collapsed so an InstallDir ending in a backslash
+						// still works: "C:\App\" + "\" gives "C:\App\\", which becomes "C:\App\".
 						var installedEntries = files.FindAll(item =>
 							item.FullName.Replace(Path.DirectorySeparatorChar, '\\').StartsWith((installDir + @"\").Replace(Path.DirectorySeparatorChar, '\\').Replace(@"\\", @"\")));
 
