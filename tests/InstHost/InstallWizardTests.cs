@@ -84,6 +84,10 @@ namespace Tests.InstHostWizard
             string desktop = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
             Assert.Contains(File.ReadAllLines(Path.Combine(desktop, "GallaNo 2 Demo RU 2.6.2.0.lnk")), line => line.Replace('\\', '/') == "TargetPath=" + program);
             Assert.True(IsRegistered());
+            string uninstaller = Path.Combine(target, "RU", "GallaNo Demo", "2.6.2.0", "Uninstall", "Uninstall.exe");
+            Assert.True(File.Exists(uninstaller));
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall\GallaNo Demo:RU (2.6.2.0)"))
+                Assert.StartsWith("\"" + uninstaller + "\" ", ((string)key.GetValue("UninstallString")).Replace('\\', '/'));
             string config = Assert.Single(Directory.GetFiles(target, "inst_host.config", SearchOption.AllDirectories));
             Assert.Equal(Path.Combine(target, "RU", "GallaNo Demo", "2.6.2.0", "Uninstall", "inst_host.config"), config);
             var settings = new AppSettings();

@@ -76,6 +76,8 @@ namespace Tests.Installer
 
             Assert.True(register.Do());
             Assert.True(KeyExists(ProductKey));
+            using (var key = Registry.CurrentUser.OpenSubKey(AppsKey))
+                Assert.StartsWith("\"" + recipe.InstallProductPath + "\\Uninstall\\Uninstall.exe\" ", (string)key.GetValue("UninstallString"));
             register.Undo();
             Assert.False(KeyExists(ProductKey));
             Assert.False(KeyExists(AppsKey));

@@ -34,14 +34,15 @@ namespace InstInterface.InstallerActions
 			try {
 				// Setup unique keys based on the product name and its locale
 				string productKeyName = string.Format("{0}:{1} ({2})", Product.ProductDescription.Name, Product.ProductDescription.Locale, Product.ProductDescription.Version);
-				// The switches follow the locale directly with no space, so install path C:\App,
-				// locale en, name X and version 1.0 give C:\App\en/done /tid "X" /un "1.0".
-				string productPath = string.Format("{0}{1}" +
+				// The uninstall command starts the uninstaller in the product folder with the switches
+				// after it, so install path C:\App, locale en, name X and version 1.0 give
+				// "C:\App\en\X\1.0\Uninstall\Uninstall.exe" /done /tid "X" /un "1.0".
+				string uninstallCommand = string.Format("\"{0}{1}\" " +
 					"/done " +
 					"/tid \"{2}\" " +
 					"/un \"{3}\"",
-					Processor.InstallPath.EndsWith(Path.DirectorySeparatorChar.ToString()) ? Processor.InstallPath : Processor.InstallPath + Path.DirectorySeparatorChar,
-					Product.ProductDescription.Locale,							// the locale
+					Product.InstallProductPath,									// the product folder
+					Resources.Strings.UninstallFileName,						// the uninstaller in it
 					Product.ProductDescription.Name,							// the name of the product
 					Product.ProductDescription.Version);						// the version of the product
 
@@ -118,8 +119,8 @@ namespace InstInterface.InstallerActions
 						// Register the product folder
 						regKey.SetValue(Constants.INSTALLER_INSTALL_DIR, Product.InstallProductPath);
 
-						// Register the product path
-						regKey.SetValue("UninstallString", productPath);
+						// Register the uninstall command
+						regKey.SetValue("UninstallString", uninstallCommand);
 					}
 				}
 
@@ -138,9 +139,9 @@ namespace InstInterface.InstallerActions
 							regKeyApp.SetValue("DisplayName", productKeyName);
 
 							// Path where the product has been installed.
-							regKeyApp.SetValue("InstallLocation", productPath);
+							regKeyApp.SetValue("InstallLocation", Product.InstallProductPath);
 
-							regKeyApp.SetValue("UninstallString", productPath + "Uninstall.exe");
+							regKeyApp.SetValue("UninstallString", uninstallCommand);
 
 							if (!string.IsNullOrEmpty(productKeyName))
 							{
@@ -154,7 +155,7 @@ namespace InstInterface.InstallerActions
 
 							if (Product.ProductDescription.UninstallIconName != null)
 							{
-								regKeyApp.SetValue("DisplayIcon", productPath + ((IProductInstallInstruction)this.Product).ProductDescription.UninstallIconName);
+								regKeyApp.SetValue("DisplayIcon", Product.InstallProductPath + ((IProductInstallInstruction)this.Product).ProductDescription.UninstallIconName);
 							}
 
 							if (!string.IsNullOrEmpty(((IProductInstallInstruction)this.Product).ProductDescription.HelpLink))
