@@ -47,7 +47,7 @@ namespace InstInterface
             RegKeyDump ret = new RegKeyDump();
             foreach (var v in sourceKey.GetValueNames())
             {
-                var value = sourceKey.GetValue(v);
+                var value = sourceKey.GetValue(v, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
                 var kind = sourceKey.GetValueKind(v);
 
                 ret.Values.Add(new RegValueDump { Name = v, Kind = kind, Value = value });

@@ -84,6 +84,24 @@ namespace Tests.Installer
         }
 
         [Fact]
+        public void DumpAndRestoreKeepAnExpandableValueUnexpanded()
+        {
+            const string path = @"Software\CyneRexTests\Dump";
+            using (var key = Registry.CurrentUser.CreateSubKey(path))
+                key.SetValue("Tools", @"%HOME%\bin", RegistryValueKind.ExpandString);
+            InstInterface.RegistryUtilities.RegKeyDump dump;
+            using (var key = Registry.CurrentUser.OpenSubKey(path))
+                dump = InstInterface.RegistryUtilities.DumpKey(key);
+            Registry.CurrentUser.DeleteSubKeyTree(path);
+
+            InstInterface.RegistryUtilities.RestoreKey(dump).Close();
+
+            using (var key = Registry.CurrentUser.OpenSubKey(path))
+                Assert.Equal(@"%HOME%\bin", key.GetValue("Tools", null, RegistryValueOptions.DoNotExpandEnvironmentNames));
+            Registry.CurrentUser.DeleteSubKeyTree(path);
+        }
+
+        [Fact]
         public void RecipeUninstallRemovesTheFilesAndTheRegistration()
         {
             string root = Scratch.NewFolder();

@@ -49,9 +49,9 @@ namespace InstInterface
             var valueNames = sourceKey.GetValueNames();
             foreach (var valueName in valueNames)
             {
-                // GetValue without options expands environment variables in expandable strings, so
-                // the expanded text is stored.
-                var value = sourceKey.GetValue(valueName);
+                // Expandable strings are read unexpanded, so the environment variables in them are
+                // stored.
+                var value = sourceKey.GetValue(valueName, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
                 var kind = sourceKey.GetValueKind(valueName);
 
                 var rvd = new RegValueDump();
