@@ -30,6 +30,21 @@ namespace Tests.Installer
         }
 
         [Fact]
+        public void AbortBetweenCompositeChildrenUndoesOnlyTheChildrenThatRan()
+        {
+            var log = new List<string>();
+            var processor = new TestProcessor();
+            var composite = new CompositeAction { Processor = processor };
+            composite.Actions.Add(new CustomAction { DoFunc = () => { processor.IsAbortedByUser = true; return true; }, UndoFunc = () => log.Add("undo first") });
+            composite.Actions.Add(new CustomAction { DoFunc = () => true, UndoFunc = () => log.Add("undo second") });
+
+            Assert.False(composite.Do());
+            composite.Undo();
+
+            Assert.Equal(new[] { "undo first" }, log);
+        }
+
+        [Fact]
         public void UpdateTakesTheInstallPathBackFromTheOldProductFolder()
         {
             string root = Scratch.NewFolder();

@@ -35,6 +35,8 @@ namespace InstInterface.InstallerActions
                 {
                     if (Processor.IsAbortedByUser)
                     {
+                        // The child at actionNumber never ran, so Undo starts at the one before it.
+                        actionNumber--;
                         return false;
                     }
                 }
@@ -92,9 +94,9 @@ namespace InstInterface.InstallerActions
         public override void Undo()
         {
             int num;
-            // After a full successful run actionNumber equals actions.Count, so the first index
-            // read here is past the end; that exception is logged and the loop continues.
-            num = actionNumber;
+            // After a full successful run actionNumber equals actions.Count, so the last child
+            // is the first one undone.
+            num = Math.Min(actionNumber, actions.Count - 1);
             while (num >= 0)
             {
                 try
