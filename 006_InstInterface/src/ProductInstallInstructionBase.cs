@@ -177,8 +177,12 @@ namespace InstInterface {
 			{
 				// Convert byte[] to Image
 				ms.Write(imageBytes, 0, imageBytes.Length);
-				System.Drawing.Image image = System.Drawing.Image.FromStream(ms, true);
-				return image;
+				// The image is copied, because one read from a stream needs that stream for its
+				// lifetime and the stream is disposed below.
+				using (System.Drawing.Image image = System.Drawing.Image.FromStream(ms, true))
+				{
+					return new Bitmap(image);
+				}
 			}
 			finally
 			{
@@ -312,10 +316,10 @@ namespace InstInterface {
 
 					int est = 0;
 
-					// Polls once a second and gives up after about 61 polls, so post-processing is
-					// limited to roughly a minute. Any further wait shows up directly as installer
-					// delay.
-					while (t.ThreadState == System.Threading.ThreadState.Running)
+					// Polls once a second while the thread is alive, sleeping or waiting included, and
+					// gives up after about 61 polls, so post-processing is limited to roughly a
+					// minute. Any further wait shows up directly as installer delay.
+					while (t.IsAlive)
 					{
 						System.Threading.Thread.Sleep(1000);
 

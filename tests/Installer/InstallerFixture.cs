@@ -46,6 +46,7 @@ namespace Tests.Installer
     internal class StepsInstruction : ProductInstallInstructionBase
     {
         public List<InstallerAction> Steps = new List<InstallerAction>();
+        public Action Post;
 
         public override ProductDescription ProductDescription
         {
@@ -59,6 +60,7 @@ namespace Tests.Installer
         protected override List<InstallerAction> UpdateActions() { return new List<InstallerAction>(); }
         protected override List<ProductShortcut> GetShortcuts() { return new List<ProductShortcut>(); }
         public override RunAfterProcessDesc GetRunAfterProcess() { return null; }
+        public override void PostActions() { if (Post != null) Post(); }
     }
 
     internal static class Scratch

@@ -45,6 +45,20 @@ namespace Tests.Installer
         }
 
         [Fact]
+        public void CompletionWaitsForPostActionsThatSleep()
+        {
+            bool postDone = false;
+            var instruction = new StepsInstruction { Post = () => { System.Threading.Thread.Sleep(3000); postDone = true; } };
+            var processor = new TestProcessor { Instruction = instruction, InstallPath = Scratch.NewFolder() };
+            instruction.InstructionProcessor = processor;
+
+            instruction.DoActions();
+
+            Assert.True(processor.Success);
+            Assert.True(postDone);
+        }
+
+        [Fact]
         public void UpdateTakesTheInstallPathBackFromTheOldProductFolder()
         {
             string root = Scratch.NewFolder();
