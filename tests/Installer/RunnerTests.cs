@@ -121,6 +121,10 @@ namespace Tests.Installer
 
             Assert.Equal(Environment.OSVersion.Version >= new Version(5, 1, 2600, 0), requirement.IsAvailable);
             Assert.Contains("Windows XP", requirement.Name);
+
+            var unmapped = new MinOSVersionRequirement { Version = (MinOSVersionRequirement.OSNamesEnum)6 };
+            unmapped.Define();
+            Assert.False(unmapped.IsAvailable);
         }
 
         [Fact]

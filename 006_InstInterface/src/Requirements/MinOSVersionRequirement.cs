@@ -137,12 +137,13 @@ namespace InstInterface.Requirements
                 // A missing map entry, fewer than three parts or a non-numeric part throws here.
                 // The catch then only logs a warning and leaves isAvailable unchanged.
                 string[] strArray = this.m_OSNameList[this.Version].Split(new char[] {'.'});
-                // ServicePack goes in the revision slot, so it only breaks a tie when major, minor
-                // and build are equal. For example, 5.1.2600 with revision 3 passes only if the
-                // running OS revision is at least 3.
+                // ServicePack goes in the revision slot, shifted into its high word as Windows
+                // reports it there, so it only breaks a tie when major, minor and build are equal.
+                // For example, 5.1.2600 with service pack 3 passes only if the running OS revision
+                // is at least 3 << 16.
                 Version version1 = new Version(int.Parse(strArray[0]),
                         int.Parse(strArray[1]),
-                        int.Parse(strArray[2]), this.ServicePack);
+                        int.Parse(strArray[2]), this.ServicePack << 16);
                 // Environment.OSVersion can report a lower version than the real one when the
                 // process has no compatibility manifest.
                 this.isAvailable = Environment.OSVersion.Version.CompareTo(version1) >= 0;
@@ -156,7 +157,7 @@ namespace InstInterface.Requirements
             }
             catch (Exception ex)
             {
-                Logger.Write(string.Concat(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15170), this.Name,
+                Logger.Write(string.Concat(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15170), this.Version,
                         opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480), ex), Logger.MessageStatus.Warning);
             }
         }
