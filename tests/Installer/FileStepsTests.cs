@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using ICSharpCode.SharpZipLib.Zip;
 using InstInterface;
 using InstInterface.InstallerActions;
 using Xunit;
@@ -20,6 +21,56 @@ namespace Tests.Installer
 
             Assert.Equal("exe", File.ReadAllText(Path.Combine(root, "product/Progs/GallaNo.exe")));
             Assert.Equal("hello", File.ReadAllText(Path.Combine(root, "product/readme.txt")));
+        }
+
+        /// <summary>A stream that cannot seek, so a zip written through it gives each size after the data.</summary>
+        private class ForwardOnlyStream : MemoryStream
+        {
+            public override bool CanSeek { get { return false; } }
+        }
+
+        [Fact]
+        public void ExtractWritesAnEntryWhoseSizeFollowsItsData()
+        {
+            string root = Scratch.NewFolder();
+            var stream = new ForwardOnlyStream();
+            using (var zip = new ZipOutputStream(stream))
+            {
+                zip.PutNextEntry(new ZipEntry("readme.txt"));
+                zip.Write(new byte[] { 104, 105 }, 0, 2);
+            }
+            File.WriteAllBytes(Path.Combine(root, "archive.zip"), stream.ToArray());
+
+            Assert.True(new ExtractFilesAction { Processor = new TestProcessor(), ArchivePath = Path.Combine(root, "archive.zip"), TargetDir = root + "\\product" }.Do());
+
+            Assert.Equal("hi", File.ReadAllText(Path.Combine(root, "product/readme.txt")));
+        }
+
+        [Fact]
+        public void ExtractReadsAnArchiveOpenElsewhereAndFailsWithoutOne()
+        {
+            string root = Scratch.NewFolder();
+            string zip = Scratch.Zip(root, "readme.txt", "hello");
+
+            using (File.OpenRead(zip))
+                Assert.True(new ExtractFilesAction { Processor = new TestProcessor(), ArchivePath = zip, TargetDir = root + "\\product" }.Do());
+            Assert.False(new ExtractFilesAction { Processor = new TestProcessor(), ArchiveResource = "missing.pack", FromStream = true, TargetDir = root + "\\other" }.Do());
+        }
+
+        [Fact]
+        public void ExtractUndoWithoutProcessorRemovesOnlyWhatItWrote()
+        {
+            string root = Scratch.NewFolder();
+            string zip = Scratch.Zip(root, "mine.txt", "archive", "new.txt", "archive");
+            Directory.CreateDirectory(Path.Combine(root, "product"));
+            File.WriteAllText(Path.Combine(root, "product/mine.txt"), "mine");
+            var extract = new ExtractFilesAction { ArchivePath = zip, TargetDir = root + "\\product" };
+
+            Assert.True(extract.Do());
+            extract.Undo();
+
+            Assert.Equal("mine", File.ReadAllText(Path.Combine(root, "product/mine.txt")));
+            Assert.False(File.Exists(Path.Combine(root, "product/new.txt")));
         }
 
         [Fact]

@@ -107,6 +107,8 @@ namespace InstInterface.InstallerActions
                 ZipConstants.DefaultCodePage = 437;
 
             Stream file = GetStream();
+            if (file == null)
+                return false;
             ZipInputStream zis = new ZipInputStream(file);
             int total=0;
 
@@ -200,19 +202,18 @@ namespace InstInterface.InstallerActions
                             pathList.Add(new DirectoryInfo(curFilePath));
                         }
 
-                        // Existing files are kept unless Overwrite is set.
+                        // Existing files are kept unless Overwrite is set, and only the files
+                        // written here are listed, so Undo leaves a kept file in place.
                         if (Overwrite || !file_info.Exists)
                         {
                             using (FileStream fs = (FileStream)file_info.Create())
                             {
-                                byte[] buffer = new byte[zis.Length];
-                                zis.Read(buffer, 0, buffer.Length);
-                                fs.Write(buffer, 0, buffer.Length);
+                                zis.CopyTo(fs);
                                 fs.Close();
                             }
+                            pathList.Add(file_info);
                         }
 
-                        pathList.Add(file_info);
                         regProgress++;
 
                         if (AbortingReqested)
@@ -298,16 +299,16 @@ namespace InstInterface.InstallerActions
 
         /// <summary>
         /// ArchivePath wins when it is set. Otherwise ArchiveResource is read either as a stream or
-        /// as a whole byte array, depending on FromStream. Returns null when the resource cannot be
+        /// as a whole byte array, depending on FromStream. Returns null when the archive cannot be
         /// read.
         /// </summary>
         private Stream GetStream()
         {
-            if (!String.IsNullOrEmpty(ArchivePath))
-                return File.Open(ArchivePath, FileMode.Open);
-
             try
             {
+                if (!String.IsNullOrEmpty(ArchivePath))
+                    return File.Open(ArchivePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+
                 if (FromStream)
                     return ResourcesProvider.GetStream(ArchiveResource);
                 else
@@ -343,7 +344,8 @@ namespace InstInterface.InstallerActions
                 {
                     Logger.Write("Action "+Name+": "+ex, Logger.MessageStatus.Error);
                 }
-                Processor.ReportProgress("CommonResources.FileDeleting", StartPercent, true);
+                if (Processor != null)
+                    Processor.ReportProgress("CommonResources.FileDeleting", StartPercent, true);
             }
 
             if (PathList == null || PathList.Count == 0)
@@ -373,8 +375,9 @@ namespace InstInterface.InstallerActions
                 // Math.Max keeps the divisor at 1 when there is a single file.
                 currentPercent = (int)(StartPercent + (double)((EndPercent - StartPercent) * (filesForDelete.Count - 1 - regProgress))
                     / (double)Math.Max(filesForDelete.Count - 1, 1));
-                ((IProductInstallInstructionProcessor)Processor).ReportProgress("CommonResources.FileDeletingPrefix"
-                    + Path.GetFileName(filesForDelete[regProgress].Name) + "CommonResources.FileDeletingSuffix", currentPercent, false);
+                if (Processor != null)
+                    ((IProductInstallInstructionProcessor)Processor).ReportProgress("CommonResources.FileDeletingPrefix"
+                        + Path.GetFileName(filesForDelete[regProgress].Name) + "CommonResources.FileDeletingSuffix", currentPercent, false);
             }
 
             // Sorts directories deepest first, by segment count, because Directory.Delete without
