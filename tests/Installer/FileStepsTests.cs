@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using ICSharpCode.SharpZipLib.Zip;
 using InstInterface;
@@ -127,10 +128,10 @@ namespace Tests.Installer
             };
 
             Assert.True(action.Do());
-            Assert.Equal("licence", File.ReadAllText(Path.Combine(root, "GallaNo.lic")));
-            for (int i = 0; i < 50 && File.Exists(saveAs); i++)
+            Assert.Equal("licence", File.ReadAllText(Path.Combine(saveAs, "GallaNo.lic")));
+            for (int i = 0; i < 50 && Directory.GetFiles(saveAs).Length > 1; i++)
                 Thread.Sleep(100);
-            Assert.False(File.Exists(saveAs));
+            Assert.Equal(new[] { "GallaNo.lic" }, Directory.GetFiles(saveAs).Select(Path.GetFileName));
         }
 
         [Fact]

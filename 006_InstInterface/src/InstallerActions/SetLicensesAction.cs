@@ -81,8 +81,8 @@ namespace InstInterface.InstallerActions
             foreach (ILicense license in Licenses)
             {
                 string savePath;
-                // A set CustomSaveDir overrides path building, so every license is written to that
-                // same path.
+                // A set CustomSaveDir overrides path building, so every license is written to the
+                // same file in that folder.
                 if (string.IsNullOrEmpty(CustomSaveDir))
                 {
                     // With no Processor, the CustomInstallDir is used as the install folder.
@@ -106,7 +106,8 @@ namespace InstInterface.InstallerActions
                 }
                 else
                 {
-                    savePath = CustomSaveDir;
+                    Directory.CreateDirectory(CustomSaveDir);
+                    savePath = Path.Combine(CustomSaveDir, "license.zip");
                 }
 
                 copyLicenses.Add(savePath);
