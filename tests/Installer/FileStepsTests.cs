@@ -135,6 +135,24 @@ namespace Tests.Installer
         }
 
         [Fact]
+        public void XmlImportCopiesTheMatchingSettingsFileOverTheInstalledOne()
+        {
+            string root = Scratch.NewFolder();
+            File.WriteAllText(Path.Combine(root, "old.config"), "old settings");
+            File.WriteAllText(Path.Combine(root, "new.config"), "new");
+            var import = new XmlImportSettingsAction
+            {
+                SourceFiles = new List<FileSystemInfo> { new FileInfo(Path.Combine(root, "old.config")) },
+                TargetFiles = new List<FileSystemInfo> { new FileInfo(Path.Combine(root, "new.config")) }
+            };
+            import.ImportList.Add(new XmlImportSettingsAction.XmlImportConf { ConfigSearch = ".config" });
+
+            Assert.True(import.Do());
+
+            Assert.Equal("old settings", File.ReadAllText(Path.Combine(root, "new.config")));
+        }
+
+        [Fact]
         public void UninstallSettingsKeepUninstallAcrossSaveAndLoad()
         {
             string path = Path.Combine(Scratch.NewFolder(), "inst_host.config");

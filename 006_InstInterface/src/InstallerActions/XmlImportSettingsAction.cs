@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Xml;
 
 namespace InstInterface.InstallerActions
@@ -10,7 +11,7 @@ namespace InstInterface.InstallerActions
 		public class XmlImportConf
 		{
 			public string ConfigSearch { get; set; }
-			private readonly List<ParamSearch> paramsList;
+			private readonly List<ParamSearch> paramsList = new List<ParamSearch>();
 			public List<ParamSearch> ParamsList { get { return paramsList; } }
 		}
 
@@ -37,7 +38,7 @@ namespace InstInterface.InstallerActions
 			}
 		}
 
-		private readonly List<XmlImportConf> importList;
+		private readonly List<XmlImportConf> importList = new List<XmlImportConf>();
 		public List<XmlImportConf> ImportList { get { return importList; } }
 		private List<FileSystemInfo> sourceFiles;
 		public List<FileSystemInfo> SourceFiles { get { return sourceFiles; } set { sourceFiles = value; } }
@@ -54,10 +55,10 @@ namespace InstInterface.InstallerActions
 		{
 			foreach( XmlImportConf xmlImportConf in importList )
 			{
-				// The doubled fragment is tested with String.Contains, a plain substring check on
-				// FullName, not a regular expression.
+				// The search is a regular expression over FullName; a backslash in it is doubled so
+				// that it matches the path separator itself.
 				string confSearch = xmlImportConf.ConfigSearch.Replace( @"\", @"\\" );
-				List<FileSystemInfo> fileSystemInfos = SourceFiles.FindAll( fsi => fsi.FullName.Contains( confSearch ) );
+				List<FileSystemInfo> fileSystemInfos = SourceFiles.FindAll( fsi => Regex.IsMatch( fsi.FullName, confSearch ) );
 				// A missing source is only a warning; the entry is skipped and the remaining
 				// entries still run.
 				if( fileSystemInfos.Count == 0 )
@@ -69,7 +70,7 @@ namespace InstInterface.InstallerActions
 				if( fileSystemInfos.Count >= 2 )
 					throw new ArgumentException( string.Format( "Найдено несколько файлов с регуляркой {0}", confSearch ) );
 				FileSystemInfo source = fileSystemInfos[0];
-				List<FileSystemInfo> findAll = TargetFiles.FindAll( fsi => fsi.FullName.Contains( confSearch ) );
+				List<FileSystemInfo> findAll = TargetFiles.FindAll( fsi => Regex.IsMatch( fsi.FullName, confSearch ) );
 				if( findAll.Count == 0 )
 				{
 					Logger.Write( String.Format( "Не найден файл кфоигурации для установки {0}", confSearch ), Logger.MessageStatus.Warning );
