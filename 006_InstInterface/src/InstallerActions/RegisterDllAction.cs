@@ -80,7 +80,7 @@ namespace InstInterface.InstallerActions
             }
 
             // Copy files from installation folder to system folder
-            try { File.Copy(libDirectory + libName, regsrvPath + libName, true); }
+            try { File.Copy(libDirectory + libName, Path.Combine(regsrvPath, libName), true); }
             catch(Exception ex)
             {
                 Processor.InstallProcessError("COMError");
@@ -93,7 +93,7 @@ namespace InstInterface.InstallerActions
             startInfo.FileName = "regsvr32.exe";
             startInfo.UseShellExecute = false;
             // /s suppresses regsvr32's message boxes so the install runs unattended.
-            startInfo.Arguments = String.Concat("/s \"", regsrvPath, libName, "\"");
+            startInfo.Arguments = String.Concat("/s \"", Path.Combine(regsrvPath, libName), "\"");
             Process regsrv = null;
             try
             {
