@@ -24,9 +24,9 @@ namespace InstInterface.Requirements
                 // Forcing the query to run is the test: any exception here means the class cannot
                 // be queried.
                 ManagementObjectCollection resultCollection = searcher.Get();
-                // The result is touched only so the query is evaluated; its contents are never
-                // read.
-                string testStub = resultCollection.ToString();
+                // The first result is read only so the query is evaluated, which is where a class
+                // that cannot be queried fails; the contents are never used.
+                resultCollection.GetEnumerator().MoveNext();
             }
             catch (Exception exc)
             {
