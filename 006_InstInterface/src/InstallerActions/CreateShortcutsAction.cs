@@ -72,12 +72,18 @@ namespace InstInterface.InstallerActions
                             // "...\Programs\Acme\Tool\", and the link path then gets a doubled
                             // separator before the shortcut name.
                             var productProgramsMenu = string.Concat(paths);
-                            // The folder is recorded only when this action creates it, so Undo
-                            // never removes a manufacturer or product folder that already existed.
+                            var manufacturerProgramsMenu = string.Concat(paths[0], paths[1], paths[2]);
+                            // The folders are recorded only when this action creates them, so Undo
+                            // never removes a manufacturer or product folder that already existed;
+                            // the product folder is listed first, so Undo removes it before the
+                            // manufacturer folder that holds it.
                             if (!Directory.Exists(productProgramsMenu))
                             {
+                                bool newManufacturer = !Directory.Exists(manufacturerProgramsMenu);
                                 Directory.CreateDirectory(productProgramsMenu);
                                 this.FileList.Add(new DirectoryInfo(productProgramsMenu));
+                                if (newManufacturer)
+                                    this.FileList.Add(new DirectoryInfo(manufacturerProgramsMenu));
                             }
                             var wshShell = new WshShellClass();
                             var link = productProgramsMenu + "\\" + shortcut.Name + ".lnk";
