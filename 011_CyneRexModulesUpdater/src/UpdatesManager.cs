@@ -101,7 +101,7 @@ namespace CyneRex.ModulesUpdater
            
             ServicePointManager.ServerCertificateValidationCallback =
                         (senderX, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None;
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.SystemDefault;
 
             timer = new System.Timers.Timer() { Interval = 10000 };
             timer.Elapsed += timer_Elapsed;
@@ -112,6 +112,11 @@ namespace CyneRex.ModulesUpdater
         /// </summary>
         public void Update()
         {
+            if (IsUpdating)
+            {
+                return;
+            }
+
             if (updateThread != null)
             {
                 try

@@ -196,6 +196,38 @@ namespace Tests.Updater
         }
 
         [Fact]
+        public void UpdateCalledAgainWhileOneRunsLetsThatOneFinish()
+        {
+            var content = Encoding.UTF8.GetBytes("module body");
+            Publish("Module.dll", Md5(content), "1.0", null);
+            var requested = new ManualResetEvent(false);
+            var release = new ManualResetEvent(false);
+            _routes["/mods/Module.dll"] = c =>
+            {
+                requested.Set();
+                release.WaitOne(TimeSpan.FromSeconds(30));
+                try { Send(c, content); } catch (Exception) { }
+            };
+
+            var updated = new List<string>();
+            Assert.Equal("success", RunUpdate(updated, m =>
+            {
+                m.Update();
+                Assert.True(requested.WaitOne(TimeSpan.FromSeconds(30)));
+                m.Update();
+                release.Set();
+            }));
+            Assert.Equal(new[] { "Module.dll" }, updated);
+        }
+
+        [Fact]
+        public void ManagerLeavesTheTlsVersionToTheSystem()
+        {
+            new UpdatesManager();
+            Assert.Equal(SecurityProtocolType.SystemDefault, ServicePointManager.SecurityProtocol);
+        }
+
+        [Fact]
         public void PeriodicIntervalBelowThirtyMinutesIsIgnored()
         {
             var manager = new UpdatesManager();
