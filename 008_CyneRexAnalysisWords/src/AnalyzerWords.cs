@@ -275,7 +275,7 @@ namespace CyneRex.AnalysisWords
                 if (lastW.Length == 1)
                 {
                     int dist;
-                    Analysis(windowWord.ToString(), 0, out dist, parallel);
+                    Analysis(lastW, 0, out dist, parallel);
                     if (dist == 0)
                     {
                         result.Add(lastW);

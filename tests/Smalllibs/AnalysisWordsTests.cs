@@ -21,6 +21,10 @@ namespace Tests.Smalllibs
             var analyzer = Build("hello world, hello there. the world is big");
             Assert.Equal("hello", analyzer.Analysis("helo", 0));
             Assert.Equal("hello world", analyzer.Analysis("helloworld", " ", 0));
+
+            var withLetter = new AnalyzerWords();
+            withLetter.LoadFromText("hello\t3\na\t2");
+            Assert.Equal("hello a", withLetter.Analysis("hello a", " ", 0));
         }
 
         [Fact]

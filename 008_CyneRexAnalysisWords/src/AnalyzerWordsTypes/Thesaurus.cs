@@ -46,8 +46,8 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
 
         /// <summary>
         /// Rescales frequencies to 0..1000 relative to min and max, where min is never above 1.
-        /// Values 1 and 11 become 0 and 1000. When every value equals min, a is 0 and the division
-        /// gives NaN.
+        /// Values 1 and 11 become 0 and 1000. When every value equals min, a is 0 and every value
+        /// becomes 0.
         /// </summary>
         public void Normalize()
         {
@@ -79,7 +79,7 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
 
                 Parallel.ForEach(this, po, pair =>
                 {
-                    double x = (((double)pair.Value - min) / a) * 1000.0;
+                    double x = a == 0 ? 0 : (((double)pair.Value - min) / a) * 1000.0;
                     lock (locker)
                     {
                         keyValues.Add(pair.Key, (int)x);
