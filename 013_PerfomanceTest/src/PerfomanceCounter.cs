@@ -85,9 +85,9 @@ namespace PerfomanceTest
             try
             {
                 var processorExecutionTime = ParallelPiCalculationTest(PI_CALCULATION_ITERATION_COUNT);
-				// Maps elapsed time to a copy count: taking 2410 ms gives 15, 4820 ms gives 30, so
-				// the result grows with elapsed time; a -1 timing yields 0, not -1.
-				return (int)((processorExecutionTime / (double)INSTANCE_PROCESSOR_PARALLEL_TEST_TIME_DEFAULT) * BASE_PROCESSOR_MAX_COUNT_DEFAULT);
+				// Maps elapsed time to a copy count: taking 2410 ms gives 15, 1205 ms gives 30, so
+				// a faster processor allows more copies; a -1 timing yields -1.
+				return processorExecutionTime > 0 ? (int)((INSTANCE_PROCESSOR_PARALLEL_TEST_TIME_DEFAULT / (double)processorExecutionTime) * BASE_PROCESSOR_MAX_COUNT_DEFAULT) : -1;
             }
             catch (Exception e)
             {

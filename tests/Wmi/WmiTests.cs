@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -28,6 +29,17 @@ namespace Tests.Wmi
             var expected = totalMb <= 1024 ? 5 : totalMb <= 2048 ? 10 : totalMb / (limit * 10) * 10;
 
             Assert.Equal(expected, PerfomanceCounter.GetMaxAvailableInstanceCount(limit));
+        }
+
+        [Fact]
+        public void FasterProcessorAllowsMoreInstances()
+        {
+            // At 1 MB an instance memory allows thousands, so the processor test decides: a test
+            // run of 2410 ms allows 15 instances, one of half that time 30.
+            var watch = Stopwatch.StartNew();
+            int count = PerfomanceCounter.GetMaxAvailableInstanceCount(1) / 10;
+            double ms = watch.ElapsedMilliseconds;
+            Assert.InRange(count, (int)(2410 * 15 / ms), (int)(2410 * 15 / (ms - 500)));
         }
 
         [Fact]
