@@ -14,8 +14,12 @@ namespace CyneRex.LogLibrary
         {
             lock (SynchObj)
             {
-                // This replaces any earlier writer without closing it. Write and Close throw if
-                // Create has not been called.
+                // Any earlier writer is closed first. Write and Close throw if Create has not been
+                // called.
+                if (_streamToFileWriter != null)
+                {
+                    _streamToFileWriter.Close();
+                }
                 _streamToFileWriter = File.CreateText(path);
             }
         }
@@ -41,6 +45,10 @@ namespace CyneRex.LogLibrary
             lock (SynchObj)
             {
                 // The argument is used as a file path for appending, not as text to write.
+                if (_streamToFileWriter != null)
+                {
+                    _streamToFileWriter.Close();
+                }
                 _streamToFileWriter = File.AppendText(message);
             }
         }

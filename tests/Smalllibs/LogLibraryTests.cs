@@ -185,6 +185,7 @@ namespace Tests.Smalllibs
         public void SimpleWriterCreatesAndAppendsToAFile()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
+            string other = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
             try
             {
                 SimpleWriter.Create(path);
@@ -194,10 +195,21 @@ namespace Tests.Smalllibs
                 SimpleWriter.Write(" two");
                 SimpleWriter.Close();
                 Assert.Equal("one two", File.ReadAllText(path));
+
+                SimpleWriter.AppendText(path);
+                SimpleWriter.Write(" three");
+                SimpleWriter.Create(other);
+                SimpleWriter.Write("four");
+                SimpleWriter.AppendText(other);
+                SimpleWriter.Write(" five");
+                SimpleWriter.Close();
+                Assert.Equal("one two three", File.ReadAllText(path));
+                Assert.Equal("four five", File.ReadAllText(other));
             }
             finally
             {
                 File.Delete(path);
+                File.Delete(other);
             }
         }
 
