@@ -111,6 +111,8 @@ namespace InstHost
                                                            : Resources.msgOperationInstallationFailed;
                 // After a failure, the remaining instructions are not attempted. The wizard jumps
                 // straight to the completion page.
+                failedInstructions.Add(currentInstruction);
+                finalReportControl.UpdateReport();
                 wizardControl.SelectedPage = completionPage;
             }
         }
