@@ -12,6 +12,9 @@ using Global.SettingsManager;
 using Global.SpecialForms;
 using InstUniPacker;
 using Launcher;
+using NLog;
+using NLog.Config;
+using NLog.Targets;
 using Xunit;
 
 namespace Tests.Launcher
@@ -26,6 +29,31 @@ namespace Tests.Launcher
 
             var ex = Assert.Throws<TargetInvocationException>(() => main.Invoke(null, new object[] { new string[0] }));
             Assert.IsType<LicenseException>(ex.InnerException);
+        }
+
+        [Fact]
+        public void UiThreadExceptionIsLoggedAndShown()
+        {
+            MethodInfo handler = typeof(StartupTasks).Assembly.GetType("Launcher.AppLauncher")
+                .GetMethod("OnThreadException", BindingFlags.NonPublic | BindingFlags.Static);
+            var log = new MemoryTarget { Layout = "${message}" };
+            LoggingConfiguration previous = LogManager.Configuration;
+            var config = new LoggingConfiguration();
+            config.AddRuleForAllLevels(log);
+            LogManager.Configuration = config;
+            try
+            {
+                using (var boxes = new Tests.InstHostWizard.MessageBoxes())
+                {
+                    handler.Invoke(null, new object[] { null, new ThreadExceptionEventArgs(new InvalidOperationException("broken state")) });
+                    Assert.Single(boxes.Captions);
+                }
+                Assert.Contains(log.Logs, line => line.Contains("broken state"));
+            }
+            finally
+            {
+                LogManager.Configuration = previous;
+            }
         }
 
         [Fact]

@@ -82,6 +82,9 @@ namespace Launcher
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static void OnThreadException(object sender, object e)
 		{
+			Exception exception = ((ThreadExceptionEventArgs)e).Exception;
+			((Logger)AppLauncher.logger).Error(exception.ToString());
+			DevExpress.XtraEditors.XtraMessageBox.Show(exception.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
