@@ -63,7 +63,10 @@ namespace Tests.Installer
             var list = new GetFileListAction { Processor = processor, Product = recipe };
             Assert.True(list.Do());
             Assert.Equal(5, list.PathList.Count);
-            unregister.Do();
+
+            Registry.CurrentUser.DeleteSubKeyTree(ProductKey);
+            Assert.True(unregister.Do());
+            Assert.False(KeyExists(AppsKey));
         }
 
         [Fact]

@@ -63,16 +63,19 @@ namespace InstInterface.InstallerActions
             {
                 string uninstallKey = InstInterface.InstallerActions.RegisterFilesAction.UninstallLocation + toDelete.Manufacturer;
 
-                // OpenSubKey returns null for a missing key, so the dereference throws into the
-                // catch below. Any later step is then skipped.
+                // OpenSubKey returns null for a missing key. A missing manufacturer key or product
+                // subkey leaves nothing to remove here, and the next step still runs.
                 using (RegistryKey productKey = Registry.CurrentUser.OpenSubKey(uninstallKey, true))
                 {
-                    // The key is dumped before it is deleted, so Undo can restore it.
-                    m_savedKey.Add(RegistryUtilities.DumpKey(productKey));
-                    productKey.DeleteSubKeyTree(productName);
+                    if (productKey != null)
+                    {
+                        // The key is dumped before it is deleted, so Undo can restore it.
+                        m_savedKey.Add(RegistryUtilities.DumpKey(productKey));
+                        productKey.DeleteSubKeyTree(productName, false);
+                    }
                 }
 
-                // This is reached only if the uninstall entry was removed without an exception.
+                // This is reached unless removing the product key threw.
                 using (RegistryKey swKey = Registry.CurrentUser.OpenSubKey(InstallUtilities.GetCultureString("IDS_REGSW"), true))
                 {
                     m_savedKey.Add(RegistryUtilities.DumpKey(swKey));

@@ -55,11 +55,14 @@ namespace InstInterface.InstallerActions
 				string uninstallKey = ResourceContainer.GetResourceString("RegKeyName") + pd.Manufacturer;														
 				using (RegistryKey rk = Registry.CurrentUser.OpenSubKey(uninstallKey, true))
 				{
-					// The dump is taken before deleting so Undo can put the key back.
-					backupList.Add(RegistryUtilities.DumpKey(rk));
-					// If this step throws, the Uninstall entry below is left in place, since both
-					// share one try.
-					rk.DeleteSubKeyTree(oldname);						
+					// A missing manufacturer key or product subkey leaves nothing to remove here,
+					// and the Uninstall entry below is still removed.
+					if (rk != null)
+					{
+						// The dump is taken before deleting so Undo can put the key back.
+						backupList.Add(RegistryUtilities.DumpKey(rk));
+						rk.DeleteSubKeyTree(oldname, false);
+					}
 				}
 				using (RegistryKey rk = Registry.CurrentUser.OpenSubKey(ResourceContainer.GetResourceString("RegKeyUninstall"), true))
 				{
