@@ -478,7 +478,7 @@ namespace Instructions
                     // settings file loads.
                     doc.XmlResolver = null;
                     doc.Load(configPath);
-                    XmlNode node = doc.FirstChild;
+                    XmlNode node = doc.DocumentElement;
                     string userMod = String.Empty;
 
                     if (node != null)

@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using ICSharpCode.SharpZipLib.Zip;
 using InstInterface;
@@ -150,6 +152,28 @@ namespace Tests.Installer
             Assert.True(import.Do());
 
             Assert.Equal("old settings", File.ReadAllText(Path.Combine(root, "new.config")));
+        }
+
+        [Fact]
+        public void ModuleSettingsTrimmingKeepsTheUserModulesAfterAnXmlDeclaration()
+        {
+            string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CyneRex", "GallaNo", "2", "GallaNo", "ModulesSettings.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"utf-8\"?><GallaNoModules><Category0 Name=\"Other\"><Item1>other.cm</Item1></Category0>" +
+                                    "<Category1 Name=\"* User modules\"><Item1>mine.cm</Item1></Category1></GallaNoModules>");
+            try
+            {
+                typeof(global::Instructions.Instructions).GetMethod("DeleteZLModuleDescriptions", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(new global::Instructions.Instructions(), null);
+
+                string trimmed = File.ReadAllText(path);
+                Assert.Contains("<Item1>mine.cm</Item1>", trimmed);
+                Assert.DoesNotContain("other.cm", trimmed);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
 
         [Fact]

@@ -471,7 +471,7 @@ namespace Instructions
 					{
 						XmlDocument xmlDocument = new XmlDocument();
 						xmlDocument.Load(text);
-						XmlNode firstChild = xmlDocument.FirstChild;
+						XmlNode firstChild = xmlDocument.DocumentElement;
 						string innerXml = string.Empty;
 						if (firstChild != null)
 						{
