@@ -39,7 +39,7 @@ namespace Tests.Wmi
             var watch = Stopwatch.StartNew();
             int count = PerfomanceCounter.GetMaxAvailableInstanceCount(1) / 10;
             double ms = watch.ElapsedMilliseconds;
-            Assert.InRange(count, (int)(2410 * 15 / ms), (int)(2410 * 15 / (ms - 500)));
+            Assert.InRange(count, (int)(2410 * 15 / ms), (int)(2410 * 15 / Math.Max(ms - 500, 1)));
         }
 
         [Fact]

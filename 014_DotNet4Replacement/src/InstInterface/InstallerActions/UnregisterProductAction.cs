@@ -61,7 +61,8 @@ namespace InstInterface.InstallerActions
 					{
 						// The dump is taken before deleting so Undo can put the key back.
 						backupList.Add(RegistryUtilities.DumpKey(rk));
-						rk.DeleteSubKeyTree(oldname, false);
+						if (Array.IndexOf(rk.GetSubKeyNames(), oldname) >= 0)
+							rk.DeleteSubKeyTree(oldname);
 					}
 				}
 				using (RegistryKey rk = Registry.CurrentUser.OpenSubKey(ResourceContainer.GetResourceString("RegKeyUninstall"), true))
