@@ -46,12 +46,18 @@ namespace Tests.Launcher
         public void TamperedPacketFailsTheSignature()
         {
             string serverKey = PrivateKey();
-            var client = new RsaUniPacker(PrivateKey(), new[] { PublicKey(serverKey) });
+            string clientKey = PrivateKey();
+            var client = new RsaUniPacker(clientKey, new[] { PublicKey(serverKey) });
             byte[] packet = client.EncryptData("login=user");
             packet[packet.Length - 20] ^= 0xFF;
 
             RsaUniPackerResult result = new RsaUniPacker(serverKey).DecryptData(packet);
             Assert.False(result.IsSigned);
+
+            var stranger = new RsaUniPacker(PrivateKey(), new[] { PublicKey(clientKey) });
+            RsaUniPackerResult reply = client.DecryptData(stranger.EncryptData("OK:42"));
+            Assert.Equal("OK:42", reply.DecriptionResult);
+            Assert.False(reply.IsSigned);
         }
 
         [Fact]

@@ -246,7 +246,9 @@ namespace InstUniPacker
 
                 List<byte> signature = new List<byte>(DotNet4Replacement.Linq.Take<byte>(data, 256));
                 data.RemoveRange(0, 256);
-                result.IsSigned = VerifyData(cipherProvider, data.ToArray(), signature.ToArray());
+                string senderKey = cipherProvider.ToXmlString(false);
+                result.IsSigned = (otherProviders.Count == 0 || DotNet4Replacement.Linq.Any<RSACryptoServiceProvider>(otherProviders, provider => provider.ToXmlString(false) == senderKey))
+                    && VerifyData(cipherProvider, data.ToArray(), signature.ToArray());
                 ICryptoTransform decryptor = aes.CreateDecryptor(aes.Key, aes.IV);
                 MemoryStream memoryStream = new MemoryStream(data.ToArray());
                 CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
