@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using SupportLib;
 using Xunit;
 
@@ -40,6 +41,7 @@ namespace Tests.SupportLib
 
             Assert.True(plan.IsAvailable);
             Assert.Equal(0, plan.Cost);
+            Assert.True(new HashSet<HardwareDescription> { Hardware("pc", 1, true) }.Contains(new HardwareDescription { Id = "pc" }));
         }
 
         [Fact]

@@ -37,6 +37,16 @@ namespace SupportLib
             return other != null && Id == other.Id;
         }
 
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as HardwareDescription);
+        }
+
+        public override int GetHashCode()
+        {
+            return Id == null ? 0 : Id.GetHashCode();
+        }
+
         /// <summary>
         /// Информация об оборудовании.
         /// </summary>
