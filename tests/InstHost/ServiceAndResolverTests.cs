@@ -35,6 +35,18 @@ namespace Tests.InstHostWizard
         }
 
         [Fact]
+        public void CoderStateAfterShortAndLongRepeats()
+        {
+            Type machine = typeof(Program).Assembly.GetType("StateModel.StateHelper+StateMachine");
+            object coder = Activator.CreateInstance(machine);
+            machine.GetMethod("SetStateAfterShortRep").Invoke(coder, null);
+            Assert.Equal(9u, machine.GetField("state").GetValue(coder));
+            machine.GetMethod("Reset").Invoke(coder, null);
+            machine.GetMethod("SetStateAfterLongRep").Invoke(coder, null);
+            Assert.Equal(8u, machine.GetField("state").GetValue(coder));
+        }
+
+        [Fact]
         public void InstallerAloneInAnEmptyFolderStartsFromItsOwnAssemblies()
         {
             string folder = Path.Combine(Path.GetTempPath(), "insthost-alone-" + Guid.NewGuid().ToString("N"));

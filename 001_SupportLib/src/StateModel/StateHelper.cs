@@ -34,9 +34,9 @@ namespace StateModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             public void SetStateAfterMatch() { state = (uint)((state < 7) ? 7 : 10); }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void SetStateAfterShortRep() { state = (uint)((state < 7) ? 8 : 11); }
+            public void SetStateAfterShortRep() { state = (uint)((state < 7) ? 9 : 11); }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void SetStateAfterLongRep() { state = (uint)((state < 7) ? 9 : 11); }
+            public void SetStateAfterLongRep() { state = (uint)((state < 7) ? 8 : 11); }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public bool IsLiteralState() { return state < 7; }
             public uint state;
