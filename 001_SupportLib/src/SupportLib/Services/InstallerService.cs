@@ -48,6 +48,7 @@ namespace SupportLib.Services
         const int BUFSIZE = 1024;
         const uint ERROR_IO_PENDING = 997;
         const uint ERROR_PIPE_CONNECTED = 535;
+        static readonly IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
 
         private static bool IsClosing;
         private static InstallerService _instance;
@@ -75,6 +76,7 @@ namespace SupportLib.Services
         public void Init()
         {
             Thread instThread = new Thread(startInstanceWorker);
+            instThread.IsBackground = true;
             instThread.Start();
         }
 
@@ -141,7 +143,7 @@ namespace SupportLib.Services
                        IntPtr.Zero);
                 IsClosing = false;
 
-                while (hPipe != IntPtr.Zero || IsClosing == false)
+                while (hPipe != IntPtr.Zero && hPipe != INVALID_HANDLE_VALUE && IsClosing == false)
                 {
                     if (!ConnectNamedPipe(hPipe, IntPtr.Zero) && GetLastError() != ERROR_PIPE_CONNECTED)
                     {
