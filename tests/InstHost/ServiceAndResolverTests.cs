@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using InstHost;
 using InstInterface;
 using SupportLib.Services;
@@ -32,6 +33,9 @@ namespace Tests.InstHostWizard
                 Assert.True(w.WaitFor(() => w.At("completionPage"), 10));
                 Assert.Contains("Setup", w.Boxes);
             }
+
+            var handlers = (Delegate)typeof(InstallerService).GetField("OnCommand", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.DoesNotContain(handlers == null ? new Delegate[0] : handlers.GetInvocationList(), d => d.Target is Control && ((Control)d.Target).IsDisposed);
         }
 
         [Fact]

@@ -9,6 +9,7 @@ using DevExpress.XtraEditors;
 using Global;
 using InstInterface;
 using SupportLib;
+using SupportLib.Services;
 using Utils = SupportLib.Utils;
 using Xunit;
 
@@ -125,6 +126,10 @@ namespace Tests.SupportLib
             Assert.False(run.LoggedInShown);
             Assert.Null(run.License);
             Assert.False(CredentialsStored(product));
+
+            new SelectSaleControl().Dispose();
+            var handlers = (Delegate)typeof(InstallerService).GetField("OnCommand", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.DoesNotContain(handlers == null ? new Delegate[0] : handlers.GetInvocationList(), d => d.Target is Control && ((Control)d.Target).IsDisposed);
         }
 
         [Fact]

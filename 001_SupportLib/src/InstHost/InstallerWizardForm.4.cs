@@ -245,6 +245,7 @@ namespace InstHost
                 }
             }
 
+            SupportLib.Services.InstallerService.OnCommand -= InstallerService_OnCommand;
             base.Dispose(disposing);
 
             // Runs after base.Dispose, so the detection thread is stopped even after the controls

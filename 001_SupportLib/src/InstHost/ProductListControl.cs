@@ -38,8 +38,7 @@ namespace InstHost
 
             InitializeComponent();
 
-            // The static event keeps a reference to this control and is never unsubscribed in
-            // Dispose.
+            // The static event keeps a reference to this control until Dispose unsubscribes it.
             InstallerService.OnCommand += InstallerService_OnCommand;
         }
 
@@ -66,6 +65,7 @@ namespace InstHost
             if (disposing)
                 if (components != null)
                     components.Dispose();
+            InstallerService.OnCommand -= InstallerService_OnCommand;
             base.Dispose(disposing);
         }
 

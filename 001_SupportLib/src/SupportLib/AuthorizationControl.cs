@@ -140,6 +140,7 @@ namespace SupportLib
       if (disposing && components != null)
         components.Dispose();
 
+      InstallerService.OnCommand -= OnServiceCommand;
       base.Dispose(disposing);
     }
 

@@ -92,6 +92,7 @@ namespace SupportLib
 			{
 				components.Dispose();
 			}
+			SupportLib.Services.InstallerService.OnCommand -= ProductsControl_ServiceCommand;
 			base.Dispose(disposing);
 		}
 

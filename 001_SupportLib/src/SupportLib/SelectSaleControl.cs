@@ -68,8 +68,8 @@ namespace SupportLib
             InitializeComponent();
             listBox.DataSource = accessibilities;
             listBox.SelectedValueChanged += listBox_SelectedValueChanged;
-            // This is a static event, so the service holds a reference to every control created
-            // and keeps calling it after the control is disposed.
+            // This is a static event, so the service holds a reference to the control until
+            // Dispose removes the handler.
             InstallerService.OnCommand += InstallerServiceOnOnCommand;
         }
 
@@ -183,6 +183,7 @@ namespace SupportLib
             {
                 components.Dispose();
             }
+            InstallerService.OnCommand -= InstallerServiceOnOnCommand;
             base.Dispose(disposing);
         }
 
