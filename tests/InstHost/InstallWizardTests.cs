@@ -96,6 +96,22 @@ namespace Tests.InstHostWizard
         }
 
         [Fact]
+        public void ProductTestThatCannotStartTheProgramEndsOnTheCompletionPage()
+        {
+            using (var w = new WizardDriver())
+            {
+                WalkToInstall(w, target);
+                Assert.True(w.WaitFor(() => w.At("shortcutsPage")), "the install did not reach the shortcuts page");
+                w.Get<IProductInstallInstruction>("currentProduct").AddCustomParam("createLogOnUninstall", "True");
+                w.Next();
+                Assert.True(w.At("testInstalledPage"));
+                w.GetOf<SimpleButton>(w.Get<TestInstalledSoftwareControl>("testInstalledSoftwareControl"), "btnTest").PerformClick();
+                Assert.True(w.WaitFor(() => w.At("completionPage"), 30), "the failed product test did not end on the completion page");
+                Assert.Contains("", w.Boxes);
+            }
+        }
+
+        [Fact]
         public void FailingStepRollsBackTheCompletedOnes()
         {
             Directory.CreateDirectory(target);

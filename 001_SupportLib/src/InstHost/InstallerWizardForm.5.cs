@@ -48,10 +48,15 @@ namespace InstHost
                 NotifyTestResults("Success", true, "");
                 return;
             }
-            // Any positive exit code from the first run ends the thread here with no final notice,
-            // so the wizard page does not change.
+            // Any positive exit code from the first run is a failed test and is not retried.
             if (testResult > 0)
+            {
+                NotifyTestResults("Failure", false, "");
+                testingState = TestingStateEnum.Finished;
+                System.Threading.Thread.Sleep(2000);
+                NotifyTestResults("Failure", true, "the installed software did not pass the test");
                 return;
+            }
 
             // Only negative first-run codes reach this point. The test is repeated once with the
             // program entries registered.
@@ -66,7 +71,7 @@ namespace InstHost
                 System.Threading.Thread.Sleep(5000);
                 NotifyTestResults("Success", true, "");
             }
-            else if (exitCode == -1)
+            else if (exitCode != -100)
             {
                 // A -100 from the first run means the program could not be started at all. The
                 // entries added for the retry are removed again, so a failed start leaves none
@@ -176,7 +181,7 @@ namespace InstHost
             }
             catch
             {
-                result = 0;
+                result = -100;
             }
             return result;
         }
