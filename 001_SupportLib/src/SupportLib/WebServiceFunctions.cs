@@ -259,10 +259,11 @@ namespace SupportLib
 					request.Timeout = 20000;
 
 					var response = (HttpWebResponse)request.GetResponse();
+					HttpStatusCode status = response.StatusCode;
 					response.Close();
 
-					if(response.StatusCode != HttpStatusCode.OK)
-						throw new Exception(response.StatusCode.ToString());
+					if(status != HttpStatusCode.OK)
+						throw new Exception(status.ToString());
 
 					return FastPingServer;
 				}
@@ -290,10 +291,11 @@ namespace SupportLib
 					request.Timeout = 20000;
 
 					var response = (HttpWebResponse)request.GetResponse();
+					HttpStatusCode status = response.StatusCode;
 					response.Close();
 
-					if(response.StatusCode != HttpStatusCode.OK)
-						throw new Exception(response.StatusCode.ToString());
+					if(status != HttpStatusCode.OK)
+						throw new Exception(status.ToString());
 
 					return server;
 				}

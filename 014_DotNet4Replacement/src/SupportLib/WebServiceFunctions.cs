@@ -275,14 +275,15 @@ namespace SupportLib
                     httpWebRequest.Timeout = 20000;
 
                     HttpWebResponse response = (HttpWebResponse)httpWebRequest.GetResponse();
+                    HttpStatusCode status = response.StatusCode;
 
                     response.Close();
 
                     // GetResponse already throws for error statuses. This check also rejects a
                     // non-throwing status other than 200, such as 204.
-                    if ( response.StatusCode != HttpStatusCode.OK )
+                    if ( status != HttpStatusCode.OK )
                     {
-                        throw new Exception(response.StatusCode.ToString());
+                        throw new Exception(status.ToString());
                     }
 
                     return FastPingServer;
@@ -311,12 +312,13 @@ namespace SupportLib
                     httpWebRequest.Timeout = 20000;
 
                     HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                    HttpStatusCode status = httpWebResponse.StatusCode;
 
                     httpWebResponse.Close();
 
-                    if ( httpWebResponse.StatusCode != HttpStatusCode.OK )
+                    if ( status != HttpStatusCode.OK )
                     {
-                        throw new Exception(httpWebResponse.StatusCode.ToString());
+                        throw new Exception(status.ToString());
                     }
 
                     return serverPath;
