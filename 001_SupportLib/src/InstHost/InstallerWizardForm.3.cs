@@ -254,8 +254,8 @@ namespace InstHost
 
         private WizardPage setupOrComplete()
         {
-            // The first selected product becomes the current instruction. Both paths are taken
-            // from that page's Location, and this throws when the selection is empty.
+            // The first selected product becomes the current instruction. Both paths are the
+            // folder chosen on the path page, and this throws when the selection is empty.
             currentProduct = productListControl.ProductsSelected[0];
 
             InstallPath = choosePathControl.UserSelectedInstallPath;
