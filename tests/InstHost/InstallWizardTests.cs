@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using DevExpress.XtraEditors;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Grid;
 using InstHost;
 using InstInterface;
 using Microsoft.Win32;
@@ -78,6 +81,10 @@ namespace Tests.InstHostWizard
                 w.Next();
                 Assert.True(w.At("completionPage"));
                 Assert.Empty(w.Boxes);
+
+                var requirements = w.Get<RequirementsControl>("requirementsControl");
+                w.GetOf<GridControl>(requirements, "gridRequirements").DataSource = new List<RequirementsControl.GridItem> { new RequirementsControl.GridItem("Microsoft .NET Framework 4.8", "0") };
+                Assert.Equal("Microsoft .NET Framework 4.8", w.GetOf<GridView>(requirements, "gridView1").GetRowCellValue(0, w.GetOf<GridColumn>(requirements, "Red")));
             }
 
             string program = Assert.Single(Directory.GetFiles(target, "GallaNo.exe", SearchOption.AllDirectories));

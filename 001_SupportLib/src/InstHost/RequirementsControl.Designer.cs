@@ -155,7 +155,7 @@ namespace InstHost
             // 
             this.Red.Caption = "Name";
             this.Red.ColumnEdit = this.memoedit;
-            this.Red.FieldName = "Name";
+            this.Red.FieldName = "Text";
             this.Red.Name = "Red";
             this.Red.OptionsColumn.AllowEdit = false;
             this.Red.OptionsColumn.AllowFocus = false;
@@ -168,7 +168,7 @@ namespace InstHost
             this.Red.OptionsColumn.AllowSort = DevExpress.Utils.DefaultBoolean.False;
             this.Red.OptionsColumn.ReadOnly = true;
             this.Red.OptionsColumn.ShowCaption = false;
-            this.Red.UnboundType = DevExpress.Data.UnboundColumnType.String;
+            this.Red.UnboundType = DevExpress.Data.UnboundColumnType.Bound;
             this.Red.Visible = true;
             this.Red.VisibleIndex = 1;
             // 

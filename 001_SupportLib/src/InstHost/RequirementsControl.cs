@@ -296,9 +296,9 @@ namespace InstHost
 
         private void picStatus_CustomRowCellEdit(object sender, DevExpress.XtraGrid.Views.Grid.CustomRowCellEditEventArgs e)
         {
-            // Picks an editor per row in the Name column: hyperlink rows use the hyperlink editor,
+            // Picks an editor per row in the Text column: hyperlink rows use the hyperlink editor,
             // all other rows use the memo editor.
-            if (e.Column.FieldName != "Name") return;
+            if (e.Column.FieldName != "Text") return;
 
             DevExpress.XtraGrid.Views.Grid.GridView gridView = sender as DevExpress.XtraGrid.Views.Grid.GridView;
             // Assumes the sender is a GridView with an Image column. If not, the call throws
@@ -317,7 +317,7 @@ namespace InstHost
         {
             try
             {
-                if (e.Column.FieldName == "Name")
+                if (e.Column.FieldName == "Text")
                 {
                     if (e.Button == MouseButtons.Left)
                     {
