@@ -94,6 +94,21 @@ namespace Tests.Global
         }
 
         [Fact]
+        public void CredentialsDialogOkWithNothingTypedStoresEmptyLogin()
+        {
+            using (var dialog = new GetAuthCredentials("EN", _product))
+            {
+                dialog.Show();
+                ((SimpleButton)dialog.Controls.Find("_sbOk", true)[0]).PerformClick();
+                Assert.Equal(DialogResult.OK, dialog.DialogResult);
+            }
+
+            string login = null, hash = null;
+            Assert.True(UserAuthInfo.GetAuthInfoFromRegistry(null, "EN", _product, ref login, ref hash));
+            Assert.Equal("", login);
+        }
+
+        [Fact]
         public void CredentialsDialogOpensWithTheStoredHashAndKeepsIt()
         {
             UserAuthInfo.StoreAuthInfoToRegistry("CyneRex", "EN", _product, "user@example.com", "storedhash");

@@ -61,11 +61,11 @@ namespace Global.UserAuth
 
 		private void _sbOk_Click(object sender, EventArgs e)
 		{
-			var passwordHash = _isHash ? _tePass.EditValue.ToString() : _tePass.EditValue.ToString().GetMD5Hash();
+			var passwordHash = _isHash ? Convert.ToString(_tePass.EditValue) : Convert.ToString(_tePass.EditValue).GetMD5Hash();
 
 			var stored = _productName == null
-				? UserAuthInfo.StoreAuthInfoToRegistry("CyneRex", _teLogin.EditValue.ToString(), passwordHash)
-				: UserAuthInfo.StoreAuthInfoToRegistry("CyneRex", _locale, _productName, _teLogin.EditValue.ToString(), passwordHash);
+				? UserAuthInfo.StoreAuthInfoToRegistry("CyneRex", Convert.ToString(_teLogin.EditValue), passwordHash)
+				: UserAuthInfo.StoreAuthInfoToRegistry("CyneRex", _locale, _productName, Convert.ToString(_teLogin.EditValue), passwordHash);
 			if (!stored)
 			{
 				XtraMessageBox.Show("Не могу сохранить данные учетной записи", "Ошибка", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
