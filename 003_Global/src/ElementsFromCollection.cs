@@ -284,6 +284,8 @@ namespace Global
 
                     continue;
                 }
+
+                throw new Exception("Parsing error (unexpected symbol '" + currentPosition + "'): " + path);
             }
 
             // Если входная строка закончилась, выталкиваем все символы из стека в выходную строку

@@ -65,6 +65,8 @@ namespace Tests.Global
         {
             Assert.ThrowsAny<Exception>(() => ElementsFromCollection.NumbersOfElementCollection(10, "1-"));
             Assert.ThrowsAny<Exception>(() => ElementsFromCollection.NumbersOfElementCollection(10, ""));
+            var parse = System.Threading.Tasks.Task.Run(() => ElementsFromCollection.NumbersOfElementCollection(10, "1.5"));
+            Assert.ThrowsAny<Exception>(() => parse.Wait(5000));
         }
 
         [Fact]
