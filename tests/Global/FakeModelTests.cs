@@ -25,7 +25,9 @@ namespace Tests.Global
             variables.SaveVariables(file);
 
             var loaded = new FakeLocalVariables();
+            var bound = loaded.DataSource;
             loaded.LoadVariables(file);
+            Assert.Equal(2, bound.Count);
             Assert.Equal(new[] { "login", "count" }, loaded.Keys);
             Assert.Equal("bob", loaded["login"].Value);
             Assert.Equal(VariableGroupTypeV4.Summary, loaded["count"].Group);

@@ -88,9 +88,12 @@ namespace Global.Fake
             XmlSerializer serializer = new XmlSerializer(_list.GetType());
             using (StringReader reader = new StringReader(File.ReadAllText(path)))
             {
-                // Replaces the list object, so anything still bound to the old DataSource no
-                // longer sees this store.
-                _list = (BindingList<FakeLocalVariable>)serializer.Deserialize(reader);
+                // Refills the same list object, so anything bound to DataSource sees the loaded
+                // variables.
+                var loaded = (BindingList<FakeLocalVariable>)serializer.Deserialize(reader);
+                _list.Clear();
+                foreach (var item in loaded)
+                    _list.Add(item);
             }
         }
 
