@@ -92,14 +92,14 @@ namespace Global.FileSystem
                             // Get all files, that starts with file name, in path dir
                             // Then we get int number from last open braces in every file
                             // And finally we increment max value
-                            var allFiles = Directory.GetFiles(dirPath).Where(o => new FileInfo(o).Name.StartsWith(name)).ToList();
+                            var allFiles = Directory.GetFiles(dirPath).Where(o => new FileInfo(o).Name.StartsWith(name, StringComparison.OrdinalIgnoreCase)).ToList();
 
                             var n = Regex.Escape(name);
                             var x = Regex.Escape(extention);
 
                             // Captures what sits between "name(" and ")ext" in each candidate;
                             // only integer captures count.
-                            var r1 = new Regex(string.Format(@"(?<=.*{0}\().*(?=\){1})", n, x));
+                            var r1 = new Regex(string.Format(@"(?<=.*{0}\().*(?=\){1})", n, x), RegexOptions.IgnoreCase);
                             var countNum = 0;
                             foreach (var file in allFiles)
                             {
