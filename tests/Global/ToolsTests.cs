@@ -75,6 +75,7 @@ namespace Tests.Global
             var html = "<div><a href=\"x\">link</a><span>s</span><p>text</p></div>";
             var lines = new HtmlTagFilter().TagFilter("A; p", html).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             Assert.Equal(new[] { "<a href=\"x\">link</a>", "<p>text</p>" }, lines);
+            Assert.Equal("<img src=\"y\">" + Environment.NewLine, new HtmlTagFilter().TagFilter("img", "</img><img src=\"y\">"));
         }
 
         [Fact]

@@ -48,7 +48,7 @@ namespace Global.Helpers
                 if (_opers.Contains(Char.ToLower(source[i])))
                 {
                     string tagToAdd = _tagers(source, ref i);
-                    if (tagToAdd != null)
+                    if (tagToAdd != null && (tagToAdd != FLAG || output.Length > 0))
                     {
                         if (tagToAdd == FLAG)
                         {
