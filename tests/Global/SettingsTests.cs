@@ -55,6 +55,9 @@ namespace Tests.Global
             sds.WriteSetting("Main", "Sub", "Text", "hello");
             sds.WriteSetting("Main", "Sub", "List", new List<string> { "a", "b" });
             sds.WriteSetting("Main", "Sub", "Count", 43);
+            sds.WriteSetting("Main", "Sub", "When", new DateTime(2020, 1, 2));
+            sds.WriteSetting("Main", "Sub", "Mode", 5);
+            sds.WriteSetting("Main", "Sub", "Mode", "fast");
             Assert.True(sds.SaveToFile(file));
 
             var loaded = new SettingsDataStructure();
@@ -63,7 +66,9 @@ namespace Tests.Global
             Assert.True(loaded.ReadSetting<bool>("Main", "Sub", "On"));
             Assert.Equal("hello", loaded.ReadSetting("Main", "Sub", "Text"));
             Assert.Equal(new List<string> { "a", "b" }, (List<string>)loaded.ReadSetting("Main", "Sub", "List", true, null));
-            Assert.Equal(4, loaded.DataSource.Rows.Count);
+            Assert.Equal(new DateTime(2020, 1, 2), loaded.ReadSetting<DateTime>("Main", "Sub", "When"));
+            Assert.Equal("fast", loaded.ReadSetting<string>("Main", "Sub", "Mode"));
+            Assert.Equal(6, loaded.DataSource.Rows.Count);
         }
 
         [Fact]

@@ -124,6 +124,8 @@ namespace Global.SettingsManager
         public T ReadSetting<T>(string mainGroup, string subGroup, string name, object defaultValue = null)
         {
             var value = ReadSetting(mainGroup, subGroup, name, false, defaultValue);
+            if (value is string && !(value is T))
+                value = new XmlSerializer(typeof(T)).Deserialize(new MemoryStream(Encoding.Default.GetBytes((string) value)));
             if (value != null)
                 return (T)value;
             return default(T);
@@ -251,6 +253,7 @@ namespace Global.SettingsManager
                 }
 
                 var type = value.GetType().ToString();
+                tmp.First()[CLN_TYPE] = type;
                 if (type == "System.Int32" || type == "System.Boolean" || type == "System.String")
                 {
                     tmp.First()[CLN_VALUE] = value.ToString();
