@@ -153,7 +153,7 @@ namespace Tests.Global
             {
                 Assert.Throws<Exception>(() => SettingsLocationManager.InitFromCommandArguments(new[] { "-x" }));
                 Assert.Throws<Exception>(() => SettingsLocationManager.InitFromCommandArguments(new[] { "-sp" }));
-                SettingsLocationManager.InitFromCommandArguments(new[] { "-SP", dir });
+                Assert.Equal(new[] { "/run", "x" }, SettingsLocationManager.InitFromCommandArguments(new[] { "/run", "-SP", dir, "x" }));
                 Assert.Equal(dir, SettingsLocationManager.Instance.BaseLocation);
                 File.WriteAllText(SettingsLocationManager.Instance.GetFilePath(SettingsType.Data, "a.txt"), "x");
                 Assert.True(File.Exists(Path.Combine(dir, "Data", "a.txt")));

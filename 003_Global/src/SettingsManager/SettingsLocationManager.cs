@@ -75,11 +75,10 @@ namespace Global.SettingsManager
             if (directoryPathIndex < 0 || lstArgs.Count - 1 == directoryPathIndex)
                 throw new Exception("arguments is invalid");
             string path = lstArgs[directoryPathIndex + 1];
-            // The "-sp" pair is removed only from the copy, so the original args come back
-            // unchanged, including "-sp".
+            // The "-sp" pair is removed from a copy, and the remaining arguments come back.
             lstArgs.RemoveRange(directoryPathIndex, 2);
             Instance.Init(path);
-            return args;
+            return lstArgs.ToArray();
         }
     }
 }
