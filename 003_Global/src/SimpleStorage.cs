@@ -119,7 +119,8 @@ namespace Global
                 lock (Data)
                 {
                     key += "_counter";
-                    var counter = Convert.ToDouble(GetValueFromStorage(key));
+                    var stored = GetValueFromStorage(key);
+                    var counter = stored.Length == 0 ? 0 : Convert.ToDouble(stored);
                     var result = (counter + value).ToString();
                     SetValueToGlobalStorageVariable(key, result);
                     return result;
@@ -139,7 +140,8 @@ namespace Global
                 lock (Data)
                 {
                     key += "_counter";
-                    var counter = Convert.ToDouble(GetValueFromStorage(key));
+                    var stored = GetValueFromStorage(key);
+                    var counter = stored.Length == 0 ? 0 : Convert.ToDouble(stored);
                     var result = (counter*value).ToString();
                     SetValueToGlobalStorageVariable(key, result);
                     return result;

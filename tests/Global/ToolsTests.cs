@@ -156,9 +156,10 @@ namespace Tests.Global
                 Console.Write(SimpleStorage.AddCounter(""hits"", 3) + "" "" + SimpleStorage.MultipleCounter(""hits"", 2) + "" "");
                 SimpleStorage.SetCounter(""hits"", ""not a number"");
                 Console.Write(SimpleStorage.GetCounter(""hits"") + "" "" + SimpleStorage.GetVariable(""missing"").Length);
+                Console.Write("" "" + SimpleStorage.AddCounter(""fresh"", 3));
                 SimpleStorage.Save();", out output);
 
-            Assert.Equal("5 10  0", output);
+            Assert.Equal("5 10  0 3", output);
             Assert.Equal("value", File.ReadAllText(Path.Combine(program.Dir, "Logs", "GS", "name_variable.data")));
             Assert.True(File.Exists(Path.Combine(program.Dir, "Logs", "GS", "hits_counter.data")));
 
