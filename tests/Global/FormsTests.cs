@@ -60,6 +60,13 @@ namespace Tests.Global
 
                 var alert = Application.OpenForms.OfType<AlertForm>().Single(f => f.AlertInfo.Caption == "Question");
                 Assert.Equal("Go on?", alert.AlertInfo.Text);
+                using (var bitmap = new Bitmap(alert.ClientSize.Width, alert.ClientSize.Height))
+                using (var graphics = Graphics.FromImage(bitmap))
+                {
+                    var strip = new Rectangle(0, 0, bitmap.Width, bitmap.Height / 2);
+                    typeof(Control).GetMethod("OnPaint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(alert, new object[] { new PaintEventArgs(graphics, strip) });
+                    Assert.NotEqual(Color.Aqua.ToArgb(), bitmap.GetPixel(bitmap.Width - 1, strip.Bottom - 1).ToArgb());
+                }
                 var buttons = alert.Controls.OfType<Button>().Where(b => b.Image != null).ToList();
                 Assert.Equal(2, buttons.Count);
                 buttons.First().PerformClick();

@@ -316,19 +316,20 @@ namespace Global.SpecialForms
             using (SolidBrush borderBrush = new SolidBrush(Color.Aqua))
             {
                 // The whole clip area is first filled with the transparency colour. Then the
-                // background is painted one pixel shorter, which leaves a see-through bottom line.
+                // client area's background is painted one pixel shorter, which leaves a
+                // see-through bottom line.
                 e.Graphics.FillRectangle(borderBrush, e.ClipRectangle);
             }
 
             // Заполнение фоном статистики
             using (SolidBrush brush = new SolidBrush(backgroundColor))
             {
-                Rectangle r = new Rectangle(e.ClipRectangle.Location.X, e.ClipRectangle.Y, e.ClipRectangle.Width, e.ClipRectangle.Height - 1);
+                Rectangle r = new Rectangle(alertForm.ClientRectangle.Location.X, alertForm.ClientRectangle.Y, alertForm.ClientRectangle.Width, alertForm.ClientRectangle.Height - 1);
                 e.Graphics.FillRectangle(brush, r);
             }
 
             // Отрисовка текста
-            Rectangle clientRect = e.ClipRectangle;
+            Rectangle clientRect = alertForm.ClientRectangle;
             Rectangle r1 = new Rectangle
             {
                 X = 60,
