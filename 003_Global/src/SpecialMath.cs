@@ -6,9 +6,9 @@ namespace Global
     public class SpecialMath
     {
         /// <summary>
-        /// Averages `height` uniform draws and repeats until the mean is at most `part`. It then
-        /// divides by `part` and maps the result onto [begin, end]. For example, mean 0.3 with part
-        /// 0.5 gives begin + 0.6 * (end - begin).
+        /// Averages `height` uniform draws and repeats until the mean is at most `part`; after
+        /// 100000 tries the mean counts as `part`. It then divides by `part` and maps the result
+        /// onto [begin, end]. For example, mean 0.3 with part 0.5 gives begin + 0.6 * (end - begin).
         /// </summary>
         public static int NormalDistribution(int height, double part, int begin, int end)
         {
@@ -37,8 +37,9 @@ namespace Global
                 randomizer = new Random(Variables.MainRandom.GetNext());
 
             var value = 3d;
+            var tries = 0;
 
-            while (value > part)
+            while (value > part && tries++ < 100000)
             {
                 value = 0;
                 for (var i = 0; i < height; i++)
@@ -49,7 +50,7 @@ namespace Global
                 value = value/height;
             }
 
-            value = value/part;
+            value = Math.Min(value, part)/part;
 
             return Convert.ToInt32(value*(end-begin) + begin);
         }

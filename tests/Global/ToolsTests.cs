@@ -243,6 +243,9 @@ namespace Tests.Global
             flag.Reverse();
             Assert.True(flag.GetValue());
             Assert.InRange(SpecialMath.NormalDistribution(100, 0.5, 10, 20), 10, 20);
+            var draw = System.Threading.Tasks.Task.Run(() => SpecialMath.NormalDistribution(10, 0.05, 10, 20));
+            Assert.True(draw.Wait(10000));
+            Assert.InRange(draw.Result, 10, 20);
         }
 
         [Fact]
