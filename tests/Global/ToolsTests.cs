@@ -278,6 +278,17 @@ namespace Tests.Global
             Assert.False("http://[".CheckUri());
             var shuffled = Enumerable.Range(0, 50).Shuffle().ToList();
             Assert.Equal(Enumerable.Range(0, 50), shuffled.OrderBy(i => i));
+
+            using (var form = new Form())
+            {
+                form.Show();
+                object[] got = null;
+                var worker = System.Threading.Tasks.Task.Run(() => form.InvokeIfRequired(a => got = a, 1, 2));
+                while (!worker.IsCompleted)
+                    Application.DoEvents();
+                worker.Wait();
+                Assert.Equal(new object[] { 1, 2 }, got);
+            }
         }
     }
 }

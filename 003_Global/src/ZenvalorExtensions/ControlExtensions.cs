@@ -20,7 +20,7 @@ namespace Global.ZenvalorExtensions
             // exceptions are rethrown on the calling thread.
             if (control.InvokeRequired)
             {
-                control.Invoke(action, args);
+                control.Invoke(action, new object[] { args });
             }
             else
             {
