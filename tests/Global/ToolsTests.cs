@@ -126,9 +126,12 @@ namespace Tests.Global
                     gate.Reset();
                     Console.Write("" "");
                 }
+                fifo.Enqueue(() => Console.Write(System.Threading.Thread.CurrentThread.IsBackground));
+                latest.Enqueue(() => Console.Write(System.Threading.Thread.CurrentThread.IsBackground));
+                System.Threading.Thread.Sleep(300);
                 Environment.Exit(0);", out output);
             Assert.Equal(0, code);
-            Assert.Equal("fifo:abc latest:c ", output);
+            Assert.Equal("fifo:abc latest:c TrueTrue", output);
         }
 
         [Fact]

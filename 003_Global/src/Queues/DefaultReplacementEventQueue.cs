@@ -55,8 +55,8 @@ namespace Global.Queues
         /// </summary>
         protected void StartEventThread()
         {
-            // A foreground thread that never exits, with one per instance. The drain-then-sleep
-            // loop matches DefaultEventQueue.
+            // A background thread, one per instance, so it does not keep the process alive. The
+            // drain-then-sleep loop matches DefaultEventQueue.
             new Thread(o =>
             {
                 while (true)
@@ -80,6 +80,7 @@ namespace Global.Queues
             })
             {
                 Name = _name,
+                IsBackground = true,
             }.Start();
 
         }

@@ -159,8 +159,8 @@ namespace Global.Queues
         /// </summary>
         protected void StartEventThread()
         {
-            // The thread is not set as background, so it runs forever and keeps the process alive
-            // after the forms close.
+            // A background thread, so it runs for the life of the process and does not keep it
+            // alive after the forms close.
             new Thread(o =>
                         {
                             while (true)
@@ -186,6 +186,7 @@ namespace Global.Queues
                         })
             {
                 Name = _name,
+                IsBackground = true,
             }.Start();
 
         }
