@@ -21,6 +21,10 @@ namespace Tests.Global
 {
     public class ToolsTests
     {
+        private class Item : DevExpress.XtraBars.BarItem
+        {
+        }
+
         [Fact]
         public void ProxyStringIsSplitIntoTypeHostPortAndCredentials()
         {
@@ -94,6 +98,9 @@ namespace Tests.Global
             var same = new HotKeyAction();
             same.FromString(action.ToString());
             Assert.True(action.EqualsKeys(same));
+            action.Controls.Add(new Item());
+            Assert.False(action.Equals(same));
+            Assert.False(same.Equals(action));
         }
 
         [Fact]
@@ -105,6 +112,7 @@ namespace Tests.Global
             action.FromString("Ctrl + Nope");
             Assert.False(raised);
             Assert.Null(action.KeyCombination);
+            Assert.Equal("Ctrl + ", action.ToString());
             Assert.False(action.EqualsKeys(new HotKeyAction()));
         }
 

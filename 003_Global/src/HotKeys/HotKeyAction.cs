@@ -106,7 +106,7 @@ namespace Global.HotKeys
             if (AltPressed)
                 res += "Alt + ";
             // Keys are joined with " + " so that FromString can read the text back.
-            res += string.Join(string.Format("{0}+{0}", " "), KeyCombination);
+            res += string.Join(string.Format("{0}+{0}", " "), KeyCombination ?? new Keys[0]);
             return res;
         }
 
@@ -115,9 +115,9 @@ namespace Global.HotKeys
             if (obj == null || !(obj is HotKeyAction))
                 return false;
 
-            // The Controls comparison indexes the other list by position; if the other list is
-            // shorter, this throws.
+            // The Controls lists must have the same length and hold the same items by position.
             return hotKeyActionsEquatlsKeys(this, (HotKeyAction) obj) &&
+                   Controls.Count == ((HotKeyAction) obj).Controls.Count &&
                    !Controls.Where((t, i) => t != ((HotKeyAction) obj).Controls[i]).Any() &&
                    Caption == ((HotKeyAction) obj).Caption && Description == ((HotKeyAction) obj).Description;
         }
