@@ -16,6 +16,7 @@ namespace Global.SpecialForms
         /// </summary>
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();
         private static readonly object Blocker = new object();
+        private static System.Threading.Timer _killTimer;
         /// <summary>
         /// Отобразить сообщение об ошибке и убить программу
         /// </summary>
@@ -33,13 +34,13 @@ namespace Global.SpecialForms
                 {
                     if (time > 0)
                     {
-                        // The timer is not stored anywhere. It is set to fire once, after time
-                        // milliseconds.
-                        var timer = new System.Threading.Timer((state) =>
+                        // The timer is kept in a field, so it is not collected before it fires. It
+                        // is set to fire once, after time milliseconds.
+                        _killTimer = new System.Threading.Timer((state) =>
                         {
                             Kill();
                         });
-                        timer.Change(time, Timeout.Infinite); // запускаем один раз
+                        _killTimer.Change(time, Timeout.Infinite); // запускаем один раз
                     }
                     if (parent != null)
                         parent.Invoke(new MethodInvoker(() => XtraMessageBox.Show(message, caption, MessageBoxButtons.OK, MessageBoxIcon.Error)));
