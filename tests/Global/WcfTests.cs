@@ -39,6 +39,11 @@ namespace Tests.Global
         public void EndOpen(IAsyncResult result) { }
     }
 
+    public class SoapClient : ClientBase<IWcfService>
+    {
+        public SoapClient(System.ServiceModel.Channels.Binding binding, EndpointAddress address) : base(binding, address) { }
+    }
+
     public class WcfTests
     {
         public WcfTests()
@@ -108,6 +113,20 @@ namespace Tests.Global
             finally
             {
                 if (!worker.HasExited) worker.Kill();
+            }
+        }
+
+        [Fact]
+        public void SoapServerWithAnInfiniteOpenTimeoutIsChosen()
+        {
+            var url = "http://127.0.0.1:" + new Random().Next(20000, 60000) + "/";
+            using (var listener = new System.Net.HttpListener())
+            {
+                listener.Prefixes.Add(url);
+                listener.Start();
+                listener.BeginGetContext(r => listener.EndGetContext(r).Response.Close(), null);
+                var client = new SoapClient(new BasicHttpBinding { OpenTimeout = TimeSpan.MaxValue }, new EndpointAddress(url + "Service.svc"));
+                Assert.Same(client, WcfSoapHelper.Instance.GetSoapClient(client));
             }
         }
 

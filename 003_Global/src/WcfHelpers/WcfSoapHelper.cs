@@ -184,10 +184,7 @@ namespace Global.WcfHelpers
                     // timeout, capped at 20 seconds.
                     var soapClientTimeout = endPoint.Binding.OpenTimeout;
                     Log.Trace($"Using timeoute {soapClientTimeout.TotalMilliseconds} for {uri}");
-                    // Convert.ToInt32 throws OverflowException for an infinite or very large
-                    // OpenTimeout; the catch below then treats this as a failed server and moves
-                    // on.
-                    request.Timeout = Math.Min(Convert.ToInt32(soapClientTimeout.TotalMilliseconds), 20000);
+                    request.Timeout = Convert.ToInt32(Math.Min(soapClientTimeout.TotalMilliseconds, 20000));
 
                     // GetResponse throws on 4xx and 5xx responses, so those also land in the catch
                     // and trigger failover.
@@ -273,7 +270,7 @@ namespace Global.WcfHelpers
                     var soapClientTimeout = endPoint.Binding.OpenTimeout;
                     Log.Trace($"Using timeoute {soapClientTimeout.TotalMilliseconds} for {url}");
                     // Unlike the SOAP probe, this timeout has no 20-second cap.
-                    request.Timeout = Convert.ToInt32(soapClientTimeout.TotalMilliseconds);
+                    request.Timeout = Convert.ToInt32(Math.Min(soapClientTimeout.TotalMilliseconds, int.MaxValue));
 
                     var webResponse = (HttpWebResponse)request.GetResponse();
                     string responseString = string.Empty;
@@ -294,7 +291,7 @@ namespace Global.WcfHelpers
                     {
                         var getBinaryRequest = (HttpWebRequest)WebRequest.Create(url);
                         getBinaryRequest.KeepAlive = false;
-                        getBinaryRequest.Timeout = Convert.ToInt32(soapClientTimeout.TotalMilliseconds);
+                        getBinaryRequest.Timeout = Convert.ToInt32(Math.Min(soapClientTimeout.TotalMilliseconds, int.MaxValue));
                         getBinaryRequest.Method = "POST";
                         return new Tuple<HttpWebRequest, string>(getBinaryRequest, responseString);
                     }
