@@ -165,14 +165,14 @@ namespace Global.FileRegistration
 		}
 
 		/// <summary>
-		/// The buffer holds 1000 characters. The API's return value is not checked, so on failure
-		/// an empty string comes back.
+		/// The buffer holds 1000 characters. On failure the long name comes back unchanged.
 		/// </summary>
 		private static string ToShortPathName(string longName)
 		{
 			StringBuilder s = new StringBuilder(1000);
 			uint iSize = (uint)s.Capacity;
-			GetShortPathName(longName, s, iSize);
+			if (GetShortPathName(longName, s, iSize) == 0)
+				return longName ?? "";
 			return s.ToString();
 		}
 
