@@ -59,6 +59,27 @@ namespace Tests.Global
         }
 
         [Fact]
+        public void BrowserTenAndLaterIsReadFromSvcVersion()
+        {
+            const string ie = @"Software\Microsoft\Internet Explorer";
+            Assert.Null(Registry.LocalMachine.OpenSubKey(ie));
+            using (var key = Registry.LocalMachine.CreateSubKey(ie))
+            {
+                key.SetValue("Version", "9.11.9600.17843");
+                key.SetValue("svcVersion", "11.0.9600.17843");
+            }
+            try
+            {
+                Assert.Equal("11.0.9600.17843", IeVersion.GetIeVersion());
+                Assert.Equal(11, IeVersion.IeMajorVersion);
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(ie);
+            }
+        }
+
+        [Fact]
         public void FileAssociationKeysAreWrittenAndRemoved()
         {
             var extension = ".g" + Guid.NewGuid().ToString("N").Substring(0, 8);

@@ -104,9 +104,10 @@ namespace Global.IE
 
         private static string GetVersionFromRegistry(RegistryKey dkey)
         {
-            // Throws if "Version" is absent or its first part is not numeric; GetIeVersion catches
+            // IE 10 and later keep their version in "svcVersion" and a "Version" that starts with
+            // 9. Throws if both are absent or the first part is not numeric; GetIeVersion catches
             // that and falls back to 8.
-            var version = dkey.GetValue("Version").ToString();
+            var version = (dkey.GetValue("svcVersion") ?? dkey.GetValue("Version")).ToString();
 
             // сохранить версию IE
             _ieVersion = Convert.ToInt32(version.Split('.')[0]);
