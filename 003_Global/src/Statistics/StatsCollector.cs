@@ -93,6 +93,13 @@ namespace Global.Statistics
         /// <summary>
         /// Returns a new list, so later changes do not appear in it.
         /// </summary>
-        public List<KeyValuePair<StatType, object>> DataSource => _dictionary.ToList();
+        public List<KeyValuePair<StatType, object>> DataSource
+        {
+            get
+            {
+                lock (this)
+                    return _dictionary.ToList();
+            }
+        }
     }
 }
