@@ -62,7 +62,12 @@ namespace Tests.Global
         public void BrowserTenAndLaterIsReadFromSvcVersion()
         {
             const string ie = @"Software\Microsoft\Internet Explorer";
+            const string featureControl = @"Software\Microsoft\Internet Explorer\Main\FeatureControl";
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "app.exe"), "");
             Assert.Null(Registry.LocalMachine.OpenSubKey(ie));
+            Registry.CurrentUser.CreateSubKey(featureControl).Close();
             using (var key = Registry.LocalMachine.CreateSubKey(ie))
             {
                 key.SetValue("Version", "9.11.9600.17843");
@@ -72,9 +77,13 @@ namespace Tests.Global
             {
                 Assert.Equal("11.0.9600.17843", IeVersion.GetIeVersion());
                 Assert.Equal(11, IeVersion.IeMajorVersion);
+                IeVersion.ForceFeaturesToCurrentVersion(dir);
+                using (var key = Registry.CurrentUser.OpenSubKey(featureControl + @"\FEATURE_BROWSER_EMULATION"))
+                    Assert.Equal(11001, key.GetValue("app.exe"));
             }
             finally
             {
+                Registry.CurrentUser.DeleteSubKeyTree(featureControl);
                 Registry.LocalMachine.DeleteSubKeyTree(ie);
             }
         }

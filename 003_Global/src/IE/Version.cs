@@ -87,13 +87,14 @@ namespace Global.IE
 
                 foreach (var fiTemp in exeNames.Select(name => new FileInfo(name)))
                 {
-                    // The value is the major version times 1111, for example 11 gives 12221 and 8
-                    // gives 8888. It relies on GetIeVersion having run first, otherwise _ieVersion
-                    // is 0 and 0 is written.
-                    dkFeatureBrowserEmulation?.SetValue(fiTemp.Name, _ieVersion*1111, RegistryValueKind.DWord);
+                    // The value is the major version times 1111 up to 9, for example 8 gives 8888,
+                    // and times 1000 plus 1 from 10 on, for example 11 gives 11001. It relies on
+                    // GetIeVersion having run first, otherwise _ieVersion is 0 and 0 is written.
+                    var emulation = _ieVersion >= 10 ? _ieVersion*1000 + 1 : _ieVersion*1111;
+                    dkFeatureBrowserEmulation?.SetValue(fiTemp.Name, emulation, RegistryValueKind.DWord);
                     // A second entry is written without the extension, so "app.exe" also gets an
                     // "app" entry.
-                    dkFeatureBrowserEmulation?.SetValue(fiTemp.Name.Replace(fiTemp.Extension, string.Empty), _ieVersion*1111,
+                    dkFeatureBrowserEmulation?.SetValue(fiTemp.Name.Replace(fiTemp.Extension, string.Empty), emulation,
                         RegistryValueKind.DWord);
                 }
             }
