@@ -29,9 +29,9 @@ namespace Global
 			string path = Application.StartupPath;
 			try
 			{
-				string[] prms = path.Split(new[] { '\\', '/' }, StringSplitOptions.RemoveEmptyEntries);
-				int ind = Array.IndexOf(prms, "Progs");
-				productName = prms[ind - 2];
+				string[] pathParts = path.Split(new[] { '\\', '/' }, StringSplitOptions.RemoveEmptyEntries);
+				int progsIndex = Array.IndexOf(pathParts, "Progs");
+				productName = pathParts[progsIndex - 2];
 			}
 			catch (Exception ex)
 			{
@@ -49,26 +49,26 @@ namespace Global
 			{
                 if (RegPath != null)
                 {
-                    var rkMy = Registry.CurrentUser.OpenSubKey(RegPath, true) ?? Registry.CurrentUser.CreateSubKey(RegPath);
-                    if (rkMy == null) return false;
-                    rkMy.SetValue("login", login);
-                    rkMy.SetValue("passwordHash", passwordHash);
-                    rkMy.Close();
+                    var productKey = Registry.CurrentUser.OpenSubKey(RegPath, true) ?? Registry.CurrentUser.CreateSubKey(RegPath);
+                    if (productKey == null) return false;
+                    productKey.SetValue("login", login);
+                    productKey.SetValue("passwordHash", passwordHash);
+                    productKey.Close();
                 }
 
-                var rkm0Current = Registry.CurrentUser.OpenSubKey("SOFTWARE");
-                if (rkm0Current != null)
+                var softwareKey = Registry.CurrentUser.OpenSubKey("SOFTWARE");
+                if (softwareKey != null)
                 {
-                    var swNames = rkm0Current.GetSubKeyNames();
-                    var rkmCurrent = swNames.Contains(manufacturer) ? Registry.CurrentUser.OpenSubKey(@"SOFTWARE\" + manufacturer, true) : Registry.CurrentUser.CreateSubKey(@"SOFTWARE\" + manufacturer);
-                    if (rkmCurrent != null)
+                    var softwareKeyNames = softwareKey.GetSubKeyNames();
+                    var manufacturerKey = softwareKeyNames.Contains(manufacturer) ? Registry.CurrentUser.OpenSubKey(@"SOFTWARE\" + manufacturer, true) : Registry.CurrentUser.CreateSubKey(@"SOFTWARE\" + manufacturer);
+                    if (manufacturerKey != null)
                     {
-                        if (string.IsNullOrEmpty(rkmCurrent.GetValue("login") as string))
+                        if (string.IsNullOrEmpty(manufacturerKey.GetValue("login") as string))
                         {
-                            rkmCurrent.SetValue("login", login);
-                            rkmCurrent.SetValue("passwordHash", passwordHash);
+                            manufacturerKey.SetValue("login", login);
+                            manufacturerKey.SetValue("passwordHash", passwordHash);
                         }
-                        rkmCurrent.Close();
+                        manufacturerKey.Close();
                     }
                     else
                         return false;
@@ -93,20 +93,20 @@ namespace Global
 			{
 			    if (RegPath != null)
 			    {
-			        var rkMy = Registry.CurrentUser.OpenSubKey(RegPath);
-			        if (rkMy != null)
+			        var productKey = Registry.CurrentUser.OpenSubKey(RegPath);
+			        if (productKey != null)
 			        {
-			            login = rkMy.GetValue("login") as string;
-			            passwordHash = rkMy.GetValue("passwordHash") as string;
+			            login = productKey.GetValue("login") as string;
+			            passwordHash = productKey.GetValue("passwordHash") as string;
 			        }
 			        if (!string.IsNullOrEmpty(passwordHash)) return true;
 			    }
 
-				var rkmCurrent = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\" + manufacturer, true);
-				if (rkmCurrent != null)
+				var manufacturerKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\" + manufacturer, true);
+				if (manufacturerKey != null)
 				{
-					login = rkmCurrent.GetValue("login") as string;
-					passwordHash = rkmCurrent.GetValue("passwordHash") as string;
+					login = manufacturerKey.GetValue("login") as string;
+					passwordHash = manufacturerKey.GetValue("passwordHash") as string;
 				}
 				else
 					return false;
@@ -129,11 +129,11 @@ namespace Global
 		{
 			try
 			{
-				var rkMy = Registry.CurrentUser.CreateSubKey(GetRegPath(manufacturer, locale, productName));
-				if (rkMy == null) return false;
-				rkMy.SetValue("login", login);
-				rkMy.SetValue("passwordHash", passwordHash);
-				rkMy.Close();
+				var productKey = Registry.CurrentUser.CreateSubKey(GetRegPath(manufacturer, locale, productName));
+				if (productKey == null) return false;
+				productKey.SetValue("login", login);
+				productKey.SetValue("passwordHash", passwordHash);
+				productKey.Close();
 				return true;
 			}
 			catch (Exception ex)
@@ -147,11 +147,11 @@ namespace Global
 		{
 			try
 			{
-				var rkMy = Registry.CurrentUser.OpenSubKey(GetRegPath(manufacturer, locale, productName));
-				if (rkMy == null) return false;
-				login = rkMy.GetValue("login") as string;
-				passwordHash = rkMy.GetValue("passwordHash") as string;
-				rkMy.Close();
+				var productKey = Registry.CurrentUser.OpenSubKey(GetRegPath(manufacturer, locale, productName));
+				if (productKey == null) return false;
+				login = productKey.GetValue("login") as string;
+				passwordHash = productKey.GetValue("passwordHash") as string;
+				productKey.Close();
 				return true;
 			}
 			catch (Exception ex)
