@@ -133,13 +133,13 @@ namespace Global.SettingsManager
 
         public object ReadSetting(string mainGroup, string subGroup, string name, bool needDeserialization, object defaultValue)
         {
-            var cacheSearchingResult = mainGroup + subGroup + name;
+            var cacheKey = mainGroup + subGroup + name;
             object result = null;
 
             _readerWriterLock.EnterReadLock();
             try
             {
-                if (_cache.TryGetValue(cacheSearchingResult, out result))
+                if (_cache.TryGetValue(cacheKey, out result))
                 {
                     return result;
                 }
@@ -156,7 +156,7 @@ namespace Global.SettingsManager
             _readerWriterLock.EnterWriteLock();
             try
             {
-                if (_cache.TryGetValue(cacheSearchingResult, out result))
+                if (_cache.TryGetValue(cacheKey, out result))
                 {
                     return result;
                 }
@@ -164,33 +164,33 @@ namespace Global.SettingsManager
                 try
                 {
                     var list = new LinqList<DataRow>(DataSource.Rows);
-                    var tmpResult = list.Where(r => (string) r[CLN_MAIN_GROUP] == mainGroup && (string) r[CLN_SUB_GROUP] == subGroup && (string) r[CLN_NAME] == name);
+                    var matchingRows = list.Where(r => (string) r[CLN_MAIN_GROUP] == mainGroup && (string) r[CLN_SUB_GROUP] == subGroup && (string) r[CLN_NAME] == name);
 
-                    if (tmpResult.Count() > 1)
+                    if (matchingRows.Count() > 1)
                     {
                         throw new Exception("Найдено более одной настройки");
                     }
-                    if (tmpResult.Count() != 1)
+                    if (matchingRows.Count() != 1)
                     {
                         throw new Exception("Настройка не найдена");
                     }
                     if (needDeserialization)
                     {
-                        var xmlSerializer = new XmlSerializer(Type.GetType((string) tmpResult.First()[CLN_TYPE]));
-                        var ms = new MemoryStream(Encoding.Default.GetBytes((string) tmpResult.First()[CLN_VALUE])) { Position = 0 };
+                        var xmlSerializer = new XmlSerializer(Type.GetType((string) matchingRows.First()[CLN_TYPE]));
+                        var ms = new MemoryStream(Encoding.Default.GetBytes((string) matchingRows.First()[CLN_VALUE])) { Position = 0 };
                         result = xmlSerializer.Deserialize(ms);
                         return result;
                     }
-                    switch ((string) tmpResult.First()[CLN_TYPE])
+                    switch ((string) matchingRows.First()[CLN_TYPE])
                     {
                         case "System.Boolean":
-                            result = Convert.ToBoolean((string) tmpResult.First()[CLN_VALUE]);
+                            result = Convert.ToBoolean((string) matchingRows.First()[CLN_VALUE]);
                             break;
                         case "System.Int32":
-                            result = Convert.ToInt32((string) tmpResult.First()[CLN_VALUE]);
+                            result = Convert.ToInt32((string) matchingRows.First()[CLN_VALUE]);
                             break;
                         default:
-                            result = tmpResult.First()[CLN_VALUE];
+                            result = matchingRows.First()[CLN_VALUE];
                             break;
                     }
                     return result;
@@ -201,13 +201,13 @@ namespace Global.SettingsManager
                 }
                 finally
                 {
-                    if (_cache.ContainsKey(cacheSearchingResult))
+                    if (_cache.ContainsKey(cacheKey))
                     {
-                        _cache[cacheSearchingResult] = result;
+                        _cache[cacheKey] = result;
                     }
                     else
                     {
-                        _cache.Add(cacheSearchingResult, result);
+                        _cache.Add(cacheKey, result);
                     }
                 }
 
@@ -230,33 +230,33 @@ namespace Global.SettingsManager
             _readerWriterLock.EnterWriteLock();
             try
             {
-                var cacheSearchingResult = mainGroup + subGroup + name;
-                if (_cache.ContainsKey(cacheSearchingResult))
+                var cacheKey = mainGroup + subGroup + name;
+                if (_cache.ContainsKey(cacheKey))
                 {
-                    _cache[cacheSearchingResult] = value;
+                    _cache[cacheKey] = value;
                 }
                 else
                 {
-                    _cache.Add(cacheSearchingResult, value);
+                    _cache.Add(cacheKey, value);
                 }
 
                 var list = new LinqList<DataRow>(DataSource.Rows);
-                var tmp = list.Where(r => (string) r[CLN_MAIN_GROUP] == mainGroup && (string) r[CLN_SUB_GROUP] == subGroup && (string) r[CLN_NAME] == name);
+                var matchingRows = list.Where(r => (string) r[CLN_MAIN_GROUP] == mainGroup && (string) r[CLN_SUB_GROUP] == subGroup && (string) r[CLN_NAME] == name);
 
-                if (!tmp.Any())
+                if (!matchingRows.Any())
                 {
                     return AddSettings(mainGroup, subGroup, name, value);
                 }
-                if (tmp.Count() != 1)
+                if (matchingRows.Count() != 1)
                 {
                     throw new Exception("Найдено более одной настройки");
                 }
 
                 var type = value.GetType().ToString();
-                tmp.First()[CLN_TYPE] = type;
+                matchingRows.First()[CLN_TYPE] = type;
                 if (type == "System.Int32" || type == "System.Boolean" || type == "System.String")
                 {
-                    tmp.First()[CLN_VALUE] = value.ToString();
+                    matchingRows.First()[CLN_VALUE] = value.ToString();
                 }
                 else
                 {
@@ -264,7 +264,7 @@ namespace Global.SettingsManager
                     var ms = new MemoryStream();
                     xmlSerializer.Serialize(ms, value);
                     ms.Position = 0;
-                    tmp.First()[CLN_VALUE] = Encoding.Default.GetString(ms.ToArray()).Replace("\r\n", " ");
+                    matchingRows.First()[CLN_VALUE] = Encoding.Default.GetString(ms.ToArray()).Replace("\r\n", " ");
                 }
                 return true;
             }
