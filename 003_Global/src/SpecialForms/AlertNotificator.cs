@@ -64,7 +64,7 @@ namespace Global.SpecialForms
         {
             while (true)
             {
-                int alertsMax = 0;
+                int alertsInBatch = 0;
                 int delayMax = 1000;
                 AlertParams param;
                 while (_alertQueue.TryDequeue(out param))
@@ -76,15 +76,15 @@ namespace Global.SpecialForms
                     if (delayMax < param.DelayInMilliSeconds) delayMax = param.DelayInMilliSeconds;
                     // отображаем алерт
                     DisplayAlertInternal(param.AlertText, param.DelayInMilliSeconds, param.Caption, param.Image);
-                    alertsMax++;
+                    alertsInBatch++;
 
                     // After 21 alerts in one drain, the thread pauses for the longest delay seen
                     // in that batch, so at most a screenful shows at once. For example, with
                     // delays of 3000 and 5000 in the batch, it sleeps 5000 ms. The sleep is never
                     // below 1000 ms.
-                    if (alertsMax > 20)
+                    if (alertsInBatch > 20)
                     {
-                        alertsMax = 0;
+                        alertsInBatch = 0;
                         Thread.Sleep(delayMax);
                         delayMax = 1000;
                     }
@@ -324,57 +324,57 @@ namespace Global.SpecialForms
             // Заполнение фоном статистики
             using (SolidBrush brush = new SolidBrush(backgroundColor))
             {
-                Rectangle r = new Rectangle(alertForm.ClientRectangle.Location.X, alertForm.ClientRectangle.Y, alertForm.ClientRectangle.Width, alertForm.ClientRectangle.Height - 1);
-                e.Graphics.FillRectangle(brush, r);
+                Rectangle backgroundRect = new Rectangle(alertForm.ClientRectangle.Location.X, alertForm.ClientRectangle.Y, alertForm.ClientRectangle.Width, alertForm.ClientRectangle.Height - 1);
+                e.Graphics.FillRectangle(brush, backgroundRect);
             }
 
             // Отрисовка текста
             Rectangle clientRect = alertForm.ClientRectangle;
-            Rectangle r1 = new Rectangle
+            Rectangle titleRect = new Rectangle
             {
                 X = 60,
                 Y = 5,
             };
             // The title area runs from x=60 to 10 px before the right edge. For example, a 300 px
             // wide form gives a title 230 px wide and 14 px high.
-            r1.Width = clientRect.Width - r1.X - 10;
-            r1.Height = 14;
+            titleRect.Width = clientRect.Width - titleRect.X - 10;
+            titleRect.Height = 14;
             using (Font titleFont = new Font("Tahoma", 10f))
             {
                 using (SolidBrush drawBrush = new SolidBrush(titleColor))
                 {
-                    e.Graphics.DrawString(alertForm.AlertInfo.Caption, titleFont, drawBrush, r1);
+                    e.Graphics.DrawString(alertForm.AlertInfo.Caption, titleFont, drawBrush, titleRect);
                 }
 
 
-                Rectangle r2 = new Rectangle
+                Rectangle textRect = new Rectangle
                 {
                     X = 60,
-                    Y = r1.Bottom + 9,
-                    Width = clientRect.Width - r1.X - 10
+                    Y = titleRect.Bottom + 9,
+                    Width = clientRect.Width - titleRect.X - 10
                 };
                 // The message starts 9 px below the title, at y=28, and stops 9 px above the
                 // bottom.
-                r2.Height = clientRect.Height - r2.Y - 9;
+                textRect.Height = clientRect.Height - textRect.Y - 9;
                 using (Font font = new Font("Tahoma", 8))
                 using (SolidBrush drawBrush = new SolidBrush(messageColor))
                 {
-                    e.Graphics.DrawString(alertForm.AlertInfo.Text, font, drawBrush, r2);
+                    e.Graphics.DrawString(alertForm.AlertInfo.Text, font, drawBrush, textRect);
 
                     // Отрисовка изображения статистики
-                    Rectangle r3;
+                    Rectangle imageRect;
                     if (alertForm.AlertInfo.Image != null)
                     {
                         // The image is centred on x=30 and on the form's vertical middle. For
                         // example, a 32×32 image on a 100 px high form is drawn at (14, 34).
-                        r3 = new Rectangle
+                        imageRect = new Rectangle
                         {
                             X = 30 - alertForm.AlertInfo.Image.Width / 2,
                             Y = clientRect.Height / 2 - alertForm.AlertInfo.Image.Height / 2,
                             Width = alertForm.AlertInfo.Image.Width,
                             Height = alertForm.AlertInfo.Image.Height
                         };
-                        e.Graphics.DrawImage(alertForm.AlertInfo.Image, r3);
+                        e.Graphics.DrawImage(alertForm.AlertInfo.Image, imageRect);
                     }
                 }
             }
