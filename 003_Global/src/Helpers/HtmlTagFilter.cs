@@ -7,8 +7,8 @@ namespace Global.Helpers
     public class HtmlTagFilter
     {
         /// <summary>
-        /// Marker returned by _tagers for a closing tag of a void tag from the filter, such as
-        /// "&lt;/img&gt;".
+        /// Marker returned by _getFilteredElement for a closing tag of a void tag from the filter,
+        /// such as "&lt;/img&gt;".
         /// </summary>
         private const string FLAG = "_!d4Rt)-1Nu";
         private char[] _opers = new char[] { '<' };
@@ -47,7 +47,7 @@ namespace Global.Helpers
             {
                 if (_opers.Contains(Char.ToLower(source[i])))
                 {
-                    string tagToAdd = _tagers(source, ref i);
+                    string tagToAdd = _getFilteredElement(source, ref i);
                     if (tagToAdd != null && (tagToAdd != FLAG || output.Length > 0))
                     {
                         if (tagToAdd == FLAG)
@@ -69,7 +69,7 @@ namespace Global.Helpers
             return output.ToString();
         }
 
-        private string _tagers(string input, ref int index)
+        private string _getFilteredElement(string input, ref int index)
         {
             string tag = _getTag(input, ref index);
 

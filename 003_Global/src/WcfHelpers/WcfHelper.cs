@@ -326,8 +326,8 @@ namespace Global.WcfHelpers
    
             try
             {
-                int startProcessCount = startInfo.RestartProcessCount;
-                while (startProcessCount > 0)
+                int restartProcessCount = startInfo.RestartProcessCount;
+                while (restartProcessCount > 0)
                 {
                     try
                     {
@@ -361,10 +361,10 @@ namespace Global.WcfHelpers
                     }
                     catch (Exception ex)
                     {
-                        startProcessCount--;
-                        Log.TraceException(string.Format("WcfHelper: Error in RunAndConnectService RestartProcessCount = {0}", startProcessCount), ex);
+                        restartProcessCount--;
+                        Log.TraceException(string.Format("WcfHelper: Error in RunAndConnectService RestartProcessCount = {0}", restartProcessCount), ex);
                         ProcessKill(process);
-                        if (startProcessCount <= 0)
+                        if (restartProcessCount <= 0)
                             throw;
                         Thread.Sleep(1000);
                     }

@@ -138,12 +138,12 @@ namespace Global.WcfHelpers
 
             try
             {
-                var tmp = client.Endpoint.Address.Uri.OriginalString.Replace(client.Endpoint.Address.Uri.AbsolutePath, "/");
+                var endpointServerUrl = client.Endpoint.Address.Uri.OriginalString.Replace(client.Endpoint.Address.Uri.AbsolutePath, "/");
                 // Only endpoints that point at one of the known servers are redirected to the
                 // fastest one; the service path is kept.
-                if (_urls.Contains(tmp) && FastPingServer != null)
+                if (_urls.Contains(endpointServerUrl) && FastPingServer != null)
                 {
-                    isHk = tmp.Equals(HK_URL);
+                    isHk = endpointServerUrl.Equals(HK_URL);
                     var fastUrl = FastPingServer;
                     Log.Trace($"Using {fastUrl} for {client.Endpoint.Name} by ping");
                     client.Endpoint.Address = new EndpointAddress(new Uri(fastUrl.TrimEnd('/') + client.Endpoint.Address.Uri.AbsolutePath), client.Endpoint.Address.Identity, client.Endpoint.Address.Headers);
@@ -227,10 +227,10 @@ namespace Global.WcfHelpers
 
             try
             {
-                var tmp = client.Endpoint.Address.Uri.OriginalString.Replace(client.Endpoint.Address.Uri.AbsolutePath, "/");
-                if (_urls.Contains(tmp) && FastPingServer != null)
+                var endpointServerUrl = client.Endpoint.Address.Uri.OriginalString.Replace(client.Endpoint.Address.Uri.AbsolutePath, "/");
+                if (_urls.Contains(endpointServerUrl) && FastPingServer != null)
                 {
-                    isHk = tmp.Equals(HK_URL);
+                    isHk = endpointServerUrl.Equals(HK_URL);
                     var fastUrl = FastPingServer;
                     Log.Trace($"Using {fastUrl} for {client.Endpoint.Name} by ping");
                     client.Endpoint.Address = new EndpointAddress(new Uri(fastUrl.TrimEnd('/') + client.Endpoint.Address.Uri.AbsolutePath), client.Endpoint.Address.Identity, client.Endpoint.Address.Headers);
