@@ -167,9 +167,9 @@ namespace Global
                     {
                         try
                         {
-                            var fileDir = string.Format(@"{0}\Logs\GS\{2}\{1}.data", Variables.StartupPath,
+                            var filePath = string.Format(@"{0}\Logs\GS\{2}\{1}.data", Variables.StartupPath,
                                 key, ProgramPrefix);
-                            File.WriteAllText(fileDir, toBeSaved[key].Value);
+                            File.WriteAllText(filePath, toBeSaved[key].Value);
                         }
                         catch (Exception ex)
                         {
@@ -192,11 +192,11 @@ namespace Global
             {
                 if (!Data.ContainsKey(key))
                 {
-                    var fileDir = string.Format(@"{0}\Logs\GS\{2}\{1}.data", Variables.StartupPath,
+                    var filePath = string.Format(@"{0}\Logs\GS\{2}\{1}.data", Variables.StartupPath,
                         key, ProgramPrefix);
-                    if (!File.Exists(fileDir))
+                    if (!File.Exists(filePath))
                         return string.Empty;
-                    Data.Add(key, new SimpleDS { Date = DateTime.Now.AddYears(10), _key = key, Value = File.ReadAllText(fileDir) });
+                    Data.Add(key, new SimpleDS { Date = DateTime.Now.AddYears(10), _key = key, Value = File.ReadAllText(filePath) });
                     return Data[key].Value;
                 }
                 return Data[key].Value;
@@ -234,10 +234,10 @@ namespace Global
                     if (Data.ContainsKey(key))
                     {
                         Data.Remove(key);
-                        var fileDir = string.Format(@"{0}\Logs\GS\{2}\{1}.data", Variables.StartupPath,
+                        var filePath = string.Format(@"{0}\Logs\GS\{2}\{1}.data", Variables.StartupPath,
                             key, ProgramPrefix);
-                        if (File.Exists(fileDir))
-                            File.Delete(fileDir);
+                        if (File.Exists(filePath))
+                            File.Delete(filePath);
                     }
                 }
                 catch (Exception ex)
@@ -275,8 +275,7 @@ namespace Global
             {
                 lock (Data)
                 {
-                    var collection = new List<SimpleDS>(Data.Values.ToArray());
-                    return collection;
+                    return new List<SimpleDS>(Data.Values.ToArray());
                 }
             }
         }
@@ -287,8 +286,7 @@ namespace Global
             {
                 lock (Data)
                 {
-                    var collection = new List<SimpleDS>(Data.Where(q => q.Value.Category == "Variable").Select(q => q.Value));
-                    return collection;
+                    return new List<SimpleDS>(Data.Where(q => q.Value.Category == "Variable").Select(q => q.Value));
                 }
             }
         }
@@ -299,8 +297,7 @@ namespace Global
             {
                 lock (Data)
                 {
-                    var collection = new List<SimpleDS>(Data.Where(q => q.Value.Category == "Counter").Select(q => q.Value));
-                    return collection;
+                    return new List<SimpleDS>(Data.Where(q => q.Value.Category == "Counter").Select(q => q.Value));
                 }
             }
         }
