@@ -317,8 +317,7 @@ namespace Global
                 if (assemblyLocation == null) throw new Exception("Unable to locate Chilkat library");
 
 		        var path = Path.Combine(assemblyLocation, ChilkatRootFileName + string.Format("-{0}.dll", Environment.Is64BitProcess ? "64" : "32"));
-                var assembly = Assembly.LoadFrom(path);
-                return assembly;
+                return Assembly.LoadFrom(path);
             }
             catch (Exception ex)
             {

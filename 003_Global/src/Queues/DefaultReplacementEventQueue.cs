@@ -63,10 +63,9 @@ namespace Global.Queues
                 {
                     for (var fqEvent = Dequeue(); fqEvent != null; fqEvent = Dequeue())
                     {
-                        var @event = fqEvent;
                         try
                         {
-                            @event();
+                            fqEvent();
                         }
                         catch (Exception ex)
                         {

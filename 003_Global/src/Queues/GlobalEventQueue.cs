@@ -169,10 +169,9 @@ namespace Global.Queues
                                 // exception is logged so one failure does not stop the loop.
                                 for (var fqEvent = Dequeue(); fqEvent != null; fqEvent = Dequeue())
                                 {
-                                    var @event = fqEvent;
                                     try
                                     {
-                                        @event();
+                                        fqEvent();
                                     }
                                     catch (Exception ex)
                                     {

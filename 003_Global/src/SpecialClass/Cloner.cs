@@ -38,8 +38,7 @@ namespace Global.SpecialClass
                 return null;
             }
             var bitmap = new Bitmap(source);
-            var result = Clone(bitmap);
-            return result;
+            return Clone(bitmap);
         }
 
         /// <summary>
@@ -83,7 +82,6 @@ namespace Global.SpecialClass
         /// </summary>
         public static List<object> Clone(List<object> source)
         {
-            List<Object> newList = null;
             if (source == null)
             {
                 return null;
@@ -92,8 +90,7 @@ namespace Global.SpecialClass
             var stream = new MemoryStream();
             formatter.Serialize(stream, source);
             stream.Position = 0;
-            newList = (List<object>)formatter.Deserialize(stream);
-            return newList;
+            return (List<object>)formatter.Deserialize(stream);
         }
     }
 }

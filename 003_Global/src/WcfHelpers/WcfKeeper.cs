@@ -149,14 +149,13 @@ namespace Global.WcfHelpers
                     // factory, Info and StartInfo objects, so closing one closes the other's
                     // channel.
                     _cloneAction = true;
-                    var retVal = new WcfKeeper<T>(_service, _pipeFactory)
+                    return new WcfKeeper<T>(_service, _pipeFactory)
                     {
                         AfterConnect = AfterConnect,
                         BeforeConnect = BeforeConnect,
                         Info = Info,
                         StartInfo = StartInfo
                     };
-                    return retVal;
                 }
                 finally
                 {

@@ -84,7 +84,7 @@ namespace Global.ZenvalorExtensions
             // String literals are matched as alternatives, so comment markers inside them stay. A
             // // comment is replaced by a newline, keeping line breaks, but one on the last line
             // with no trailing newline is not removed.
-            string result = Regex.Replace(
+            return Regex.Replace(
                 source, 
                 "/\\*(.*?)\\*/|//(.*?)\\r?\\n|\"((\\\\[^\\n]|[^\"\\n])*)\"|@(\"[^\"]*\")+",
                 me =>
@@ -98,8 +98,6 @@ namespace Global.ZenvalorExtensions
                         return me.Value;
                     },
                 RegexOptions.Singleline);
-
-            return result;
         }
 
         /// <summary>
