@@ -44,15 +44,14 @@ namespace Global
 
                 // A cached assembly is scanned again on every call, and each call creates a new
                 // instance.
-                var typesAccesion = assembly.GetTypes();
-                foreach (var t in typesAccesion)
+                var types = assembly.GetTypes();
+                foreach (var t in types)
                 {
                     try
                     {
                         if (type.IsAssignableFrom(t))
                         {
-                            var obj = Activator.CreateInstance(t);
-                            return (T) obj;
+                            return (T) Activator.CreateInstance(t);
                         }
                     }
                     catch (Exception)
@@ -80,9 +79,9 @@ namespace Global
                 // LoadFile and GetTypes are outside any catch, so a missing file or a type-load
                 // failure reaches the caller.
                 var assembly = Assembly.LoadFile(path);
-                var typesAccesion = assembly.GetTypes();
+                var types = assembly.GetTypes();
 
-                foreach (var t in typesAccesion)
+                foreach (var t in types)
                 {
                     try
                     {
