@@ -36,7 +36,7 @@ namespace Global
         INTERNET_CONNECTION_PROXY = 0x04, // Local system uses a proxy server to connect to the Internet
 
         /// <summary>
-        /// The iNTERNE t_ rа s_ installed.
+        /// The iNTERNE t_ ra s_ installed.
         /// </summary>
         INTERNET_RAS_INSTALLED = 0x10 // Local system has RAS installed.
     }

@@ -13,12 +13,12 @@ namespace Global.Ftp
         FTP, 
 
         /// <summary>
-        /// The sfт p.
+        /// The sft p.
         /// </summary>
         sFTP,
 
         /// <summary>
-        /// The fт ps.
+        /// The ft ps.
         /// </summary>
         FTPs
 
