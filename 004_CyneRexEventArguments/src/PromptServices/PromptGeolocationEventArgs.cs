@@ -41,43 +41,40 @@ namespace CyneRex.EventArguments.PromptServices
 		public PromptGeolocationEventArgs(string value, bool answer)
 		{
 			this.Value = value;
-			string str = value;
-			char[] chrArray = new char[] { ';' };
-			string[] strArrays = str.Split(chrArray);
-			for (int i = 0; i < (int)strArrays.Length; i++)
+			string[] fields = value.Split(new char[] { ';' });
+			for (int i = 0; i < fields.Length; i++)
 			{
 				// Blank fields become 0 and invariant culture means the decimal point is always
 				// '.', e.g. "55.7;;120" gives 55.7, 0, 120.
-				double num = (string.IsNullOrWhiteSpace(strArrays[i]) ? 0 : Convert.ToDouble(strArrays[i], CultureInfo.InvariantCulture));
-				int num1 = i;
+				double parsed = (string.IsNullOrWhiteSpace(fields[i]) ? 0 : Convert.ToDouble(fields[i], CultureInfo.InvariantCulture));
 				// Fields past the seventh are ignored; missing trailing fields keep 0.
-				if (num1 == 0)
+				if (i == 0)
 				{
-					this.Latitude = num;
+					this.Latitude = parsed;
 				}
-				else if (num1 == 1)
+				else if (i == 1)
 				{
-					this.Longitude = num;
+					this.Longitude = parsed;
 				}
-				else if (num1 == 2)
+				else if (i == 2)
 				{
-					this.Altitude = num;
+					this.Altitude = parsed;
 				}
-				else if (num1 == 3)
+				else if (i == 3)
 				{
-					this.Accuracy = num;
+					this.Accuracy = parsed;
 				}
-				else if (num1 == 4)
+				else if (i == 4)
 				{
-					this.AltitudeAccuracy = num;
+					this.AltitudeAccuracy = parsed;
 				}
-				else if (num1 == 5)
+				else if (i == 5)
 				{
-					this.Heading = num;
+					this.Heading = parsed;
 				}
-				else if (num1 == 6)
+				else if (i == 6)
 				{
-					this.Speed = num;
+					this.Speed = parsed;
 				}
 			}
 			this.Answer = answer;
