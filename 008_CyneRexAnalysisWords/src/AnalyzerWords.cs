@@ -79,16 +79,16 @@ namespace CyneRex.AnalysisWords
             //add
             try
             {
-                Thesaurus tmp = this.thesaurus;
-                // Swapped before the loop so old counts stay readable from tmp while the new table
+                Thesaurus oldThesaurus = this.thesaurus;
+                // Swapped before the loop so old counts stay readable from oldThesaurus while the new table
                 // is filled; an exception midway leaves the partly built table in place.
                 this.thesaurus = new Thesaurus();
                 foreach (string s in lines)
                 {
                     int frequency = 1;
-                    if (tmp.ContainsKey(s))
+                    if (oldThesaurus.ContainsKey(s))
                     {
-                        frequency = tmp[s];
+                        frequency = oldThesaurus[s];
                     }
                     if (!this.thesaurus.ContainsKey(s))
                     {

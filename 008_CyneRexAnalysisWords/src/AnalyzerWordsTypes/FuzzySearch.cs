@@ -181,26 +181,26 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
             string str2L = inLower ? str2.ToLower() : str2;
 
             // The first row is sized by the longer string so either argument may be longer.
-            int lenStr1;
-            int lenStr2 = Math.Max(str1L.Length, str2L.Length);
-            int[] array = new int[lenStr2 + 1];
+            int i;
+            int maxLength = Math.Max(str1L.Length, str2L.Length);
+            int[] array = new int[maxLength + 1];
             int D = 0;
 
-            for (lenStr1 = 1; lenStr1 <= lenStr2; ++lenStr1)            	
-                array[lenStr1] = array[lenStr1 - 1] + Addition;
+            for (i = 1; i <= maxLength; ++i)            	
+                array[i] = array[i - 1] + Addition;
 
             // Single-row dynamic programming: C holds the diagonal/left value carried across the
             // row. "kitten" vs "sitting" gives 3.
-            for (int A = 0, C = lenStr1 = 1; lenStr1 <= str1L.Length; ++lenStr1)
+            for (int A = 0, C = i = 1; i <= str1L.Length; ++i)
             {
                 C = ++A;
 
                 for (int B = 1; B <= str2L.Length; ++B)
                 {
                     D = SmallestOf(
-                        array[B - 1] + ZeroIfEqual(str1L[lenStr1 - 1], str2L[B - 1]),
+                        array[B - 1] + ZeroIfEqual(str1L[i - 1], str2L[B - 1]),
                         C + Deletion,
-                        array[B] + +Addition
+                        array[B] + Addition
                         );
 
                     array[B - 1] = C;
