@@ -40,8 +40,7 @@ namespace PerfomanceTest
             {
                 // TotalPhysicalMemory is in bytes; dividing by 1048576 converts to MB, e.g.
                 // 8589934592 bytes gives 8192.
-                var result = Convert.ToInt32((Convert.ToDouble(computerSystem.Properties["TotalPhysicalMemory"].Value) / 1048576.0));
-                return result;
+                return Convert.ToInt32((Convert.ToDouble(computerSystem.Properties["TotalPhysicalMemory"].Value) / 1048576.0));
             }
 
             // Reached only when WMI returns no Win32_ComputerSystem instance.
@@ -62,7 +61,7 @@ namespace PerfomanceTest
             {
                 // Integer division: 16000 MB with a 100 MB limit gives 16000 / 1000 = 16. A limit
                 // of 0 throws DivideByZeroException and yields -1.
-                return Convert.ToInt32(TotalRam() / (memoryMaxUsageMBytes * BASE_INSTANCE_COUNT));
+                return TotalRam() / (memoryMaxUsageMBytes * BASE_INSTANCE_COUNT);
             }
             catch (Exception e)
             {
@@ -196,7 +195,7 @@ namespace PerfomanceTest
 
 	    private static void MultiThreadPiThreadStart(object parameters)
 	    {
-	        var partial = (double) 0;
+	        var partial = 0d;
 		    // Parameter order is step, from, to, matching the list built in
 		    // MultiThreadPiCalculation.
 		    var step = (double)(((List<object>) parameters).ElementAt(0));
