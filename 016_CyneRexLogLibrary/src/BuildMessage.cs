@@ -57,27 +57,27 @@ namespace CyneRex.LogLibrary
         {
             // Splitting on both brackets keeps the text outside them, so "Msg. [Строка 3; Колонка
             // 7]" yields two parts and the second one holds the position.
-            var splitByBrackets1 = message.Split(new string[] { "[", "]" }, StringSplitOptions.RemoveEmptyEntries);
+            var bracketParts = message.Split(new string[] { "[", "]" }, StringSplitOptions.RemoveEmptyEntries);
 
-            var str = string.Empty;
-            // With three or more parts str stays empty, and both values come back as -1.
-            if (splitByBrackets1.Length == 1)
+            var position = string.Empty;
+            // With three or more parts position stays empty, and both values come back as -1.
+            if (bracketParts.Length == 1)
             {
-                str = splitByBrackets1[0];
+                position = bracketParts[0];
             }
-            if (splitByBrackets1.Length == 2)
+            if (bracketParts.Length == 2)
             {
-                str = splitByBrackets1[1];
+                position = bracketParts[1];
             }
             // "Строка 3; Колонка 7" splits into "3" and "7". Any other number of pieces means the
             // text is not in the expected form.
-            var splitByBrackets2 = str.Split(new string[] { "Строка ", " Колонка ", ";" }, StringSplitOptions.RemoveEmptyEntries);
+            var numbers = position.Split(new string[] { "Строка ", " Колонка ", ";" }, StringSplitOptions.RemoveEmptyEntries);
 
-            if (splitByBrackets2.Length == 2)
+            if (numbers.Length == 2)
             {
                 try
                 {
-                    line = Convert.ToInt32(splitByBrackets2[0].Trim());
+                    line = Convert.ToInt32(numbers[0].Trim());
                 }
                 catch (Exception)
                 {
@@ -88,7 +88,7 @@ namespace CyneRex.LogLibrary
 
                 try
                 {
-                    column = Convert.ToInt32(splitByBrackets2[1].Trim());
+                    column = Convert.ToInt32(numbers[1].Trim());
                 }
                 catch (Exception)
                 {

@@ -40,16 +40,16 @@ namespace CyneRex.LogLibrary
             }
         }
 
-        public static void AppendText(string message)
+        public static void AppendText(string path)
         {
             lock (SynchObj)
             {
-                // The argument is used as a file path for appending, not as text to write.
+                // The argument is the file to append to, not text to write.
                 if (_streamToFileWriter != null)
                 {
                     _streamToFileWriter.Close();
                 }
-                _streamToFileWriter = File.AppendText(message);
+                _streamToFileWriter = File.AppendText(path);
             }
         }
     }
