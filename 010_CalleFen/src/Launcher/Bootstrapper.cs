@@ -1,8 +1,8 @@
 namespace Launcher
 {
 	/// <summary>
-	/// Start-up of the obfuscator's runtime. These sources hold no such runtime, so there is nothing
-	/// to start; both callers (the static constructor and Main) may call it any number of times.
+	/// Start-up of the obfuscator's runtime. There is nothing to start, so both callers (the static
+	/// constructor and Main) may call it any number of times.
 	/// </summary>
 	public static class Bootstrapper
 	{

@@ -29,8 +29,7 @@ namespace Launcher
 				if (text == ModuleRegistry.GetString(56840))
 				{
 					Global.Variables.IsTestSystem = true;
-					Process currentProcess = Process.GetCurrentProcess();
-					currentProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+					Process.GetCurrentProcess().StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 					break;
 				}
 			}
@@ -43,15 +42,13 @@ namespace Launcher
 			LicenseManager.Validate(typeof(AppLauncher));
 			StartupTasks.Run();
 			DevExpress.UserSkins.OfficeSkins.Register();
-			AppDomain currentDomain = AppDomain.CurrentDomain;
 			// Both handlers are attached before any form is created, so failures in the rest of
 			// startup reach them.
-			currentDomain.UnhandledException += AppLauncher.OnUnhandledException;
+			AppDomain.CurrentDomain.UnhandledException += AppLauncher.OnUnhandledException;
 			Application.ThreadException += AppLauncher.OnThreadException;
 			Thread.CurrentThread.CurrentCulture = new CultureInfo(ModuleRegistry.GetString(56866));
 			Thread.CurrentThread.CurrentUICulture = new CultureInfo(ModuleRegistry.GetString(56880));
-			string publicOnlyKey = new RsaUniPacker((string)null).GenKeysPair();
-			AppLauncher.keyPair = publicOnlyKey;
+			AppLauncher.keyPair = new RsaUniPacker((string)null).GenKeysPair();
 			// On .NET 4.0 this thread does not inherit the culture set above; it keeps the system
 			// default.
 			Thread thread = new Thread(AppLauncher.RunBackgroundWork);
@@ -72,7 +69,7 @@ namespace Launcher
 				}
 			}
 			Global.SpecialForms.Splash.LoadingForm.Message = ModuleRegistry.GetString(57020);
-			((Control)Global.SpecialForms.Splash.LoadingForm).Show();
+			Global.SpecialForms.Splash.LoadingForm.Show();
 			// DoEvents lets the loading form paint before NewMainForm's constructor blocks the UI
 			// thread.
 			Application.DoEvents();

@@ -1,8 +1,7 @@
 namespace Launcher
 {
 	/// <summary>
-	/// The obfuscator's string table. Its text is not part of these sources: every look-up gives an
-	/// empty string.
+	/// The obfuscator's string table: every look-up gives an empty string.
 	/// </summary>
 	public static class ModuleRegistry
 	{

@@ -1,7 +1,7 @@
 namespace Launcher
 {
 	/// <summary>
-	/// Start-up work that runs once the licence is validated. None is known.
+	/// Start-up work that runs once the licence is validated. It has nothing to do.
 	/// </summary>
 	public static class StartupTasks
 	{
