@@ -171,7 +171,7 @@ namespace CyneRex.ModulesUpdater
                 var timeout = 60;
                 var responseCode = 0;
                 var redirectCount = 0;
-                var result = address;
+                var url = address;
                 var cookieXml = string.Empty;
                 bool success;
                 do
@@ -203,7 +203,7 @@ namespace CyneRex.ModulesUpdater
                             }
                             catch (Exception) { }
                         }
-                        ResultPath = GetFilePath(result);
+                        ResultPath = GetFilePath(url);
                         _http.StreamResponseBodyPath = ResultPath;
                     }
 
@@ -227,24 +227,24 @@ namespace CyneRex.ModulesUpdater
                     Uri uri;
                     try
                     {
-                        uri = new Uri(result);
+                        uri = new Uri(url);
                     }
                     catch
                     {
-                        if (!result.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+                        if (!url.StartsWith("http", StringComparison.OrdinalIgnoreCase))
                         {
-                            result = "http://" + result;
+                            url = "http://" + url;
                         }
-                        uri = new Uri(result);
+                        uri = new Uri(url);
                     }
                     var idnMapping = new IdnMapping();
                     var authority = idnMapping.GetAscii(uri.Authority);
-                    result = uri.Scheme + "://" + authority + uri.PathAndQuery;
+                    url = uri.Scheme + "://" + authority + uri.PathAndQuery;
                     var port = uri.Port;
                     var ssl = uri.Scheme.ToLower().Equals("https");
                     var host = uri.Host;
 
-                    _request.SetFromUrl(result);
+                    _request.SetFromUrl(url);
                     if (!string.IsNullOrEmpty(cookieXml))
                     {
                         _http.SetCookieXml(host, cookieXml);
@@ -264,7 +264,7 @@ namespace CyneRex.ModulesUpdater
                         if (responseCode == 301 || responseCode == 302 || responseCode == 307)
                         {
                             redirectCount++;
-                            result = _response.FinalRedirectUrl;
+                            url = _response.FinalRedirectUrl;
                             cookieXml = _http.GetCookieXml(host);
                             ResultHeader += _response != null
                                 ? string.Format("{0}\r\n{1}\r\n", _response.StatusLine, _response.Header)
@@ -354,7 +354,7 @@ namespace CyneRex.ModulesUpdater
             var result = string.Empty;
 
             var ext = ".txt";
-            var flag = false;
+            var hasAttachmentName = false;
             if (!string.IsNullOrEmpty(ResultHeader))
             {
                 var header = ResultHeader.ToLowerInvariant();
@@ -366,7 +366,7 @@ namespace CyneRex.ModulesUpdater
                     {
                         var name = ConvertToWinFormat(match.Value);
                         result += string.Format("{0}{1}", path, name);
-                        flag = true;
+                        hasAttachmentName = true;
                     }
                 }
                 else if (header.Contains("content-type"))
@@ -397,7 +397,7 @@ namespace CyneRex.ModulesUpdater
             }
 
             // default
-            if (!flag)
+            if (!hasAttachmentName)
             {
                 var uri = new Uri(url);
                 var last = uri.Segments.LastOrDefault();

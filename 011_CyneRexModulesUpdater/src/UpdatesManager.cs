@@ -148,8 +148,7 @@ namespace CyneRex.ModulesUpdater
         {
             if (minutes >= 30)
             {
-                DateTime result = new DateTime();
-                PeriodicUpdateInterval = result.AddMinutes(minutes) - new DateTime();
+                PeriodicUpdateInterval = new DateTime().AddMinutes(minutes) - new DateTime();
             }
         }
 
