@@ -1,18 +1,15 @@
 // Look-ups of text by number (the obfuscator's string table and the resource service):
 // the text is hidden, so every look-up gives back an empty string.
-namespace opUy6WCRi8oEnK1nBq
+namespace InstInterface
 {
-    internal static class cjDwc5bFP043BXqrEp
+    internal static class HiddenStrings
     {
-        internal static string Vn7NkdrI29(int id)
+        internal static string Get(int id)
         {
             return string.Empty;
         }
     }
-}
 
-namespace InstInterface
-{
     internal class ResourceService
     {
         public static readonly ResourceService I = new ResourceService();

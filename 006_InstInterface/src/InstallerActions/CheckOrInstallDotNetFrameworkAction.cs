@@ -45,7 +45,7 @@ namespace InstInterface.InstallerActions
 
         public override string Name
         {
-            get { return opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(758); }
+            get { return HiddenStrings.Get(758); }
         }
 
         /// <summary>
@@ -61,85 +61,85 @@ namespace InstInterface.InstallerActions
                 RegistryKey baseKey;
                 // A missing base key yields an empty list rather than an error, which makes Do run
                 // the setup.
-                baseKey = Registry.LocalMachine.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(874));
+                baseKey = Registry.LocalMachine.OpenSubKey(HiddenStrings.Get(874));
                 if (baseKey != null)
                 {
                     RegistryKey versionKey;
-                    versionKey = baseKey.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(962));
+                    versionKey = baseKey.OpenSubKey(HiddenStrings.Get(962));
                     if (versionKey != null)
                     {
                         int install20;
                         // The unboxing cast throws if the value is absent or not a DWORD; the
                         // catch below then ends the whole scan, skipping every later version.
-                        install20 = (int)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        install20 = (int)versionKey.GetValue(HiddenStrings.Get(986));
                         if (install20 == 1)
                         {
-                            versions.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1004));
+                            versions.Add(HiddenStrings.Get(1004));
                         }
                     }
-                    versionKey = baseKey.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1016));
+                    versionKey = baseKey.OpenSubKey(HiddenStrings.Get(1016));
                     if (versionKey != null)
                     {
                         int install30;
-                        install30 = (int)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        install30 = (int)versionKey.GetValue(HiddenStrings.Get(986));
                         if (install30 == 1)
                         {
-                            versions.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1016));
+                            versions.Add(HiddenStrings.Get(1016));
                         }
                     }
-                    versionKey = baseKey.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1028));
+                    versionKey = baseKey.OpenSubKey(HiddenStrings.Get(1028));
                     if (versionKey != null)
                     {
                         int install35;
-                        install35 = (int)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        install35 = (int)versionKey.GetValue(HiddenStrings.Get(986));
                         if (install35 == 1)
                         {
-                            versions.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1028));
+                            versions.Add(HiddenStrings.Get(1028));
                         }
                     }
-                    versionKey = baseKey.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1040));
+                    versionKey = baseKey.OpenSubKey(HiddenStrings.Get(1040));
                     if (versionKey != null)
                     {
                         int install40Client;
-                        install40Client = (int)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        install40Client = (int)versionKey.GetValue(HiddenStrings.Get(986));
                         if (install40Client == 1)
                         {
                             // The label added here differs from the key opened above, so
                             // VersionDotNet must match the label, not the key name.
-                            versions.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1062));
+                            versions.Add(HiddenStrings.Get(1062));
                         }
                     }
-                    versionKey = baseKey.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1088));
+                    versionKey = baseKey.OpenSubKey(HiddenStrings.Get(1088));
                     if (versionKey != null)
                     {
                         int install40Full;
-                        install40Full = (int)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        install40Full = (int)versionKey.GetValue(HiddenStrings.Get(986));
                         if (install40Full == 1)
                         {
-                            versions.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1106));
+                            versions.Add(HiddenStrings.Get(1106));
                         }
                     }
                     // Reopens the same key as the previous block and additionally checks a version
                     // string prefix, so a machine can report both the full 4.0 label and this one.
-                    versionKey = baseKey.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1088));
+                    versionKey = baseKey.OpenSubKey(HiddenStrings.Get(1088));
                     if (versionKey != null)
                     {
                         string fullVersion;
-                        fullVersion = (string)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1128));
+                        fullVersion = (string)versionKey.GetValue(HiddenStrings.Get(1128));
                         int install45;
-                        install45 = (int)versionKey.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        install45 = (int)versionKey.GetValue(HiddenStrings.Get(986));
                         // fullVersion is null when the value is missing, and StartsWith then
                         // throws into the catch.
-                        if (fullVersion.StartsWith(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1146)) && install45 == 1)
+                        if (fullVersion.StartsWith(HiddenStrings.Get(1146)) && install45 == 1)
                         {
-                            versions.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1156));
+                            versions.Add(HiddenStrings.Get(1156));
                         }
                     }
                 }
             }
             catch (Exception ex)
             {
-                Logger.Write(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1168) + ex, Logger.MessageStatus.Error);
+                Logger.Write(HiddenStrings.Get(1168) + ex, Logger.MessageStatus.Error);
             }
             return versions;
         }
@@ -147,10 +147,10 @@ namespace InstInterface.InstallerActions
         public override bool Do()
         {
             string tempDirectory;
-            Processor.ReportProgress(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(758), StartPercent, true);
+            Processor.ReportProgress(HiddenStrings.Get(758), StartPercent, true);
             // The temp folder is built from the system temp path and is deleted recursively in the
             // finally block, so nothing else should be kept there.
-            tempDirectory = String.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1232), Path.GetTempPath());
+            tempDirectory = String.Format(HiddenStrings.Get(1232), Path.GetTempPath());
             if (!Directory.Exists(tempDirectory))
             {
                 Directory.CreateDirectory(tempDirectory);
@@ -166,7 +166,7 @@ namespace InstInterface.InstallerActions
                     byte[] resourceData;
                     resourceData = InstResources.ResourcesProvider.GetResource(ResourceName);
                     string setupPath;
-                    setupPath = String.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1282), tempDirectory, ResourceName);
+                    setupPath = String.Format(HiddenStrings.Get(1282), tempDirectory, ResourceName);
                     // Overwrites any earlier copy with the same resource name.
                     File.WriteAllBytes(setupPath, resourceData);
                     ProcessStartInfo startInfo;
@@ -189,16 +189,16 @@ namespace InstInterface.InstallerActions
                     // Any exit code passes when SuccessCodes is null or empty.
                     if (SuccessCodes != null && SuccessCodes.Count > 0 && !SuccessCodes.Contains(exitCode))
                     {
-                        throw new Exception(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1308));
+                        throw new Exception(HiddenStrings.Get(1308));
                     }
                 }
             }
             catch (Exception ex)
             {
-                Logger.Write(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(442) + Name + opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480) + ex, Logger.MessageStatus.Error);
+                Logger.Write(HiddenStrings.Get(442) + Name + HiddenStrings.Get(480) + ex, Logger.MessageStatus.Error);
                 // Both logs the error and reports it to Processor, then returns false so the
                 // caller can roll back.
-                Processor.InstallProcessError(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1402) + ex.Message);
+                Processor.InstallProcessError(HiddenStrings.Get(1402) + ex.Message);
                 return false;
             }
             finally
@@ -209,7 +209,7 @@ namespace InstInterface.InstallerActions
                     Directory.Delete(tempDirectory, true);
                 }
             }
-            Processor.ReportProgress(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1544), EndPercent, true);
+            Processor.ReportProgress(HiddenStrings.Get(1544), EndPercent, true);
             return true;
         }
 

@@ -25,7 +25,7 @@ namespace InstInterface.InstallerActions
 
         public override bool Do()
         {
-            Logger.Write(String.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1720), Name));
+            Logger.Write(String.Format(HiddenStrings.Get(1720), Name));
             // actionNumber records how far Do got, so Undo knows which children to roll back.
             actionNumber = 0;
             while (actionNumber < actions.Count)
@@ -52,27 +52,27 @@ namespace InstInterface.InstallerActions
                     : EndPercent;
                 try
                 {
-                    Logger.Write(String.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1784), actions[actionNumber].Name));
+                    Logger.Write(String.Format(HiddenStrings.Get(1784), actions[actionNumber].Name));
                     bool result;
                     result = actions[actionNumber].Do();
-                    Logger.Write(String.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1848), actions[actionNumber].Name, result));
+                    Logger.Write(String.Format(HiddenStrings.Get(1848), actions[actionNumber].Name, result));
                     if (!result)
                     {
                         // A false result is turned into an exception so both outcomes share the
                         // error path below.
-                        throw new Exception(String.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1920), actions[actionNumber]));
+                        throw new Exception(String.Format(HiddenStrings.Get(1920), actions[actionNumber]));
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logger.Write(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(442) + Name + opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480) + ex.GetType() + opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(2002) + ex, Logger.MessageStatus.Error);
+                    Logger.Write(HiddenStrings.Get(442) + Name + HiddenStrings.Get(480) + ex.GetType() + HiddenStrings.Get(2002) + ex, Logger.MessageStatus.Error);
                     // Processor is not null-checked here, unlike the abort check above.
-                    Processor.InstallProcessError(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(2008) + ex.Message);
+                    Processor.InstallProcessError(HiddenStrings.Get(2008) + ex.Message);
                     return false;
                 }
                 actionNumber++;
             }
-            Logger.Write(String.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(2052), Name));
+            Logger.Write(String.Format(HiddenStrings.Get(2052), Name));
             return true;
         }
 
@@ -82,7 +82,7 @@ namespace InstInterface.InstallerActions
 
         public override string Name
         {
-            get { return CustomName ?? opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1680); }
+            get { return CustomName ?? HiddenStrings.Get(1680); }
         }
 
         protected int actionNumber;
@@ -101,14 +101,14 @@ namespace InstInterface.InstallerActions
             {
                 try
                 {
-                    Logger.Write(String.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(2114), actions[num].Name));
+                    Logger.Write(String.Format(HiddenStrings.Get(2114), actions[num].Name));
                     actions[num].Undo();
-                    Logger.Write(String.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(2186), actions[num].Name));
+                    Logger.Write(String.Format(HiddenStrings.Get(2186), actions[num].Name));
                 }
                 catch (Exception ex)
                 {
                     // A failing Undo is logged and the rollback goes on with earlier children.
-                    Logger.Write(String.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(2252), Name, ex), Logger.MessageStatus.Error);
+                    Logger.Write(String.Format(HiddenStrings.Get(2252), Name, ex), Logger.MessageStatus.Error);
                 }
                 num--;
             }

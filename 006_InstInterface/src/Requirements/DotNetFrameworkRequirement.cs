@@ -78,7 +78,7 @@ namespace InstInterface.Requirements
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15242);
+                return HiddenStrings.Get(15242);
             }
         }
 
@@ -90,74 +90,74 @@ namespace InstInterface.Requirements
             #region .Net Frameowrk
             try
             {
-                RegistryKey rk = Registry.LocalMachine.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(874));
+                RegistryKey rk = Registry.LocalMachine.OpenSubKey(HiddenStrings.Get(874));
                 if (rk != null)
                 {
-                    RegistryKey key = rk.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(962));
+                    RegistryKey key = rk.OpenSubKey(HiddenStrings.Get(962));
                     if (key != null)
                     {
                         // The cast throws when the value is missing or not a DWORD, and the catch
                         // below then returns the versions found so far.
-                        int release = (int) key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        int release = (int) key.GetValue(HiddenStrings.Get(986));
                         if (release == 1)
                         {
                             // The string added here is what Define compares against VersionDotNet,
                             // so VersionDotNet has to match one of these added strings exactly.
-                            result.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1004));
+                            result.Add(HiddenStrings.Get(1004));
                         }
                     }
-                    key = rk.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1016));
+                    key = rk.OpenSubKey(HiddenStrings.Get(1016));
                     if (key != null)
                     {
-                        int release = (int) key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        int release = (int) key.GetValue(HiddenStrings.Get(986));
                         if (release == 1)
                         {
-                            result.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1016));
+                            result.Add(HiddenStrings.Get(1016));
                         }
                     }
-                    key = rk.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1028));
+                    key = rk.OpenSubKey(HiddenStrings.Get(1028));
                     if (key != null)
                     {
-                        int release = (int) key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        int release = (int) key.GetValue(HiddenStrings.Get(986));
                         if (release == 1)
                         {
-                            result.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1028));
+                            result.Add(HiddenStrings.Get(1028));
                         }
                     }
-                    key = rk.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1040));
+                    key = rk.OpenSubKey(HiddenStrings.Get(1040));
                     if (key != null)
                     {
-                        int release = (int) key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        int release = (int) key.GetValue(HiddenStrings.Get(986));
                         if (release == 1)
                         {
                             // The string added may differ from the subkey name that was opened, so
                             // callers match against the added string.
-                            result.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1062));
+                            result.Add(HiddenStrings.Get(1062));
                         }
                     }
-                    key = rk.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1088));
+                    key = rk.OpenSubKey(HiddenStrings.Get(1088));
                     if (key != null)
                     {
-                        int release = (int) key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        int release = (int) key.GetValue(HiddenStrings.Get(986));
                         if (release == 1)
                         {
-                            result.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1106));
+                            result.Add(HiddenStrings.Get(1106));
                         }
                     }
 
                     // This opens the same subkey as the check above but also tests the version
                     // string prefix, so one key can add two entries.
-                    key = rk.OpenSubKey(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1088));
+                    key = rk.OpenSubKey(HiddenStrings.Get(1088));
                     if (key != null)
                     {
-                        var vers = (string)key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1128));
+                        var vers = (string)key.GetValue(HiddenStrings.Get(1128));
 
-                        int release = (int)key.GetValue(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(986));
+                        int release = (int)key.GetValue(HiddenStrings.Get(986));
                         // A missing version value leaves vers null and StartsWith throws. That
                         // ends the whole scan through the catch below.
-                        if (vers.StartsWith(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1146)) && release == 1)
+                        if (vers.StartsWith(HiddenStrings.Get(1146)) && release == 1)
                         {
-                            result.Add(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1156));
+                            result.Add(HiddenStrings.Get(1156));
                         }
                     }
                 }
@@ -165,7 +165,7 @@ namespace InstInterface.Requirements
             catch (Exception ex)
             {
                 Logger.Write(
-                    opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1168) + ex, Logger.MessageStatus.Error);
+                    HiddenStrings.Get(1168) + ex, Logger.MessageStatus.Error);
             }
             #endregion
             
@@ -187,11 +187,11 @@ namespace InstInterface.Requirements
                 this.isAvailable = true;
                 this.isWarning = false;
                 this.BreakProccess = false;
-                Logger.Write(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15170) + this.Name + opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15352));
+                Logger.Write(HiddenStrings.Get(15170) + this.Name + HiddenStrings.Get(15352));
                 return;
             }
 
-            string tmpFolder = string.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1232), Path.GetTempPath());
+            string tmpFolder = string.Format(HiddenStrings.Get(1232), Path.GetTempPath());
             try
             {
                 try
@@ -207,7 +207,7 @@ namespace InstInterface.Requirements
                     if (!dotNetVersions.Contains(this.VersionDotNet))
                     {
                         byte[] resBytes = (byte[]) ResourcesProvider.GetResource(this.ResourceName);
-                        string tempFileName = string.Format(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1282),
+                        string tempFileName = string.Format(HiddenStrings.Get(1282),
                                 tmpFolder,
                                 this.ResourceName);
                         File.WriteAllBytes(tempFileName, resBytes);
@@ -233,7 +233,7 @@ namespace InstInterface.Requirements
                         {
                             this.isAvailable = false;
                             this.isWarning = true;
-                            this.WarningText = opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(1308);
+                            this.WarningText = HiddenStrings.Get(1308);
                             this.BreakProccess = true;
                             return;
                         }
@@ -248,7 +248,7 @@ namespace InstInterface.Requirements
                         {
                             this.isAvailable = false;
                             this.isWarning = true;
-                            this.WarningText = opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15450);
+                            this.WarningText = HiddenStrings.Get(15450);
                             this.BreakProccess = true;
                         }
                         else
@@ -261,15 +261,15 @@ namespace InstInterface.Requirements
                     else
                     {
                         this.isAvailable = true;
-                        Logger.Write(string.Concat(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15170),
+                        Logger.Write(string.Concat(HiddenStrings.Get(15170),
                                 this.Name,
-                                opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480), this.isAvailable));
+                                HiddenStrings.Get(480), this.isAvailable));
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logger.Write(string.Concat(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15170), this.Name,
-                            opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480), ex), Logger.MessageStatus.Warning);
+                    Logger.Write(string.Concat(HiddenStrings.Get(15170), this.Name,
+                            HiddenStrings.Get(480), ex), Logger.MessageStatus.Warning);
                 }
             }
             finally
@@ -286,8 +286,8 @@ namespace InstInterface.Requirements
                 catch (Exception ex)
                 {
                     Logger.Write(
-                        string.Concat(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(4474), tmpFolder,
-                            opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480), ex), Logger.MessageStatus.Error);
+                        string.Concat(HiddenStrings.Get(4474), tmpFolder,
+                            HiddenStrings.Get(480), ex), Logger.MessageStatus.Error);
                 }
             }
         }

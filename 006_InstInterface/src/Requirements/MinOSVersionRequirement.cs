@@ -119,10 +119,10 @@ namespace InstInterface.Requirements
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15806) + this.m_DisplayNames[this.Version] +
+                return HiddenStrings.Get(15806) + this.m_DisplayNames[this.Version] +
                        (ServicePack > 0
-                               ? opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15896) + this.ServicePack
-                               : "") + opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(3688);
+                               ? HiddenStrings.Get(15896) + this.ServicePack
+                               : "") + HiddenStrings.Get(3688);
             }
         }
 
@@ -149,16 +149,16 @@ namespace InstInterface.Requirements
                 this.isAvailable = Environment.OSVersion.Version.CompareTo(version1) >= 0;
 
                 object[] objArray = new object[4];
-                objArray[0] = opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15170);
+                objArray[0] = HiddenStrings.Get(15170);
                 objArray[1] = this.Name;
-                objArray[2] = opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480);
+                objArray[2] = HiddenStrings.Get(480);
                 objArray[3] = this.isAvailable;
                 Logger.Write(string.Concat(objArray));
             }
             catch (Exception ex)
             {
-                Logger.Write(string.Concat(opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(15170), this.Version,
-                        opUy6WCRi8oEnK1nBq.cjDwc5bFP043BXqrEp.Vn7NkdrI29(480), ex), Logger.MessageStatus.Warning);
+                Logger.Write(string.Concat(HiddenStrings.Get(15170), this.Version,
+                        HiddenStrings.Get(480), ex), Logger.MessageStatus.Warning);
             }
         }
     }
