@@ -188,7 +188,7 @@ namespace InstInterface {
 			{
 				if (ms != null)
 				{
-					((System.IDisposable)ms).Dispose();
+					ms.Dispose();
 				}
 			}
 		}

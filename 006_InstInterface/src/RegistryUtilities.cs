@@ -62,7 +62,7 @@ namespace InstInterface
 
             // Name is the full path including the hive, which RestoreKey relies on to pick the
             // root.
-            ret.Name = (string)sourceKey.Name;
+            ret.Name = sourceKey.Name;
             return ret;
         }
 
@@ -74,23 +74,23 @@ namespace InstInterface
             {
                 // Replace strips every occurrence of the hive name and its backslash, not only the
                 // prefix.
-                newKey = (RegistryKey)Registry.CurrentUser.CreateSubKey(dump.Name.Replace(@"HKEY_CURRENT_USER\", ""));
+                newKey = Registry.CurrentUser.CreateSubKey(dump.Name.Replace(@"HKEY_CURRENT_USER\", ""));
             }
             else if (dump.Name.StartsWith(@"HKEY_LOCAL_MACHINE\"))
             {
-                newKey = (RegistryKey)Registry.LocalMachine.CreateSubKey(dump.Name.Replace(@"HKEY_LOCAL_MACHINE\", ""));
+                newKey = Registry.LocalMachine.CreateSubKey(dump.Name.Replace(@"HKEY_LOCAL_MACHINE\", ""));
             }
             else if (dump.Name.StartsWith(@"HKEY_CURRENT_CONFIG\"))
             {
-                newKey = (RegistryKey)Registry.CurrentConfig.CreateSubKey(dump.Name.Replace(@"HKEY_CURRENT_CONFIG\", ""));
+                newKey = Registry.CurrentConfig.CreateSubKey(dump.Name.Replace(@"HKEY_CURRENT_CONFIG\", ""));
             }
             else if (dump.Name.StartsWith(@"HKEY_USERS\"))
             {
-                newKey = (RegistryKey)Registry.Users.CreateSubKey(dump.Name.Replace(@"HKEY_USERS\", ""));
+                newKey = Registry.Users.CreateSubKey(dump.Name.Replace(@"HKEY_USERS\", ""));
             }
             else if (dump.Name.StartsWith(@"HKEY_CLASSES_ROOT\"))
             {
-                newKey = (RegistryKey)Registry.ClassesRoot.CreateSubKey(dump.Name.Replace(@"HKEY_CLASSES_ROOT\", ""));
+                newKey = Registry.ClassesRoot.CreateSubKey(dump.Name.Replace(@"HKEY_CLASSES_ROOT\", ""));
             }
 
             // A name under any other root hive is not restored, and the caller gets null.

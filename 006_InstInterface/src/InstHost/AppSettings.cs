@@ -83,26 +83,24 @@ namespace InstHost
                 doc.Load(path);
                 if (doc.DocumentElement != null)
                 {
-                    XmlNode node;
                     // If an element appears twice, the later one wins.
-                    foreach (XmlNode node_loopVariable in doc.DocumentElement.ChildNodes)
+                    foreach (XmlNode node in doc.DocumentElement.ChildNodes)
                     {
-                        node = node_loopVariable;
                         if (node.Name == "DefaultSelected")
                         {
-                            DefaultSelected = (string)node.InnerText;
+                            DefaultSelected = node.InnerText;
                         }
                         else
                             if (node.Name == "Uninstall")
                         {
                             // bool.Parse accepts "True"/"False" in any case; anything else throws
                             // and stops reading later elements.
-                            Uninstall = bool.Parse((string)node.InnerText);
+                            Uninstall = bool.Parse(node.InnerText);
                         }
                         else
                             if (node.Name == "Demo")
                         {
-                            Demo = bool.Parse((string)node.InnerText);
+                            Demo = bool.Parse(node.InnerText);
                         }
                     }
                 }

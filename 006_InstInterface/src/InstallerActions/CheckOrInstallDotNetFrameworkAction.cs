@@ -170,16 +170,12 @@ namespace InstInterface.InstallerActions
                     // Overwrites any earlier copy with the same resource name.
                     File.WriteAllBytes(setupPath, resourceData);
                     ProcessStartInfo startInfo;
-                    ProcessStartInfo newStartInfo;
-                    newStartInfo = new ProcessStartInfo();
-                    newStartInfo.FileName = setupPath;
-                    newStartInfo.Arguments = Parameters;
-                    startInfo = newStartInfo;
+                    startInfo = new ProcessStartInfo();
+                    startInfo.FileName = setupPath;
+                    startInfo.Arguments = Parameters;
                     Process setupProcess;
-                    Process newProcess;
-                    newProcess = new Process();
-                    newProcess.StartInfo = startInfo;
-                    setupProcess = newProcess;
+                    setupProcess = new Process();
+                    setupProcess.StartInfo = startInfo;
                     setupProcess.Start();
                     // Blocks until the setup exits; there is no timeout, so a hung setup stalls
                     // the installer.

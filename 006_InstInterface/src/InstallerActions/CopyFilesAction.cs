@@ -67,7 +67,7 @@ namespace InstInterface.InstallerActions{
 			// registry after a failed copy.
 			registerSuccessed = false;
 			try{
-				(Processor as IProductInstallInstructionProcessor).ReportProgress("正在复制文件...", StartPercent, true);
+				Processor.ReportProgress("正在复制文件...", StartPercent, true);
 				int index = 0;
 				// The target folder is recorded only when this step creates it.
 				if(!Directory.Exists(targetDir)){
@@ -119,16 +119,16 @@ namespace InstInterface.InstallerActions{
 			}
 			catch(Exception ex){
 				Logger.Write("在"+this.Name+"步骤中"+ex, Logger.MessageStatus.Error);
-				(Processor as IProductInstallInstructionProcessor).InstallProcessError("复制文件错误");
+				Processor.InstallProcessError("复制文件错误");
 				return false;
 			}
 			// This is set only after every copy succeeds. Undo then clears the registry entries
 			// even when the registration below failed.
 			registerSuccessed = true;
-			(Processor as IProductInstallInstructionProcessor).ReportProgress("文件复制完成", EndPercent, true);
+			Processor.ReportProgress("文件复制完成", EndPercent, true);
 			if(NeedRegister){
 				try {
-					(Processor as IProductInstallInstructionProcessor).ReportProgress("注册信息...", EndPercent, true);
+					Processor.ReportProgress("注册信息...", EndPercent, true);
 					using(RegistryKey key=Registry.CurrentUser.OpenSubKey(@"Software\" + this.Product.ProductDescription.Manufacturer + @"\" + this.Product.ProductDescription.Name, true)) {
 						if (pathList != null) {
 							using(RegistryKey fileKey = key.CreateSubKey("CopyFiles")) {
@@ -143,7 +143,7 @@ namespace InstInterface.InstallerActions{
 				}
 				catch (Exception ex) {
 					Logger.Write("在" + Name + "步骤中" + ex, Logger.MessageStatus.Error);
-					(Processor as IProductInstallInstructionProcessor).InstallProcessError("复制文件注册信息错误:" + ex.Message);
+					Processor.InstallProcessError("复制文件注册信息错误:" + ex.Message);
 					return false;
 				}
 				Processor.ReportProgress("复制文件注册信息完成", EndPercent, true);
@@ -163,13 +163,13 @@ namespace InstInterface.InstallerActions{
 					}
 					finally {
 						if(key!=null)
-							((IDisposable)key).Dispose();
+							key.Dispose();
 					}
 				}
 				catch (Exception ex) {
 					Logger.Write("在" + Name + "步骤中" + ex, Logger.MessageStatus.Error);
 				}
-				(Processor as IProductInstallInstructionProcessor).ReportProgress("删除复制完的文件", StartPercent, true);
+				Processor.ReportProgress("删除复制完的文件", StartPercent, true);
 			}
 			// If nothing was created, there is nothing to delete.
 			if(PathList == null) return;
@@ -207,7 +207,7 @@ namespace InstInterface.InstallerActions{
 					Logger.Write("在" + Name + "步骤中" + ex, Logger.MessageStatus.Error);
 				}
 			}
-			(Processor as IProductInstallInstructionProcessor).ReportProgress("复制文件回滚完成", StartPercent, true);
+			Processor.ReportProgress("复制文件回滚完成", StartPercent, true);
 		}
 	}
 }

@@ -143,7 +143,7 @@ namespace InstInterface.InstallerActions
                 return false;
 
             if (Processor != null)
-                ((IProductInstallInstructionProcessor)Processor).ReportProgress("CommonResources.FileExtractingFinish", StartPercent, true);
+                Processor.ReportProgress("CommonResources.FileExtractingFinish", StartPercent, true);
 
             int regProgress = 0;
 
@@ -206,7 +206,7 @@ namespace InstInterface.InstallerActions
                         // written here are listed, so Undo leaves a kept file in place.
                         if (Overwrite || !file_info.Exists)
                         {
-                            using (FileStream fs = (FileStream)file_info.Create())
+                            using (FileStream fs = file_info.Create())
                             {
                                 zis.CopyTo(fs);
                                 fs.Close();
@@ -225,7 +225,7 @@ namespace InstInterface.InstallerActions
             {
                 Logger.Write("Action "+Name+": "+ex, Logger.MessageStatus.Error);
                 if (Processor != null)
-                    ((IProductInstallInstructionProcessor)Processor).InstallProcessError("FileExtractingCommonError");
+                    Processor.InstallProcessError("FileExtractingCommonError");
                 return false;
             }
             finally
@@ -243,7 +243,7 @@ namespace InstInterface.InstallerActions
             extracted=true;
 
             if (Processor != null)
-                ((IProductInstallInstructionProcessor)Processor).ReportProgress("CommonResources.FileExtractingFinish", EndPercent, true);
+                Processor.ReportProgress("CommonResources.FileExtractingFinish", EndPercent, true);
 
             if (NeedRegister && Product != null)
             {
@@ -254,7 +254,7 @@ namespace InstInterface.InstallerActions
                         Product.ProductDescription.Version);
 
                     if (Processor != null)
-                        ((IProductInstallInstructionProcessor)Processor).ReportProgress("CommonResources.FileRegistering", EndPercent, true);
+                        Processor.ReportProgress("CommonResources.FileRegistering", EndPercent, true);
 
                     string productItemName=@"Software\" + Product.ProductDescription.Manufacturer + @"\" + productVersion;
 
@@ -279,7 +279,7 @@ namespace InstInterface.InstallerActions
                 }
 
                 if (Processor != null)
-                    ((IProductInstallInstructionProcessor)Processor).ReportProgress("CommonResources.FileRegisteringFinish", EndPercent, true);
+                    Processor.ReportProgress("CommonResources.FileRegisteringFinish", EndPercent, true);
             }
 
             return true;
@@ -313,7 +313,7 @@ namespace InstInterface.InstallerActions
                     return ResourcesProvider.GetStream(ArchiveResource);
                 else
                 {
-                    byte[] arch=(byte[])ResourcesProvider.GetResource(ArchiveResource);
+                    byte[] arch=ResourcesProvider.GetResource(ArchiveResource);
                     return new MemoryStream(arch);
                 }
             }
@@ -376,7 +376,7 @@ namespace InstInterface.InstallerActions
                 currentPercent = (int)(StartPercent + (double)((EndPercent - StartPercent) * (filesForDelete.Count - 1 - regProgress))
                     / (double)Math.Max(filesForDelete.Count - 1, 1));
                 if (Processor != null)
-                    ((IProductInstallInstructionProcessor)Processor).ReportProgress("CommonResources.FileDeletingPrefix"
+                    Processor.ReportProgress("CommonResources.FileDeletingPrefix"
                         + Path.GetFileName(filesForDelete[regProgress].Name) + "CommonResources.FileDeletingSuffix", currentPercent, false);
             }
 

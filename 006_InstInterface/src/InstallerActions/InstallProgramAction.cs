@@ -39,7 +39,7 @@ namespace InstInterface.InstallerActions
 
             try
             {
-                var bytes = (byte[])InstResources.ResourcesProvider.GetResource(ResourceName);
+                var bytes = InstResources.ResourcesProvider.GetResource(ResourceName);
                 // The resource name becomes the file name, so it must be a valid file name that
                 // the OS can run.
                 var fileName = string.Format("{0}\\{1}", tempFolder, ResourceName);

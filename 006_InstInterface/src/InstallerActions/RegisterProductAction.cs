@@ -145,22 +145,22 @@ namespace InstInterface.InstallerActions
 
 							if (!string.IsNullOrEmpty(productKeyName))
 							{
-								regKeyApp.SetValue("DisplayVersion", ((IProductInstallInstruction)this.Product).ProductDescription.Version);
+								regKeyApp.SetValue("DisplayVersion", this.Product.ProductDescription.Version);
 							}
 
-							if (false == string.IsNullOrEmpty(((IProductInstallInstruction)this.Product).ProductDescription.Manufacturer))
+							if (false == string.IsNullOrEmpty(this.Product.ProductDescription.Manufacturer))
 							{
-								regKeyApp.SetValue("Publisher", ((ProductDescription)Product.ProductDescription).Manufacturer);
+								regKeyApp.SetValue("Publisher", Product.ProductDescription.Manufacturer);
 							}
 
 							if (Product.ProductDescription.UninstallIconName != null)
 							{
-								regKeyApp.SetValue("DisplayIcon", Product.InstallProductPath + ((IProductInstallInstruction)this.Product).ProductDescription.UninstallIconName);
+								regKeyApp.SetValue("DisplayIcon", Product.InstallProductPath + this.Product.ProductDescription.UninstallIconName);
 							}
 
-							if (!string.IsNullOrEmpty(((IProductInstallInstruction)this.Product).ProductDescription.HelpLink))
+							if (!string.IsNullOrEmpty(this.Product.ProductDescription.HelpLink))
 							{
-								regKeyApp.SetValue("HelpLink", ((IProductInstallInstruction)this.Product).ProductDescription.HelpLink);
+								regKeyApp.SetValue("HelpLink", this.Product.ProductDescription.HelpLink);
 							}
 
 							// This is the hyperlink url to the developer's/publher's website.
@@ -181,7 +181,7 @@ namespace InstInterface.InstallerActions
 			catch (Exception ex) {
 				// Any registry or argument error anywhere above ends up here. The full exception
 				// is logged and only its message goes to the processor.
-				Logger.Write($"{"!"}{Name}{" Err: "}{ex}", Logger.MessageStatus.Error);
+				Logger.Write($"!{Name} Err: {ex}", Logger.MessageStatus.Error);
 				this.Processor.InstallProcessError("Registering product Err: " + ex.Message);
 
 				// Returning false marks the step as failed instead of throwing to the caller.
@@ -222,7 +222,7 @@ namespace InstInterface.InstallerActions
 			{
 				// Undo only logs failures and never rethrows, so a rollback goes on past a missing
 				// key or a missing manufacturer key.
-				Logger.Write($"{"!"}{Name}{" Err: "}{e}", Logger.MessageStatus.Error);
+				Logger.Write($"!{Name} Err: {e}", Logger.MessageStatus.Error);
 			}
 
 			// This line is outside the try, so it runs whether or not the removal succeeded.

@@ -44,7 +44,7 @@ namespace InstInterface.InstallerActions
             // Updated, when set, takes precedence over the product of this instruction.
             ProductDescription toDelete = (Updated != null)
                 ? Updated
-                : ((IProductInstallInstruction)Product).ProductDescription;
+                : Product.ProductDescription;
 
             string softwareKeyName = toDelete.OldInstallStyle
                 ? toDelete.Name
@@ -89,7 +89,7 @@ namespace InstInterface.InstallerActions
                     + e, Logger.MessageStatus.Warning); 
             }
 
-            ((IProductInstallInstructionProcessor)Processor).ReportProgress("UnregisterProduct", StartPercent, true);                             
+            Processor.ReportProgress("UnregisterProduct", StartPercent, true);                             
             // This always returns true, so an unregister failure never stops the uninstall. It
             // only logs a warning.
             return true;

@@ -206,7 +206,7 @@ namespace InstInterface.Requirements
                     List<string> dotNetVersions = this.GetAllDotNetVersions();
                     if (!dotNetVersions.Contains(this.VersionDotNet))
                     {
-                        byte[] resBytes = (byte[]) ResourcesProvider.GetResource(this.ResourceName);
+                        byte[] resBytes = ResourcesProvider.GetResource(this.ResourceName);
                         string tempFileName = string.Format(HiddenStrings.Get(1282),
                                 tmpFolder,
                                 this.ResourceName);

@@ -148,12 +148,8 @@ namespace InstInterface.Requirements
                 // process has no compatibility manifest.
                 this.isAvailable = Environment.OSVersion.Version.CompareTo(version1) >= 0;
 
-                object[] objArray = new object[4];
-                objArray[0] = HiddenStrings.Get(15170);
-                objArray[1] = this.Name;
-                objArray[2] = HiddenStrings.Get(480);
-                objArray[3] = this.isAvailable;
-                Logger.Write(string.Concat(objArray));
+                Logger.Write(string.Concat(HiddenStrings.Get(15170), this.Name,
+                        HiddenStrings.Get(480), this.isAvailable));
             }
             catch (Exception ex)
             {
