@@ -67,7 +67,7 @@ namespace InstInterface {
 			get 
 			{
 				ProductDescription product = this.ProductDescription;
-				return string.Format(("{0}\\{1}\\{2}\\{3}"), InstructionProcessor.InstallPath, product.Locale, product.Name, product.Version);
+				return string.Format("{0}\\{1}\\{2}\\{3}", InstructionProcessor.InstallPath, product.Locale, product.Name, product.Version);
 			}
 		}
 
@@ -222,17 +222,17 @@ namespace InstInterface {
 						// Old-style installs put the product folder, named after the product,
 						// straight under the base path. Removing the name leaves that base path.
 						// Every occurrence of the name is removed, not only the last one.
-						this.InstructionProcessor.InstallPath = this.UpdatedProduct.InstallDir.Replace(string.Format(("{0}"), this.UpdatedProduct.Name), string.Empty);
+						this.InstructionProcessor.InstallPath = this.UpdatedProduct.InstallDir.Replace(string.Format("{0}", this.UpdatedProduct.Name), string.Empty);
 					}
 					else
 					{
-						string[] strs = UpdatedProduct.InstallDir.Split(new string[] { ("\\") }, StringSplitOptions.RemoveEmptyEntries);
+						string[] strs = UpdatedProduct.InstallDir.Split(new string[] { "\\" }, StringSplitOptions.RemoveEmptyEntries);
 
 						// Drops the last three path segments of the old install folder to get the
 						// base install path. For example, "C:\a\b\c\d" gives "C:\a". InstallDir
 						// needs at least three segments here. RemoveEmptyEntries also removes
 						// doubled or trailing separators before the count.
-						this.InstructionProcessor.InstallPath = string.Join(("\\"), strs, 0, strs.Length - 3);
+						this.InstructionProcessor.InstallPath = string.Join("\\", strs, 0, strs.Length - 3);
 					}
 
 					actions.AddRange(this.UpdateActions());
@@ -248,7 +248,7 @@ namespace InstInterface {
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual void DoActions()
 		{
-			this.InstructionProcessor.ReportProgress(("Lista de productos actualizada."), 0, true);
+			this.InstructionProcessor.ReportProgress("Lista de productos actualizada.", 0, true);
 
 			InitActions();
 
@@ -266,11 +266,11 @@ namespace InstInterface {
 
 				try
 				{
-					Logger.Write(string.Format(("Ejecutando {0}"), actions[actionNumber].Name));
+					Logger.Write(string.Format("Ejecutando {0}", actions[actionNumber].Name));
 
 					finished = actions[actionNumber].Do();
 
-					Logger.Write(string.Concat(("Ejecucion de "), actions[actionNumber].Name, ("ultima ejecucion resultado: "), finished));
+					Logger.Write(string.Concat("Ejecucion de ", actions[actionNumber].Name, "ultima ejecucion resultado: ", finished));
 
 					// A step that returns false stops the sequence. The message depends on whether
 					// the user asked to abort. Nothing is undone here, because rollback is a
@@ -279,11 +279,11 @@ namespace InstInterface {
 					{
 						if (this.InstructionProcessor.IsAbortedByUser == true)
 						{
-							this.InstructionProcessor.InstallProcessError(("Operacion cancelada por el usuario."));
+							this.InstructionProcessor.InstallProcessError("Operacion cancelada por el usuario.");
 						}
 						else
 						{
-							this.InstructionProcessor.InstallProcessError(string.Format(("No se pudo ejecutar {0}."), actions[actionNumber].Name));
+							this.InstructionProcessor.InstallProcessError(string.Format("No se pudo ejecutar {0}.", actions[actionNumber].Name));
 						}
 						// Returns without calling InstallProcessDone, so the processor is left to
 						// decide between rollback and finishing.
@@ -292,7 +292,7 @@ namespace InstInterface {
 				}
 				catch (Exception e)
 				{
-					this.InstructionProcessor.InstallProcessError(("Hubo un error al tratar de instalar el producto: ") + e.Message);
+					this.InstructionProcessor.InstallProcessError("Hubo un error al tratar de instalar el producto: " + e.Message);
 					return;
 				}
 			}
@@ -305,7 +305,7 @@ namespace InstInterface {
 			}
 			else
 			{
-				this.InstructionProcessor.ReportProgress(("Post processing. Configuracion de producto"), 100, true);
+				this.InstructionProcessor.ReportProgress("Post processing. Configuracion de producto", 100, true);
 
 				try
 				{
@@ -329,7 +329,7 @@ namespace InstInterface {
 						{
 							t.Abort();
 
-							this.InstructionProcessor.ReportProgress(("Post processing cancelado por tiempo de espera."), 100, true);
+							this.InstructionProcessor.ReportProgress("Post processing cancelado por tiempo de espera.", 100, true);
 							break;
 						}
 					}
@@ -342,10 +342,10 @@ namespace InstInterface {
 				}
 
 				// Esto pone el 100% de el progreso
-				this.InstructionProcessor.ReportProgress(("Postprocesado terminado"), 100, true);
+				this.InstructionProcessor.ReportProgress("Postprocesado terminado", 100, true);
 			}
 
-			this.InstructionProcessor.ReportProgress(("Proceso terminado."), 100, true);
+			this.InstructionProcessor.ReportProgress("Proceso terminado.", 100, true);
 			// The short pause lets the final progress message be shown before completion is
 			// reported.
 			System.Threading.Thread.Sleep(1000);
@@ -362,16 +362,16 @@ namespace InstInterface {
 
 				try
 				{
-					Logger.Write(("Rollback de ") + actions[i].Name);
+					Logger.Write("Rollback de " + actions[i].Name);
 					actions[i].Undo();
 				}
 				catch (Exception e)
 				{
-					Logger.Write(("Hubo un error durante rollback de install action: ") + e, Logger.MessageStatus.Warning);
+					Logger.Write("Hubo un error durante rollback de install action: " + e, Logger.MessageStatus.Warning);
 				}
 			}
 
-			this.InstructionProcessor.ReportProgress(("Rollback terminado."), 0, true);
+			this.InstructionProcessor.ReportProgress("Rollback terminado.", 0, true);
 			
 			System.Threading.Thread.Sleep(1000);
 
@@ -387,7 +387,7 @@ namespace InstInterface {
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void UninstallPostActions()
 		{
-			Logger.Write(("UninstallIsDeleteFromProgramFiles = ") + UninstallIsDeleteFromProgramFiles);
+			Logger.Write("UninstallIsDeleteFromProgramFiles = " + UninstallIsDeleteFromProgramFiles);
 
 			// Each folder removal is wrapped on its own, so a failure in Program Files still lets
 			// AppData be attempted. Errors are only logged.
@@ -395,19 +395,19 @@ namespace InstInterface {
 			{
 				try
 				{
-					var installpath = string.Format(("{0}\\{1}\\{2}\\{3}"), this.InstructionProcessor.ChosenPath, ProductDescription.Locale, ProductDescription.Name, ProductDescription.Version);
+					var installpath = string.Format("{0}\\{1}\\{2}\\{3}", this.InstructionProcessor.ChosenPath, ProductDescription.Locale, ProductDescription.Name, ProductDescription.Version);
 
 					System.IO.Directory.Delete(installpath, true);
 					
-					Logger.Write(("postActions done."));
+					Logger.Write("postActions done.");
 				}
 				catch (Exception e)
 				{
-					Logger.Write(("Ha ocurrido un error al ejecutar postActions en el desinstalador.") + e, Logger.MessageStatus.Warning);
+					Logger.Write("Ha ocurrido un error al ejecutar postActions en el desinstalador." + e, Logger.MessageStatus.Warning);
 				}
 			}
 
-			Logger.Write(("UninstallIsDeleteFromAppData = ") + UninstallIsDeleteFromAppData);
+			Logger.Write("UninstallIsDeleteFromAppData = " + UninstallIsDeleteFromAppData);
 
 			if (UninstallIsDeleteFromAppData == false)
 			{
@@ -416,7 +416,7 @@ namespace InstInterface {
 			
 			try
 			{
-				Logger.Write(("Eliminando contenido de AppData \\\\") + ProductAppDataPath);
+				Logger.Write("Eliminando contenido de AppData \\\\" + ProductAppDataPath);
 				
 				var appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 				
@@ -430,12 +430,12 @@ namespace InstInterface {
 					// including settings.
 					System.IO.Directory.Delete(fullPath, true);
 
-					Logger.Write(("Eliminacion completa"));
+					Logger.Write("Eliminacion completa");
 				}
 			}
 			catch (Exception e)
 			{
-				Logger.Write(("Ha ocurrido un error al ejecutar postActions en el desinstalador en AppData") + e, Logger.MessageStatus.Warning);
+				Logger.Write("Ha ocurrido un error al ejecutar postActions en el desinstalador en AppData" + e, Logger.MessageStatus.Warning);
 			}
 		}
 
