@@ -226,13 +226,13 @@ namespace InstInterface {
 					}
 					else
 					{
-						string[] strs = UpdatedProduct.InstallDir.Split(new string[] { "\\" }, StringSplitOptions.RemoveEmptyEntries);
+						string[] segments = UpdatedProduct.InstallDir.Split(new string[] { "\\" }, StringSplitOptions.RemoveEmptyEntries);
 
 						// Drops the last three path segments of the old install folder to get the
 						// base install path. For example, "C:\a\b\c\d" gives "C:\a". InstallDir
 						// needs at least three segments here. RemoveEmptyEntries also removes
 						// doubled or trailing separators before the count.
-						this.InstructionProcessor.InstallPath = string.Join("\\", strs, 0, strs.Length - 3);
+						this.InstructionProcessor.InstallPath = string.Join("\\", segments, 0, segments.Length - 3);
 					}
 
 					actions.AddRange(this.UpdateActions());
@@ -314,7 +314,7 @@ namespace InstInterface {
 
 					t.Start();
 
-					int est = 0;
+					int polls = 0;
 
 					// Polls once a second while the thread is alive, sleeping or waiting included, and
 					// gives up after about 61 polls, so post-processing is limited to roughly a
@@ -323,9 +323,9 @@ namespace InstInterface {
 					{
 						System.Threading.Thread.Sleep(1000);
 
-						est++;
+						polls++;
 
-						if (est > 60)
+						if (polls > 60)
 						{
 							t.Abort();
 

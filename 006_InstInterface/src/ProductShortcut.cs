@@ -107,33 +107,33 @@ namespace InstInterface
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void CreateShortcuts(IProductInstallInstruction instruction, IProductInstallInstructionProcessor processor, List<ProductShortcut> shortcuts)
         {
-            var action1 = new CreateShortcutsAction
+            var createAction = new CreateShortcutsAction
             {
                 Product = instruction,
                 Processor = processor,
                 ShortcutsForCreate = shortcuts
             };
-            // This passes the FileList reference before action1 runs. Registration therefore
-            // relies on action1 filling that same list rather than replacing it.
-            var action2 = new RegisterFilesAction
+            // This passes the FileList reference before createAction runs. Registration therefore
+            // relies on createAction filling that same list rather than replacing it.
+            var registerAction = new RegisterFilesAction
             {
                 Product = instruction,
                 Processor = processor,
-                FileList = action1.FileList
+                FileList = createAction.FileList
             };
 
             // When creation fails, registration is never tried, and only the creation is undone.
-            if (!action1.Do())
+            if (!createAction.Do())
             {
-                action1.Undo();
+                createAction.Undo();
             }
-            else if (!action2.Do())
+            else if (!registerAction.Do())
             {
                 // Registration is undone before creation, so files are unregistered while they
                 // still exist. A failure is not reported to the caller, because the method returns
                 // nothing.
-                action2.Undo();
-                action1.Undo();
+                registerAction.Undo();
+                createAction.Undo();
             }
 
         }

@@ -12,7 +12,7 @@ namespace InstInterface.InstallerActions{
 	/// </summary>
 	public class CopyFilesAction : InstallerAction{
 		int percent = 0;
-		bool registerSuccessed = false;
+		bool copySucceeded = false;
 		readonly List<FileSystemInfo> pathList = new List<FileSystemInfo>();
 		public override string Name{
 			get{return "需要提取文件到目标目录";}
@@ -65,7 +65,7 @@ namespace InstInterface.InstallerActions{
 		public override bool Do(){
 			// This is reset so that an earlier successful run does not make Undo touch the
 			// registry after a failed copy.
-			registerSuccessed = false;
+			copySucceeded = false;
 			try{
 				Processor.ReportProgress("正在复制文件...", StartPercent, true);
 				int index = 0;
@@ -124,7 +124,7 @@ namespace InstInterface.InstallerActions{
 			}
 			// This is set only after every copy succeeds. Undo then clears the registry entries
 			// even when the registration below failed.
-			registerSuccessed = true;
+			copySucceeded = true;
 			Processor.ReportProgress("文件复制完成", EndPercent, true);
 			if(NeedRegister){
 				try {
@@ -152,7 +152,7 @@ namespace InstInterface.InstallerActions{
 			return true;
 		}
 		public override void Undo(){
-			if(registerSuccessed){
+			if(copySucceeded){
 				try {
 					RegistryKey key=Registry.CurrentUser.OpenSubKey(@"Software\" + this.Product.ProductDescription.Manufacturer + @"\" + this.Product.ProductDescription.Name+@"\CopyFiles", true);
 					try {
@@ -177,31 +177,31 @@ namespace InstInterface.InstallerActions{
 			// Rollback progress starts from the last percent that Do reported and counts down to
 			// StartPercent.
 			EndPercent = percent;
-			List<FileInfo> tmpFiles = new List<FileInfo>(Linq.Cast<FileInfo>(PathList.FindAll(delegate(FileSystemInfo f) { return f is FileInfo; })));
-			List<DirectoryInfo> tmpPath = new List<DirectoryInfo>(Linq.Cast<DirectoryInfo>(PathList.FindAll(delegate(FileSystemInfo f) { return f is DirectoryInfo; })));
+			List<FileInfo> createdFiles = new List<FileInfo>(Linq.Cast<FileInfo>(PathList.FindAll(delegate(FileSystemInfo f) { return f is FileInfo; })));
+			List<DirectoryInfo> createdFolders = new List<DirectoryInfo>(Linq.Cast<DirectoryInfo>(PathList.FindAll(delegate(FileSystemInfo f) { return f is DirectoryInfo; })));
 			//遍历删除
-			for(int index=0;index<tmpFiles.Count;index++) {
+			for(int index=0;index<createdFiles.Count;index++) {
 				try {
 					// Each file is deleted on its own so that one failure does not stop the rest
 					// of the rollback.
-					File.Delete(tmpFiles[index].FullName);
+					File.Delete(createdFiles[index].FullName);
 				}
 				catch(Exception ex) {
 					Logger.Write("在" + Name + "步骤中" + ex, Logger.MessageStatus.Error);
 				}
 				// The percent runs from EndPercent at the first file down to StartPercent at the
 				// last file.
-				percent = (int)(StartPercent+(double)((EndPercent-StartPercent)*(tmpFiles.Count-1-index))/(double)(tmpFiles.Count-1));
-				Processor.ReportProgress("正在删除"+Path.GetFileName(tmpFiles[index].Name)+"!", percent, false);
+				percent = (int)(StartPercent+(double)((EndPercent-StartPercent)*(createdFiles.Count-1-index))/(double)(createdFiles.Count-1));
+				Processor.ReportProgress("正在删除"+Path.GetFileName(createdFiles[index].Name)+"!", percent, false);
 			}
 			//直接删除目录
-			tmpPath.Sort(delegate(DirectoryInfo f, DirectoryInfo o) {
+			createdFolders.Sort(delegate(DirectoryInfo f, DirectoryInfo o) {
 				int count = o.FullName.Split(new string[] { "\\", "/", ".", ":" }, StringSplitOptions.RemoveEmptyEntries).Length;
 				return count - f.FullName.Split(new string[] { "\\", "/", ".", ":" }, StringSplitOptions.RemoveEmptyEntries).Length;
 			});
-			for(int index=0;index<tmpPath.Count;index++) {
+			for(int index=0;index<createdFolders.Count;index++) {
 				try {
-					Directory.Delete(tmpPath[index].FullName);
+					Directory.Delete(createdFolders[index].FullName);
 				}
 				catch (Exception ex) {
 					Logger.Write("在" + Name + "步骤中" + ex, Logger.MessageStatus.Error);

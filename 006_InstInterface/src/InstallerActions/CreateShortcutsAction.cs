@@ -44,16 +44,16 @@ namespace InstInterface.InstallerActions
                     switch (shortcut.Destination)
                     {
                         case ShortcutDestinationEnum.Desktop:
-                            var deskpopPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                            var shortcutPath = deskpopPath + @"\" + shortcut.Name + ".lnk";
+                            var desktopPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+                            var shortcutPath = desktopPath + @"\" + shortcut.Name + ".lnk";
                             var wsShell = new WshShell();
-                            var wsn= (IWshShortcut)wsShell.CreateShortcut(shortcutPath);
-                            wsn.TargetPath = shortcut.TargetPath;
+                            var desktopShortcut= (IWshShortcut)wsShell.CreateShortcut(shortcutPath);
+                            desktopShortcut.TargetPath = shortcut.TargetPath;
                             // WindowStyle 1 opens the target in a normal window.
-                            wsn.WindowStyle = 1;
-                            wsn.WorkingDirectory = Path.GetDirectoryName(shortcut.TargetPath);
-                            wsn.IconLocation = shortcut.IconLocation;
-                            wsn.Save();
+                            desktopShortcut.WindowStyle = 1;
+                            desktopShortcut.WorkingDirectory = Path.GetDirectoryName(shortcut.TargetPath);
+                            desktopShortcut.IconLocation = shortcut.IconLocation;
+                            desktopShortcut.Save();
                             // Each path is recorded only after Save returns, so a shortcut that
                             // failed to save is not deleted by Undo.
                             this.FileList.Add(new FileInfo(shortcutPath));
@@ -88,12 +88,12 @@ namespace InstInterface.InstallerActions
                             var wshShell = new WshShellClass();
                             var link = productProgramsMenu + "\\" + shortcut.Name + ".lnk";
                             var iconLocation = shortcut.IconLocation;
-                            var sh = (IWshShortcut)wshShell.CreateShortcut(link);
-                            sh.TargetPath = shortcut.TargetPath;
-                            sh.WindowStyle = 1;
-                            sh.WorkingDirectory = Path.GetDirectoryName(shortcut.TargetPath);
-                            sh.IconLocation = iconLocation;
-                            sh.Save();
+                            var menuShortcut = (IWshShortcut)wshShell.CreateShortcut(link);
+                            menuShortcut.TargetPath = shortcut.TargetPath;
+                            menuShortcut.WindowStyle = 1;
+                            menuShortcut.WorkingDirectory = Path.GetDirectoryName(shortcut.TargetPath);
+                            menuShortcut.IconLocation = iconLocation;
+                            menuShortcut.Save();
                             this.FileList.Add(new FileInfo(link));
                             break;
                     }

@@ -65,7 +65,7 @@ namespace InstInterface.InstallerActions
         /// <summary>
         /// Always false when no Processor is attached, so extraction then runs to the end.
         /// </summary>
-        private bool AbortingReqested
+        private bool AbortRequested
         {
             get { return Processor!=null && Processor.IsAbortedByUser; }
         }
@@ -121,7 +121,7 @@ namespace InstInterface.InstallerActions
                     zipList.Add(curEntry);
                     if (curEntry.IsFile)
                         total++;
-                    if (AbortingReqested)
+                    if (AbortRequested)
                         return false;
                 }
             }
@@ -139,13 +139,13 @@ namespace InstInterface.InstallerActions
                 file.Dispose();
             }
 
-            if (AbortingReqested)
+            if (AbortRequested)
                 return false;
 
             if (Processor != null)
                 Processor.ReportProgress("CommonResources.FileExtractingFinish", StartPercent, true);
 
-            int regProgress = 0;
+            int extractedFiles = 0;
 
             file = GetStream();
             zis = new ZipInputStream(file);
@@ -185,13 +185,13 @@ namespace InstInterface.InstallerActions
                         if (!IsInsideTargetDir(curFileName))
                             throw new InvalidDataException("Archive entry is outside the target folder: " + curEntry.Name);
                         // Progress is spread linearly over the file count from the first pass. For
-                        // example, StartPercent 10, EndPercent 90, total 4 and regProgress 2 give
+                        // example, StartPercent 10, EndPercent 90, total 4 and extractedFiles 2 give
                         // 10 + 0.5 * 80 = 50.
-                        currentPercent = (int)(StartPercent + ((double)regProgress / total) * (EndPercent - StartPercent));
+                        currentPercent = (int)(StartPercent + ((double)extractedFiles / total) * (EndPercent - StartPercent));
                         if (Processor != null)
                             Processor.ReportProgress("CommonResources.FileExtracting" + Path.GetFileName(curFileName), currentPercent, false);
                         
-                        FileInfo file_info = new FileInfo(curFileName);
+                        FileInfo fileInfo = new FileInfo(curFileName);
 
                         string curFilePath = Path.GetDirectoryName(curFileName);
                         // Adds folders implied by a file entry when the archive has no separate
@@ -204,19 +204,19 @@ namespace InstInterface.InstallerActions
 
                         // Existing files are kept unless Overwrite is set, and only the files
                         // written here are listed, so Undo leaves a kept file in place.
-                        if (Overwrite || !file_info.Exists)
+                        if (Overwrite || !fileInfo.Exists)
                         {
-                            using (FileStream fs = file_info.Create())
+                            using (FileStream fs = fileInfo.Create())
                             {
                                 zis.CopyTo(fs);
                                 fs.Close();
                             }
-                            pathList.Add(file_info);
+                            pathList.Add(fileInfo);
                         }
 
-                        regProgress++;
+                        extractedFiles++;
 
-                        if (AbortingReqested)
+                        if (AbortRequested)
                             return false;
                     }
                 }
@@ -235,7 +235,7 @@ namespace InstInterface.InstallerActions
                 file.Dispose();
             }
 
-            if (AbortingReqested)
+            if (AbortRequested)
                 return false;
 
             // Set only after every entry was processed. Undo then removes registry values only for
@@ -264,9 +264,9 @@ namespace InstInterface.InstallerActions
                         {
                             // Each value name is the full path of a created item, and its data
                             // marks it as a directory or a file.
-                            using (RegistryKey disks = key.CreateSubKey("Files"))
+                            using (RegistryKey filesKey = key.CreateSubKey("Files"))
                                 foreach (FileSystemInfo fsi in PathList)
-                                    disks.SetValue(fsi.FullName, (fsi is DirectoryInfo) ? Constants.INSTALLER_FILES_KEY_VALUE : "CommonResources.FileExtractIsFile");
+                                    filesKey.SetValue(fsi.FullName, (fsi is DirectoryInfo) ? Constants.INSTALLER_FILES_KEY_VALUE : "CommonResources.FileExtractIsFile");
                         }
                     }
                 }
@@ -335,10 +335,10 @@ namespace InstInterface.InstallerActions
                     string productVersion = String.Format(@"{0}\{1}\{2}", Product.ProductDescription.Locale, Product.ProductDescription.Name,
                         Product.ProductDescription.Version);
 
-                    using (RegistryKey disks = Registry.CurrentUser.OpenSubKey(@"Software\" + Product.ProductDescription.Manufacturer + @"\" + productVersion
+                    using (RegistryKey filesKey = Registry.CurrentUser.OpenSubKey(@"Software\" + Product.ProductDescription.Manufacturer + @"\" + productVersion
                         + @"\Files", true))
                         foreach (FileSystemInfo fsi in PathList)
-                            disks.DeleteValue(fsi.FullName, false);
+                            filesKey.DeleteValue(fsi.FullName, false);
                 }
                 catch(Exception ex)
                 {
@@ -359,11 +359,11 @@ namespace InstInterface.InstallerActions
             List<FileInfo> filesForDelete = GetFilesList(PathList);
             List<DirectoryInfo> pathsForDelete = GetDirectoriesList(PathList);
 
-            for (int regProgress = 0; regProgress < filesForDelete.Count; regProgress++)
+            for (int i = 0; i < filesForDelete.Count; i++)
             {
                 try
                 {
-                    File.Delete(filesForDelete[regProgress].FullName);
+                    File.Delete(filesForDelete[i].FullName);
                 }
                 catch(Exception ex)
                 {
@@ -373,11 +373,11 @@ namespace InstInterface.InstallerActions
                 // Maps the first deleted file to EndPercent and the last to StartPercent. With
                 // StartPercent 10, EndPercent 50 and 5 files, i = 0 gives 50 and i = 4 gives 10.
                 // Math.Max keeps the divisor at 1 when there is a single file.
-                currentPercent = (int)(StartPercent + (double)((EndPercent - StartPercent) * (filesForDelete.Count - 1 - regProgress))
+                currentPercent = (int)(StartPercent + (double)((EndPercent - StartPercent) * (filesForDelete.Count - 1 - i))
                     / (double)Math.Max(filesForDelete.Count - 1, 1));
                 if (Processor != null)
                     Processor.ReportProgress("CommonResources.FileDeletingPrefix"
-                        + Path.GetFileName(filesForDelete[regProgress].Name) + "CommonResources.FileDeletingSuffix", currentPercent, false);
+                        + Path.GetFileName(filesForDelete[i].Name) + "CommonResources.FileDeletingSuffix", currentPercent, false);
             }
 
             // Sorts directories deepest first, by segment count, because Directory.Delete without

@@ -37,13 +37,13 @@ namespace InstInterface.InstallerActions
 				_paths.Clear();
 				// With no RegistryPath set, the key is built from the product description, e.g.
 				// Software\Manufacturer\Locale\Name\Version under the current user.
-				string archPath = string.IsNullOrEmpty(RegistryPath) ? string.Concat(@"Software\", Product.ProductDescription.Manufacturer, @"\", Product.ProductDescription.Locale, @"\", Product.ProductDescription.Name, @"\", Product.ProductDescription.Version) : RegistryPath;
+				string productKeyPath = string.IsNullOrEmpty(RegistryPath) ? string.Concat(@"Software\", Product.ProductDescription.Manufacturer, @"\", Product.ProductDescription.Locale, @"\", Product.ProductDescription.Name, @"\", Product.ProductDescription.Version) : RegistryPath;
 
 				// A missing key leaves setupInfo null, so the next call throws and Do logs the
 				// error and returns false.
-				using (RegistryKey setupInfo = Registry.CurrentUser.OpenSubKey(archPath))
+				using (RegistryKey setupInfo = Registry.CurrentUser.OpenSubKey(productKeyPath))
 					_dirPath = setupInfo.GetValue(Constants.INSTALLER_INSTALL_DIR) as string;
-				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(archPath + @"\" + Constants.INSTALLER_FILES_KEY))
+				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(productKeyPath + @"\" + Constants.INSTALLER_FILES_KEY))
 				{
 					string[] names = key.GetValueNames();
 					for (int i = 0; i < names.Length; i++)

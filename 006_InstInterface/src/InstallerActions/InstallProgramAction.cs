@@ -45,11 +45,11 @@ namespace InstInterface.InstallerActions
                 var fileName = string.Format("{0}\\{1}", tempFolder, ResourceName);
                 File.WriteAllBytes(fileName, bytes);
 
-                var fileInfo = new ProcessStartInfo();
-                fileInfo.FileName = fileName;
-                fileInfo.Arguments = Parameters;
+                var startInfo = new ProcessStartInfo();
+                startInfo.FileName = fileName;
+                startInfo.Arguments = Parameters;
                 var process = new Process();
-                process.StartInfo = fileInfo;
+                process.StartInfo = startInfo;
                 process.Start();
                 // Blocks with no timeout until the setup program exits.
                 process.WaitForExit();

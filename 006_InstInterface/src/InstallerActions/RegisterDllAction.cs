@@ -34,13 +34,13 @@ namespace InstInterface.InstallerActions
         
         public override bool Do()
         {
-            string regsrvPath;
+            string system32Path;
             string wowPath;
 
-            regsrvPath = Environment.GetEnvironmentVariable("WINDIR") + @"\System32";
+            system32Path = Environment.GetEnvironmentVariable("WINDIR") + @"\System32";
             wowPath = Environment.GetEnvironmentVariable("WINDIR") + @"\SysWOW64";
 
-            if (RegLib(regsrvPath , LibDirectory , LibName) == false)
+            if (RegLib(system32Path , LibDirectory , LibName) == false)
             {
                 return false;
             }
@@ -60,7 +60,7 @@ namespace InstInterface.InstallerActions
             return false;
 
         }
-        private bool RegLib(string regsrvPath , string libDirectory , string libName)
+        private bool RegLib(string systemFolder , string libDirectory , string libName)
         {
             List<string> fileList;
             ProcessStartInfo startInfo;
@@ -69,7 +69,7 @@ namespace InstInterface.InstallerActions
             fileList = new List<string>();
             // libName is used as a search pattern, so wildcards in it would delete every matching
             // file.
-            fileList.AddRange(Directory.GetFiles(regsrvPath, libName, SearchOption.TopDirectoryOnly));
+            fileList.AddRange(Directory.GetFiles(systemFolder, libName, SearchOption.TopDirectoryOnly));
 
             foreach (var file in fileList)
             {
@@ -80,7 +80,7 @@ namespace InstInterface.InstallerActions
             }
 
             // Copy files from installation folder to system folder
-            try { File.Copy(libDirectory + libName, Path.Combine(regsrvPath, libName), true); }
+            try { File.Copy(libDirectory + libName, Path.Combine(systemFolder, libName), true); }
             catch(Exception ex)
             {
                 Processor.InstallProcessError("COMError");
@@ -93,12 +93,12 @@ namespace InstInterface.InstallerActions
             startInfo.FileName = "regsvr32.exe";
             startInfo.UseShellExecute = false;
             // /s suppresses regsvr32's message boxes so the install runs unattended.
-            startInfo.Arguments = String.Concat("/s \"", Path.Combine(regsrvPath, libName), "\"");
-            Process regsrv = null;
+            startInfo.Arguments = String.Concat("/s \"", Path.Combine(systemFolder, libName), "\"");
+            Process regsvr32 = null;
             try
             {
-                regsrv = Process.Start(startInfo);
-                if (regsrv == null)
+                regsvr32 = Process.Start(startInfo);
+                if (regsvr32 == null)
                 {
                     throw new Exception("The registering of the process take to much time.");
                 }
@@ -115,19 +115,19 @@ namespace InstInterface.InstallerActions
             while (counter < 10)
             {
                 System.Threading.Thread.Sleep(1000);
-                if (regsrv.HasExited)
+                if (regsvr32.HasExited)
                 {
                     break;
                 }
                 counter++;
             }
 
-            if (regsrv.HasExited)
+            if (regsvr32.HasExited)
             {
-                if (regsrv.ExitCode != 0)
+                if (regsvr32.ExitCode != 0)
                 {
                     Processor.InstallProcessError("RegisterError");
-                    Logger.WriteE("RegisterError: " +regsrv.ExitCode);
+                    Logger.WriteE("RegisterError: " +regsvr32.ExitCode);
                     return false;
                 }
 
@@ -137,7 +137,7 @@ namespace InstInterface.InstallerActions
             // The process is still running after the wait, so it is stopped and the step fails.
             try
             {
-                regsrv.Kill();
+                regsvr32.Kill();
             }
             catch { }
             Processor.InstallProcessError("The registering of the library did not finish in time.");

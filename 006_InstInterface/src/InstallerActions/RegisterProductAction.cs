@@ -55,31 +55,31 @@ namespace InstInterface.InstallerActions
 				Processor.ReportProgress("Registering product...", this.StartPercent, true);
 
 				string[] subkeyNames;
-				using (RegistryKey regKeySoftwareHCCB = Registry.CurrentUser.CreateSubKey("Software"))
+				using (RegistryKey softwareKey = Registry.CurrentUser.CreateSubKey("Software"))
 				{
-					subkeyNames = regKeySoftwareHCCB.GetSubKeyNames();
+					subkeyNames = softwareKey.GetSubKeyNames();
 				}
 
-				string uninstallKeyInstall = @"Software\" + Product.ProductDescription.Manufacturer;
+				string manufacturerKeyName = @"Software\" + Product.ProductDescription.Manufacturer;
 
-				RegistryKey regKeyUninstall = null;
+				RegistryKey manufacturerKey = null;
 				if (new List<string>(subkeyNames).Contains(Product.ProductDescription.Manufacturer))
 				{
-					regKeyUninstall = Registry.CurrentUser.OpenSubKey(uninstallKeyInstall, true);
+					manufacturerKey = Registry.CurrentUser.OpenSubKey(manufacturerKeyName, true);
 				}
 				else
 				{
-					regKeyUninstall = Registry.CurrentUser.CreateSubKey(uninstallKeyInstall);
+					manufacturerKey = Registry.CurrentUser.CreateSubKey(manufacturerKeyName);
 				}
 
-				using (regKeyUninstall)
+				using (manufacturerKey)
 				{
 					// Remove any existing information about this product if he user is reinstalling it
 					try
 					{
 						// DeleteSubKeyTree throws when the key is absent, which is the normal case
 						// on a first install, so that exception is swallowed.
-						regKeyUninstall.DeleteSubKeyTree(productKeyName);
+						manufacturerKey.DeleteSubKeyTree(productKeyName);
 					}
 					catch
 					{
@@ -102,7 +102,7 @@ namespace InstInterface.InstallerActions
 					}
 
 					// Create a subkey for this product in the registry
-					using (RegistryKey regKey = regKeyUninstall.CreateSubKey(productSubKeyName))
+					using (RegistryKey regKey = manufacturerKey.CreateSubKey(productSubKeyName))
 					{
 						// Register the product type
 						regKey.SetValue("TypeID", Product.ProductDescription.TypeID);
@@ -129,12 +129,12 @@ namespace InstInterface.InstallerActions
 				{
 					subkeyNames = regKeyApps.GetSubKeyNames();
 
-					using (RegistryKey regKey2 = (new List<string>(subkeyNames).Contains("VeltaTec") ? Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall", true) : Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall"))) {
+					using (RegistryKey uninstallKey = (new List<string>(subkeyNames).Contains("VeltaTec") ? Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall", true) : Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall"))) {
 						// An existing entry is opened writable and reused, so values written again
 						// overwrite the old ones. Values that this run skips stay as they were.
-						using (RegistryKey regKeyApp = new List<string>(regKey2.GetSubKeyNames()).Contains(productKeyName)
-													? regKey2.OpenSubKey(productKeyName, true)
-													: regKey2.CreateSubKey(productKeyName)) {
+						using (RegistryKey regKeyApp = new List<string>(uninstallKey.GetSubKeyNames()).Contains(productKeyName)
+													? uninstallKey.OpenSubKey(productKeyName, true)
+													: uninstallKey.CreateSubKey(productKeyName)) {
 							// The product name as displayed in the AddRemove programs control panel applet.
 							regKeyApp.SetValue("DisplayName", productKeyName);
 
@@ -201,14 +201,14 @@ namespace InstInterface.InstallerActions
 			{
 				string productKeyName = string.Format("{0}:{1} ({2})", Product.ProductDescription.Name, Product.ProductDescription.Locale, Product.ProductDescription.Version);
 				string productSubKeyName = string.Format(@"{0}\{1}\{2}", Product.ProductDescription.Locale, Product.ProductDescription.Name, Product.ProductDescription.Version);
-				string uninstallKeyInstall = @"Software\" + Product.ProductDescription.Manufacturer;
+				string manufacturerKeyName = @"Software\" + Product.ProductDescription.Manufacturer;
 
 				// The manufacturer key is opened writable because its product subtree gets
 				// deleted.
-				using (RegistryKey regKeyUninstall = Registry.CurrentUser.OpenSubKey(uninstallKeyInstall, true))
+				using (RegistryKey manufacturerKey = Registry.CurrentUser.OpenSubKey(manufacturerKeyName, true))
 				{
 					// Remove any existing information about this product if it exists
-					regKeyUninstall.DeleteSubKeyTree(productSubKeyName);
+					manufacturerKey.DeleteSubKeyTree(productSubKeyName);
 				}
 
 				using (RegistryKey regKeyApps = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall", true))

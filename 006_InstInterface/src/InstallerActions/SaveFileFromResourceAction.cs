@@ -82,7 +82,7 @@ namespace InstInterface.InstallerActions
                     try
                     {
                         //Creating record about file in registry
-                        string protectedResourceName = string.Format(LocTable.SubKeyName, Product.ProductDescription.Locale,
+                        string productSubKeyName = string.Format(LocTable.SubKeyName, Product.ProductDescription.Locale,
                                                                      Product.ProductDescription.Name,
                                                                      Product.ProductDescription.Version);
                         // Progress is reported at EndPercent before the registry is touched, so it
@@ -98,7 +98,7 @@ namespace InstInterface.InstallerActions
                                                                                            .Manufacturer
                                                                                     +
                                                                                     LocTable.PathAssocProductFilesRegistry
-                                                                                    + protectedResourceName, true))
+                                                                                    + productSubKeyName, true))
                         {
                             // CreateSubKey opens the subkey if it already exists, so repeated runs
                             // reuse it.
@@ -147,13 +147,13 @@ namespace InstInterface.InstallerActions
                 {
                     // This name is built from the same Locale, Name and Version values as in Do,
                     // so both methods address the same product entry.
-                    string protectedResourceName = string.Format(LocTable.SubKeyName, Product.ProductDescription.Locale,
+                    string productSubKeyName = string.Format(LocTable.SubKeyName, Product.ProductDescription.Locale,
                                                                  Product.ProductDescription.Name,
                                                                  Product.ProductDescription.Version);
                     using (RegistryKey productSubKey =
                         Registry.CurrentUser.OpenSubKey(
                             LocTable.ProductFilesRegistryPath + Product.ProductDescription.Manufacturer +
-                            LocTable.PathAssocProductFilesRegistry + protectedResourceName +
+                            LocTable.PathAssocProductFilesRegistry + productSubKeyName +
                             LocTable.fileAssocSuffix, true))
                     {
                         // Passing false means a value that is already missing is not treated as an

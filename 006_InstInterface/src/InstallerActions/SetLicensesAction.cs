@@ -126,11 +126,11 @@ namespace InstInterface.InstallerActions
                 extract.FilesOnly = true;
                 mPackAction.Actions.Add(extract);
 
-                CustomAction execute = new CustomAction();
-                execute.CustomName = ResourceService.I.GetString(5790);
+                CustomAction deleteLicense = new CustomAction();
+                deleteLicense.CustomName = ResourceService.I.GetString(5790);
                 // savePath is declared inside the loop, so each delegate deletes its own license's
                 // file.
-                execute.DoFunc = delegate
+                deleteLicense.DoFunc = delegate
                 {
                     // Waits one second before deleting, and this blocks the composite sequence for
                     // that time.
@@ -159,7 +159,7 @@ namespace InstInterface.InstallerActions
                     // This step always reports success, even if the thread could not be started.
                     return true;
                 };
-                mPackAction.Actions.Add(execute);
+                mPackAction.Actions.Add(deleteLicense);
             }
 
             // The composite shares this action's product, processor and progress range, so its

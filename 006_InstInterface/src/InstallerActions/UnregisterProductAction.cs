@@ -46,12 +46,12 @@ namespace InstInterface.InstallerActions
                 ? Updated
                 : Product.ProductDescription;
 
-            string softwareKeyName = toDelete.OldInstallStyle
+            string uninstallEntryName = toDelete.OldInstallStyle
                 ? toDelete.Name
                 : String.Format(InstallUtilities.GetCultureString("IDS_TOKEN"),
                                          toDelete.Name, toDelete.Locale, toDelete.Version);
 
-            string productName = toDelete.OldInstallStyle
+            string productSubKeyName = toDelete.OldInstallStyle
                 ? toDelete.Name
                 : String.Format(InstallUtilities.GetCultureString("IDS_VERSIONFORMAT"),
                                          toDelete.Locale, toDelete.Name, toDelete.Version);
@@ -61,25 +61,25 @@ namespace InstInterface.InstallerActions
 
             try
             {
-                string uninstallKey = InstInterface.InstallerActions.RegisterFilesAction.UninstallLocation + toDelete.Manufacturer;
+                string manufacturerKeyName = InstInterface.InstallerActions.RegisterFilesAction.UninstallLocation + toDelete.Manufacturer;
 
                 // OpenSubKey returns null for a missing key. A missing manufacturer key or product
                 // subkey leaves nothing to remove here, and the next step still runs.
-                using (RegistryKey productKey = Registry.CurrentUser.OpenSubKey(uninstallKey, true))
+                using (RegistryKey manufacturerKey = Registry.CurrentUser.OpenSubKey(manufacturerKeyName, true))
                 {
-                    if (productKey != null)
+                    if (manufacturerKey != null)
                     {
                         // The key is dumped before it is deleted, so Undo can restore it.
-                        m_savedKey.Add(RegistryUtilities.DumpKey(productKey));
-                        productKey.DeleteSubKeyTree(productName, false);
+                        m_savedKey.Add(RegistryUtilities.DumpKey(manufacturerKey));
+                        manufacturerKey.DeleteSubKeyTree(productSubKeyName, false);
                     }
                 }
 
                 // This is reached unless removing the product key threw.
-                using (RegistryKey swKey = Registry.CurrentUser.OpenSubKey(InstallUtilities.GetCultureString("IDS_REGSW"), true))
+                using (RegistryKey uninstallKey = Registry.CurrentUser.OpenSubKey(InstallUtilities.GetCultureString("IDS_REGSW"), true))
                 {
-                    m_savedKey.Add(RegistryUtilities.DumpKey(swKey));
-                    swKey.DeleteSubKey(softwareKeyName);
+                    m_savedKey.Add(RegistryUtilities.DumpKey(uninstallKey));
+                    uninstallKey.DeleteSubKey(uninstallEntryName);
                 }
             }
             catch (Exception e)

@@ -12,10 +12,10 @@ namespace InstInterface.Requirements
         {
             try
             {
-                var processeds = DotNet4Replacement.Linq.ToList<System.Diagnostics.Process>(System.Diagnostics.Process.GetProcesses());
+                var processes = DotNet4Replacement.Linq.ToList<System.Diagnostics.Process>(System.Diagnostics.Process.GetProcesses());
                 // Matching is by exact process name, compared case-insensitively. A null or empty
                 // name is skipped before the lowercase call.
-                var found = processeds.Find(x => !string.IsNullOrEmpty(x.ProcessName) && x.ProcessName.ToLowerInvariant() == "bg");
+                var found = processes.Find(x => !string.IsNullOrEmpty(x.ProcessName) && x.ProcessName.ToLowerInvariant() == "bg");
                 if (found != null)
                 {
                     isWarning = true;

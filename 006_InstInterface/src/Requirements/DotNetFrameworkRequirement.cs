@@ -90,10 +90,10 @@ namespace InstInterface.Requirements
             #region .Net Frameowrk
             try
             {
-                RegistryKey rk = Registry.LocalMachine.OpenSubKey(HiddenStrings.Get(874));
-                if (rk != null)
+                RegistryKey baseKey = Registry.LocalMachine.OpenSubKey(HiddenStrings.Get(874));
+                if (baseKey != null)
                 {
-                    RegistryKey key = rk.OpenSubKey(HiddenStrings.Get(962));
+                    RegistryKey key = baseKey.OpenSubKey(HiddenStrings.Get(962));
                     if (key != null)
                     {
                         // The cast throws when the value is missing or not a DWORD, and the catch
@@ -106,7 +106,7 @@ namespace InstInterface.Requirements
                             result.Add(HiddenStrings.Get(1004));
                         }
                     }
-                    key = rk.OpenSubKey(HiddenStrings.Get(1016));
+                    key = baseKey.OpenSubKey(HiddenStrings.Get(1016));
                     if (key != null)
                     {
                         int release = (int) key.GetValue(HiddenStrings.Get(986));
@@ -115,7 +115,7 @@ namespace InstInterface.Requirements
                             result.Add(HiddenStrings.Get(1016));
                         }
                     }
-                    key = rk.OpenSubKey(HiddenStrings.Get(1028));
+                    key = baseKey.OpenSubKey(HiddenStrings.Get(1028));
                     if (key != null)
                     {
                         int release = (int) key.GetValue(HiddenStrings.Get(986));
@@ -124,7 +124,7 @@ namespace InstInterface.Requirements
                             result.Add(HiddenStrings.Get(1028));
                         }
                     }
-                    key = rk.OpenSubKey(HiddenStrings.Get(1040));
+                    key = baseKey.OpenSubKey(HiddenStrings.Get(1040));
                     if (key != null)
                     {
                         int release = (int) key.GetValue(HiddenStrings.Get(986));
@@ -135,7 +135,7 @@ namespace InstInterface.Requirements
                             result.Add(HiddenStrings.Get(1062));
                         }
                     }
-                    key = rk.OpenSubKey(HiddenStrings.Get(1088));
+                    key = baseKey.OpenSubKey(HiddenStrings.Get(1088));
                     if (key != null)
                     {
                         int release = (int) key.GetValue(HiddenStrings.Get(986));
@@ -147,15 +147,15 @@ namespace InstInterface.Requirements
 
                     // This opens the same subkey as the check above but also tests the version
                     // string prefix, so one key can add two entries.
-                    key = rk.OpenSubKey(HiddenStrings.Get(1088));
+                    key = baseKey.OpenSubKey(HiddenStrings.Get(1088));
                     if (key != null)
                     {
-                        var vers = (string)key.GetValue(HiddenStrings.Get(1128));
+                        var fullVersion = (string)key.GetValue(HiddenStrings.Get(1128));
 
                         int release = (int)key.GetValue(HiddenStrings.Get(986));
-                        // A missing version value leaves vers null and StartsWith throws. That
+                        // A missing version value leaves fullVersion null and StartsWith throws. That
                         // ends the whole scan through the catch below.
-                        if (vers.StartsWith(HiddenStrings.Get(1146)) && release == 1)
+                        if (fullVersion.StartsWith(HiddenStrings.Get(1146)) && release == 1)
                         {
                             result.Add(HiddenStrings.Get(1156));
                         }

@@ -136,17 +136,17 @@ namespace InstInterface.Requirements
             {
                 // A missing map entry, fewer than three parts or a non-numeric part throws here.
                 // The catch then only logs a warning and leaves isAvailable unchanged.
-                string[] strArray = this.m_OSNameList[this.Version].Split(new char[] {'.'});
+                string[] parts = this.m_OSNameList[this.Version].Split(new char[] {'.'});
                 // ServicePack goes in the revision slot, shifted into its high word as Windows
                 // reports it there, so it only breaks a tie when major, minor and build are equal.
                 // For example, 5.1.2600 with service pack 3 passes only if the running OS revision
                 // is at least 3 << 16.
-                Version version1 = new Version(int.Parse(strArray[0]),
-                        int.Parse(strArray[1]),
-                        int.Parse(strArray[2]), this.ServicePack << 16);
+                Version minVersion = new Version(int.Parse(parts[0]),
+                        int.Parse(parts[1]),
+                        int.Parse(parts[2]), this.ServicePack << 16);
                 // Environment.OSVersion can report a lower version than the real one when the
                 // process has no compatibility manifest.
-                this.isAvailable = Environment.OSVersion.Version.CompareTo(version1) >= 0;
+                this.isAvailable = Environment.OSVersion.Version.CompareTo(minVersion) >= 0;
 
                 Logger.Write(string.Concat(HiddenStrings.Get(15170), this.Name,
                         HiddenStrings.Get(480), this.isAvailable));
