@@ -21,7 +21,7 @@ namespace InstResources
 				// yields null.
 				return (byte[])manager.GetObject(name);
 			}
-			catch (Exception exception)
+			catch (Exception)
 			{
 			}
 			return null;
@@ -36,7 +36,7 @@ namespace InstResources
 				// null.
 				return executingAssembly.GetManifestResourceStream(name);
 			}
-			catch (Exception exception)
+			catch (Exception)
 			{
 			}
 			return null;
