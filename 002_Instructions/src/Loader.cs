@@ -119,8 +119,8 @@ namespace Instructions
         }
 
         /// <summary>
-        /// The path is relative; it is presumably resolved against an application data root by the
-        /// base class.
+        /// The path is relative to the application data folder; the base class combines the two when
+        /// an uninstall removes the product's data.
         /// </summary>
         public override string ProductAppDataPath
         {
@@ -331,13 +331,13 @@ namespace Instructions
             List<ProductShortcut> retVal = new List<ProductShortcut>();
             // Every shortcut target and icon sits under Progs in the install folder.
             string iconPath = InstallProductPath;
-            ProductShortcut shortcutGM;
+            ProductShortcut shortcutMenu;
             ProductShortcut shortcutDesktop;
             // The test is true here, so the GallaNo.exe shortcuts are always created for this
             // product.
             if (!"GallaNo Demo".StartsWith("GallaNo MCS"))
             {
-                shortcutGM = new ProductShortcut()
+                shortcutMenu = new ProductShortcut()
                 {
                     Destination = ShortcutDestinationEnum.ProgramsMenu,
                     Name = string.Format("{2} {0} {1}", ProductDescription.Locale, ProductDescription.Version, "GallaNo 2 Pro"),
@@ -353,15 +353,15 @@ namespace Instructions
                     TargetPath = Path.Combine(iconPath, "Progs\\GallaNo.exe")
                 };
 
-                shortcutDesktop.Name = shortcutGM.Name = string.Format("{2} {0} {1}", ProductDescription.Locale, ProductDescription.Version, "GallaNo 2 Demo");
+                shortcutDesktop.Name = shortcutMenu.Name = string.Format("{2} {0} {1}", ProductDescription.Locale, ProductDescription.Version, "GallaNo 2 Demo");
 
-                retVal.Add(shortcutGM);
+                retVal.Add(shortcutMenu);
                 retVal.Add(shortcutDesktop);
             }
 
             // The MCS menu and desktop shortcuts and the Diagnostic shortcut are added whatever
             // the name. This product ends up with five shortcuts.
-            shortcutGM = new ProductShortcut()
+            shortcutMenu = new ProductShortcut()
             {
                 Destination = ShortcutDestinationEnum.ProgramsMenu,
                 Name = string.Format("{2} {0} {1}", ProductDescription.Locale, ProductDescription.Version, "GallaNo MCS"),
@@ -377,7 +377,7 @@ namespace Instructions
                 TargetPath = Path.Combine(iconPath, "Progs\\GallaNoMCS.exe")
             };
 
-            retVal.Add(shortcutGM);
+            retVal.Add(shortcutMenu);
             retVal.Add(shortcutDesktop);
 
             ProductShortcut shortcut = new ProductShortcut()
