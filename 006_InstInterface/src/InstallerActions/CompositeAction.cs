@@ -93,24 +93,24 @@ namespace InstInterface.InstallerActions
         /// </summary>
         public override void Undo()
         {
-            int num;
+            int index;
             // After a full successful run actionNumber equals actions.Count, so the last child
             // is the first one undone.
-            num = Math.Min(actionNumber, actions.Count - 1);
-            while (num >= 0)
+            index = Math.Min(actionNumber, actions.Count - 1);
+            while (index >= 0)
             {
                 try
                 {
-                    Logger.Write(String.Format(HiddenStrings.Get(2114), actions[num].Name));
-                    actions[num].Undo();
-                    Logger.Write(String.Format(HiddenStrings.Get(2186), actions[num].Name));
+                    Logger.Write(String.Format(HiddenStrings.Get(2114), actions[index].Name));
+                    actions[index].Undo();
+                    Logger.Write(String.Format(HiddenStrings.Get(2186), actions[index].Name));
                 }
                 catch (Exception ex)
                 {
                     // A failing Undo is logged and the rollback goes on with earlier children.
                     Logger.Write(String.Format(HiddenStrings.Get(2252), Name, ex), Logger.MessageStatus.Error);
                 }
-                num--;
+                index--;
             }
         }
     }
