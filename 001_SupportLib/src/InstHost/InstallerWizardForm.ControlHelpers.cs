@@ -552,7 +552,7 @@ namespace InstHost
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetProjectResource()
         {
-            return Properties.Resources.Image3050();
+            return Properties.Resources.ArtNormal();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetPanelContentImage(object panel, object image)

@@ -87,7 +87,7 @@ namespace InstHost
             // 
             // picStatus
             // 
-            this.picStatus.EditValue = global::InstHost.Properties.Resources.NMDPIIP7gf();
+            this.picStatus.EditValue = global::InstHost.Properties.Resources.Busy();
             this.picStatus.Location = new System.Drawing.Point(143, 30);
             this.picStatus.Name = "picStatus";
             this.picStatus.Properties.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;

@@ -59,8 +59,8 @@ namespace InstHost
 
 			if (!rndValue)
 			{
-				picA.Image = global::InstHost.Properties.Resources.E5xPhxsGRQ();
-				picB.Image = global::InstHost.Properties.Resources.lrCPwa6w75();
+				picA.Image = global::InstHost.Properties.Resources.SkinDark();
+				picB.Image = global::InstHost.Properties.Resources.SkinClean();
 				leftSkinCB.Text = "skin.dark.nonprerelease";
 				rightSkinCB.Text = "skin.clean.nonprerelease";
 				leftSkinCB.Checked = !DES;
@@ -68,8 +68,8 @@ namespace InstHost
 			}
 			else
 			{
-				picA.Image = global::InstHost.Properties.Resources.lrCPwa6w75();
-				picB.Image = global::InstHost.Properties.Resources.E5xPhxsGRQ();
+				picA.Image = global::InstHost.Properties.Resources.SkinClean();
+				picB.Image = global::InstHost.Properties.Resources.SkinDark();
 				leftSkinCB.Text = "skin.clean.nonprerelease";
 				rightSkinCB.Text = "skin.dark.nonprerelease";
 				leftSkinCB.Checked = DES;

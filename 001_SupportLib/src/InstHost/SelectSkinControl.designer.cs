@@ -49,7 +49,7 @@ namespace InstHost
 			// picB
 			// 
 			this.picB.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.picB.EditValue = global::InstHost.Properties.Resources.lrCPwa6w75();
+			this.picB.EditValue = global::InstHost.Properties.Resources.SkinClean();
 			this.picB.Location = new System.Drawing.Point(264, 8);
 			this.picB.Margin = new System.Windows.Forms.Padding(12, 8, 4, 8);
 			this.picB.Name = "picB";
@@ -65,7 +65,7 @@ namespace InstHost
 			// picA
 			// 
 			this.picA.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.picA.EditValue = global::InstHost.Properties.Resources.E5xPhxsGRQ();
+			this.picA.EditValue = global::InstHost.Properties.Resources.SkinDark();
 			this.picA.Location = new System.Drawing.Point(4, 8);
 			this.picA.Margin = new System.Windows.Forms.Padding(4, 8, 12, 8);
 			this.picA.Name = "picA";

@@ -38,61 +38,61 @@ namespace InstHost.Properties {
         }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap Image2992() {
+        internal static System.Drawing.Bitmap ArtMonochrome() {
             object obj = Manager.GetObject("ArtMonochrome", resourceCulture);
             return ((System.Drawing.Bitmap)(obj));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap Image3050() {
+        internal static System.Drawing.Bitmap ArtNormal() {
             object obj = Manager.GetObject("ArtNormal", resourceCulture);
             return ((System.Drawing.Bitmap)(obj));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap Image3060() {
+        internal static System.Drawing.Bitmap ArtNormalVertical() {
             object obj = Manager.GetObject("ArtNormalVertical", resourceCulture);
             return ((System.Drawing.Bitmap)(obj));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap Image3086() {
+        internal static System.Drawing.Bitmap ArtUpgrade() {
             object obj = Manager.GetObject("ArtUpgrade", resourceCulture);
             return ((System.Drawing.Bitmap)(obj));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap Image3114() {
+        internal static System.Drawing.Bitmap ArtMonochrome1() {
             object obj = Manager.GetObject("ArtMonochrome1", resourceCulture);
             return ((System.Drawing.Bitmap)(obj));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap Image3140() {
+        internal static System.Drawing.Bitmap ErrorArt() {
             object obj = Manager.GetObject("ErrorArt", resourceCulture);
             return ((System.Drawing.Bitmap)(obj));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap Image3164() {
+        internal static System.Drawing.Bitmap ErrorArtBorder() {
             object obj = Manager.GetObject("ErrorArtBorder", resourceCulture);
             return ((System.Drawing.Bitmap)(obj));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap Image3182() {
+        internal static System.Drawing.Bitmap ExitArt() {
             object obj = Manager.GetObject("ExitArt", resourceCulture);
             return ((System.Drawing.Bitmap)(obj));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap Image3202() {
+        internal static System.Drawing.Bitmap ImgBad() {
             object obj = Manager.GetObject("ImgBad", resourceCulture);
             return ((System.Drawing.Bitmap)(obj));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap Image3226() {
+        internal static System.Drawing.Bitmap ImgOK() {
             object obj = Manager.GetObject("ImgOK", resourceCulture);
             return ((System.Drawing.Bitmap)(obj));
         }

@@ -4,19 +4,19 @@ namespace InstHost.Properties {
     internal partial class Resources {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap NMDPIIP7gf() {
+        internal static System.Drawing.Bitmap Busy() {
             object obj = Manager.GetObject("Busy", resourceCulture);
             return ((System.Drawing.Bitmap)(obj));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap E5xPhxsGRQ() {
+        internal static System.Drawing.Bitmap SkinDark() {
             object obj = Manager.GetObject("SkinDark", resourceCulture);
             return ((System.Drawing.Bitmap)(obj));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static System.Drawing.Bitmap lrCPwa6w75() {
+        internal static System.Drawing.Bitmap SkinClean() {
             object obj = Manager.GetObject("SkinClean", resourceCulture);
             return ((System.Drawing.Bitmap)(obj));
         }
