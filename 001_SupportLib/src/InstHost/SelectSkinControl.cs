@@ -11,27 +11,27 @@ namespace InstHost
 {
 	public partial class SelectSkinControl : XtraUserControl
 	{
-		bool switching = false, rndValue = false, LEFT = false, DES = false;
+		bool switching = false, cleanOnLeft = false, cleanChosen = false, cleanByDefault = false;
 
 		public string DefaultSelect
 		{
-			get { return DES ? "skin.clean.nonprerelease" : "skin.dark.nonprerelease"; }
+			get { return cleanByDefault ? "skin.clean.nonprerelease" : "skin.dark.nonprerelease"; }
 		}
 
 		public string UserSelect
 		{
-			get { return LEFT ? "skin.clean.nonprerelease" : "skin.dark.nonprerelease"; }
+			get { return cleanChosen ? "skin.clean.nonprerelease" : "skin.dark.nonprerelease"; }
 		}
 
 		public SelectSkinControl()
 		{
 			InitializeComponent();
 
-			leftSkinCB.CheckedChanged += cbcb_CheckedChanged;
-			rightSkinCB.CheckedChanged += cbcb_CheckedChanged;
+			leftSkinCB.CheckedChanged += skinCheckBox_CheckedChanged;
+			rightSkinCB.CheckedChanged += skinCheckBox_CheckedChanged;
 		}
 
-		void cbcb_CheckedChanged(object sender, EventArgs e)
+		void skinCheckBox_CheckedChanged(object sender, EventArgs e)
 		{
 			if (switching)
 				return;
@@ -41,30 +41,30 @@ namespace InstHost
 			// The switching flag stops these setters from re-entering the handler.
 			leftSkinCB.Checked = sender == leftSkinCB;
 			rightSkinCB.Checked = sender == rightSkinCB;
-			// LEFT means the clean theme is checked. It sits on the left only when rndValue is
-			// set, so the other box is read otherwise.
-			LEFT = rndValue ? leftSkinCB.Checked : rightSkinCB.Checked;
+			// cleanChosen means the clean theme is checked. It sits on the left only when
+			// cleanOnLeft is set, so the other box is read otherwise.
+			cleanChosen = cleanOnLeft ? leftSkinCB.Checked : rightSkinCB.Checked;
 			switching = false;
 		}
 
 		public void SetRandomPics()
 		{
-			// Holds the handler off while the boxes are set in code, so LEFT is only assigned at
-			// the end.
+			// Holds the handler off while the boxes are set in code, so cleanChosen is only
+			// assigned at the end.
 			switching = true;
 			Random rand = new Random();
-			Random rand2 = new Random(rand.Next());
-			rndValue = rand2.NextDouble() >= 0.5;
-			DES = rand2.NextDouble() >= 0.5;
+			Random seededRandom = new Random(rand.Next());
+			cleanOnLeft = seededRandom.NextDouble() >= 0.5;
+			cleanByDefault = seededRandom.NextDouble() >= 0.5;
 
-			if (!rndValue)
+			if (!cleanOnLeft)
 			{
 				picA.Image = global::InstHost.Properties.Resources.SkinDark();
 				picB.Image = global::InstHost.Properties.Resources.SkinClean();
 				leftSkinCB.Text = "skin.dark.nonprerelease";
 				rightSkinCB.Text = "skin.clean.nonprerelease";
-				leftSkinCB.Checked = !DES;
-				rightSkinCB.Checked = DES;
+				leftSkinCB.Checked = !cleanByDefault;
+				rightSkinCB.Checked = cleanByDefault;
 			}
 			else
 			{
@@ -72,12 +72,12 @@ namespace InstHost
 				picB.Image = global::InstHost.Properties.Resources.SkinDark();
 				leftSkinCB.Text = "skin.clean.nonprerelease";
 				rightSkinCB.Text = "skin.dark.nonprerelease";
-				leftSkinCB.Checked = DES;
-				rightSkinCB.Checked = !DES;
+				leftSkinCB.Checked = cleanByDefault;
+				rightSkinCB.Checked = !cleanByDefault;
 			}
-			// DES true preselects clean, and LEFT true also means clean, so the initial choice
-			// equals the default.
-			LEFT = DES;
+			// cleanByDefault true preselects clean, and cleanChosen true also means clean, so the
+			// initial choice equals the default.
+			cleanChosen = cleanByDefault;
 			switching = false;
 		}
 
