@@ -25,7 +25,7 @@ namespace InstHost
 	public partial class InstallerWizardForm : XtraForm, IProductInstallInstructionProcessor
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static bool IsProductTypeTwo(IProductInstallInstruction instruction)
+		private static bool IsNet4RequirementProduct(IProductInstallInstruction instruction)
 		{
 			// True only for ProductTypeEnum.IsNET4Requirement. Every other type gives false.
 			return GetProductType(GetProductDescription(instruction)) == ProductTypeEnum.IsNET4Requirement;
@@ -102,7 +102,7 @@ namespace InstHost
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void UpdateLicensePage()
 		{
-			((BaseWizardPage)supportPage).AllowBack = true;
+			supportPage.AllowBack = true;
 			// The cast to object makes this a plain reference null test, so any == overload on the
 			// license type is bypassed. Next stays off until a license is set.
 			SetPageAllowNext(supportPage, (object)supportControl.ProductLicense != null);

@@ -75,7 +75,7 @@ namespace InstHost
                 {
                     if (checkProductsRequirements())
                         e.Page = requirementsPage;
-                    else if (emptyCreated())
+                    else if (hasNewInstalls())
                         e.Page = choosePathPage;
                     else
                     {
@@ -108,7 +108,7 @@ namespace InstHost
                 if (e.PrevPage == requirementsPage)
                 {
                     if (e.Direction == Direction.Forward)
-                        e.Page = emptyCreated() ? (WizardPage)choosePathPage : setupOrComplete();
+                        e.Page = hasNewInstalls() ? choosePathPage : setupOrComplete();
                     else
                         e.Page = termsPage;
                 }
@@ -240,7 +240,7 @@ namespace InstHost
             return proRs.Count > 0;
         }
 
-        private bool emptyCreated()
+        private bool hasNewInstalls()
         {
             return productListControl.ProductsSelected.FindAll(IsNewInstall).Count > 0;
         }
@@ -330,12 +330,12 @@ namespace InstHost
                 filesOperationsControl.OperationText = operationName;
                 if (writeToLog)
                 {
-                    object[] objArray1 = new object[4];
-                    objArray1[0] = "Operation '";
-                    objArray1[1] = progressState;
-                    objArray1[2] = "', completed status: ";
-                    objArray1[3] = operationName;
-                    Logger.Write(string.Concat(objArray1));
+                    object[] messageParts = new object[4];
+                    messageParts[0] = "Operation '";
+                    messageParts[1] = progressState;
+                    messageParts[2] = "', completed status: ";
+                    messageParts[3] = operationName;
+                    Logger.Write(string.Concat(messageParts));
                 }
             }
         }

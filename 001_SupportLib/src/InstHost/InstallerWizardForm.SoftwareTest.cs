@@ -102,23 +102,23 @@ namespace InstHost
         }
 
         //=====================================
-        void SetProgress(int ip)
+        void SetProgress(int progress)
         {
             // This is called from the test thread. The call is queued to the UI thread with
             // BeginInvoke, which does not wait for it to finish.
             if(this.InvokeRequired)
             {
                 MethodInvoker method = null;
-                method = delegate() { SetProgress(ip); };
+                method = delegate() { SetProgress(progress); };
                 BeginInvoke(method);
                 return;
             }
 
             // Values are clamped to 0..100 before reaching the progress control, e.g. 120 becomes
             // 100 and -5 becomes 0.
-            if (ip < 0) ip = 0;
-            if (ip > 100) ip = 100;
-            testInstalledSoftwareControl.Progress = ip;
+            if (progress < 0) progress = 0;
+            if (progress > 100) progress = 100;
+            testInstalledSoftwareControl.Progress = progress;
         }
 
         //=====================================
@@ -155,11 +155,11 @@ namespace InstHost
         }
 
         //=============================
-        static int RunInstallerElevatedProcess(string exePath, string virtInstPath, bool isSilent = false)
+        static int RunInstallerElevatedProcess(string exePath, string arguments, bool isSilent = false)
         {
             int result;
             Process p = new Process();
-            ProcessStartInfo pi = new ProcessStartInfo(exePath, virtInstPath);
+            ProcessStartInfo pi = new ProcessStartInfo(exePath, arguments);
 
             if (isSilent == true)
             {

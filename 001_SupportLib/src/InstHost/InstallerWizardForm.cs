@@ -156,7 +156,7 @@ namespace InstHost
 					}
 					catch (Exception ex)
 					{
-						Logger.Write("Exception at instaler client : YPIx8LCDi6: " + ex);
+						Logger.Write("Exception at instaler client : InstallerService_OnCommand: " + ex);
 					}
 					break;
 				case InstallerServiceCommand.Finish:
@@ -168,7 +168,7 @@ namespace InstHost
 					}
 					catch
 					{
-						Logger.Write("Exception at instaler client : YPIx8LCDi6: cannot bring window to foreground");
+						Logger.Write("Exception at instaler client : InstallerService_OnCommand: cannot bring window to foreground");
 					}
 					break;
 			}
@@ -199,8 +199,8 @@ namespace InstHost
 		
 		public void LoadSoftInstructions()
 		{
-			string protokolPak = "InstInterface";
-			string defaultdirPath = "IProductInstallInstruction";
+			string interfaceNamespace = "InstInterface";
+			string interfaceName = "IProductInstallInstruction";
 
 			// Under a debugger every DLL next to the executable is scanned instead of the
 			// instructions assembly alone.
@@ -208,28 +208,28 @@ namespace InstHost
 			{
 				string searchDir = AppDomain.CurrentDomain.BaseDirectory;
 				Logger.Write("Loading instructions from : " + searchDir);
-				string[] allCustomProducts = Directory.GetFiles(searchDir, "*.dll");
-				foreach (string prot in allCustomProducts)
+				string[] dllFiles = Directory.GetFiles(searchDir, "*.dll");
+				foreach (string dllFile in dllFiles)
 				{
 					try
 					{
-						Assembly ass2;
+						Assembly assembly;
 						// A file that is not a loadable assembly is skipped silently; only errors
 						// from reading its instructions are reported.
 						try
 						{
-							ass2 = Assembly.LoadFrom(prot);
+							assembly = Assembly.LoadFrom(dllFile);
 						}
 						catch
 						{
 							continue;
 						}
-						ProceedProducts(ass2, protokolPak, defaultdirPath);
+						ProceedProducts(assembly, interfaceNamespace, interfaceName);
 					}
-					catch (Exception exc2)
+					catch (Exception ex)
 					{
-						Logger.Write("Exception at instaler client : LoadSoftInstructions: " + exc2, Logger.MessageStatus.Error);
-						MessageBox.Show("Product can not be loaded : " + prot, "Information", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+						Logger.Write("Exception at instaler client : LoadSoftInstructions: " + ex, Logger.MessageStatus.Error);
+						MessageBox.Show("Product can not be loaded : " + dllFile, "Information", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					}
 				}
 				// The debugger path returns without the empty check done below, leaving the Load
@@ -237,10 +237,10 @@ namespace InstHost
 				return;
 			}
 
-			Assembly ass = (Assembly)GetAssemblyOfType(InitLoaderType());
+			Assembly instructionsAssembly = (Assembly)GetAssemblyOfType(InitLoaderType());
 			try
 			{
-				ProceedProducts(ass, protokolPak, defaultdirPath);
+				ProceedProducts(instructionsAssembly, interfaceNamespace, interfaceName);
 				// The thrown exception only routes an empty result to the same log entry and
 				// message as a load error.
 				if (loadedProduct == null)
