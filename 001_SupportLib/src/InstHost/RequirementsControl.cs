@@ -242,17 +242,17 @@ namespace InstHost
                 if (OpenProcessToken(GetCurrentProcess(), 0x28, ref hToken))
                 {
                     // Create a structure pointer with required values
-                    tokPriv1Luid tokenPrivilegies = new tokPriv1Luid();
-                    tokenPrivilegies.Count = 1;
-                    // Attr 2 is SE_PRIVILEGE_ENABLED. Pack = 1 on tokPriv1Luid matches
+                    TokenPrivileges tokenPrivileges = new TokenPrivileges();
+                    tokenPrivileges.Count = 1;
+                    // Attr 2 is SE_PRIVILEGE_ENABLED. Pack = 1 on TokenPrivileges matches
                     // TOKEN_PRIVILEGES with one LUID_AND_ATTRIBUTES entry: 4 bytes for Count, 8
                     // for Luid and 4 for Attr.
-                    tokenPrivilegies.Attr = 2;
-                    tokenPrivilegies.Luid = 0;
-                    LookupPrivilegeValue(null, "SeShutdownPrivilege", ref tokenPrivilegies.Luid);
+                    tokenPrivileges.Attr = 2;
+                    tokenPrivileges.Luid = 0;
+                    LookupPrivilegeValue(null, "SeShutdownPrivilege", ref tokenPrivileges.Luid);
 
                     // Get ready for restart option on shutdown (call to Win32 API)
-                    AdjustTokenPrivileges(hToken, false, ref tokenPrivilegies, 0, IntPtr.Zero, IntPtr.Zero);
+                    AdjustTokenPrivileges(hToken, false, ref tokenPrivileges, 0, IntPtr.Zero, IntPtr.Zero);
                 }
             }
             catch (Exception e)
@@ -272,7 +272,7 @@ namespace InstHost
         internal static extern IntPtr GetCurrentProcess();
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        internal struct tokPriv1Luid
+        internal struct TokenPrivileges
         {
             public int Count;
             public long Luid;
@@ -283,7 +283,7 @@ namespace InstHost
         internal static extern bool LookupPrivilegeValue(string host, string name, ref long luid);
 
         [DllImport("advapi32.dll", ExactSpelling = true, SetLastError = true)]
-        internal static extern bool AdjustTokenPrivileges(IntPtr htok, bool disall, ref tokPriv1Luid newst,
+        internal static extern bool AdjustTokenPrivileges(IntPtr htok, bool disall, ref TokenPrivileges newst,
            int len, IntPtr prev, IntPtr relen);
 
         [DllImport("advapi32.dll")]
@@ -294,7 +294,7 @@ namespace InstHost
 
         #region normalobjectoutside
 
-        private void picStatus_CustomRowCellEdit(object sender, DevExpress.XtraGrid.Views.Grid.CustomRowCellEditEventArgs e)
+        private void gridView1_CustomRowCellEdit(object sender, DevExpress.XtraGrid.Views.Grid.CustomRowCellEditEventArgs e)
         {
             // Picks an editor per row in the Text column: hyperlink rows use the hyperlink editor,
             // all other rows use the memo editor.
@@ -363,12 +363,12 @@ namespace InstHost
                     DevExpress.XtraGrid.Views.Grid.ViewInfo.GridRowInfo rowInfo =
                         viewInfo.RowsInfo[visibleIndex];
 
-                    int res;
+                    int imageIndex;
                     string value = e.CellValue as string;
-                    if (!int.TryParse(value, out res))
+                    if (!int.TryParse(value, out imageIndex))
                         return;
 
-                    System.Drawing.Image image = imageCollectionForGrid.Images[res];
+                    System.Drawing.Image image = imageCollectionForGrid.Images[imageIndex];
                     System.Drawing.Rectangle bounds = e.Bounds;
                     // Centres the icon vertically over both this cell and the shifted row. For
                     // example, a cell 20 high, a row 40 high and an icon 16 high give (20+40)/2 -
