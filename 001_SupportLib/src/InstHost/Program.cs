@@ -178,19 +178,19 @@ namespace InstHost
                      InstInterface.Logger.Write("Creating temp directory: " + temp);
                      Directory.CreateDirectory(temp);
                      InstInterface.Logger.Write("Copying files to: " + temp);
-                     string[] strArray = Directory.GetFiles(current);
-                     foreach (string str2 in strArray)
+                     string[] files = Directory.GetFiles(current);
+                     foreach (string file in files)
                      {
                         // An existing IAns.exe in the source folder is skipped so it is not copied
                         // over its own destination.
-                        if (str2.EndsWith("IAns.exe"))
+                        if (file.EndsWith("IAns.exe"))
                            continue;
                         // Every other .exe is renamed to IAns.exe. If there are several, the last
                         // one copied wins.
-                        if (str2.EndsWith(".exe"))
-                           File.Copy(str2, Path.Combine(temp, "IAns.exe"), true);
+                        if (file.EndsWith(".exe"))
+                           File.Copy(file, Path.Combine(temp, "IAns.exe"), true);
                         else
-                           File.Copy(str2, Path.Combine(temp, Path.GetFileName(str2)), true);
+                           File.Copy(file, Path.Combine(temp, Path.GetFileName(file)), true);
                      }
                      InstInterface.Logger.Write("Running " + Path.Combine(temp, "IAns.exe"));
                      Process.Start(Path.Combine(temp, "IAns.exe"));
