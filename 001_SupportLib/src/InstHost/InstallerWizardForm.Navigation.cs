@@ -230,14 +230,14 @@ namespace InstHost
 
         private bool checkProductsRequirements()
         {
-            List<ProductRequirement> proRs = new List<ProductRequirement>();
+            List<ProductRequirement> requirements = new List<ProductRequirement>();
 
             foreach (IProductInstallInstruction instr in productListControl.ProductsSelected)
-                proRs.AddRange(instr.GetRequirements());
+                requirements.AddRange(instr.GetRequirements());
 
             // Returns true when at least one selected product declares a requirement. Products
             // with none add nothing.
-            return proRs.Count > 0;
+            return requirements.Count > 0;
         }
 
         private bool hasNewInstalls()
