@@ -53,7 +53,7 @@ namespace Decompression
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetMessage(int id) {
-            return euCGOQgV7rmeFGFyYK.iQw8q5BF45SXloumeL.Pvxw6EnB6S(id);
+            return HiddenText.StringTable.Get(id);
         }
     }
 }

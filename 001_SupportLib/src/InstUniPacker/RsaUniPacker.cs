@@ -241,7 +241,7 @@ namespace InstUniPacker
 
                 if (!keyFound)
                 {
-                    throw new Exception(euCGOQgV7rmeFGFyYK.iQw8q5BF45SXloumeL.Pvxw6EnB6S(0x8A28));
+                    throw new Exception(HiddenText.StringTable.Get(0x8A28));
                 }
 
                 List<byte> signature = new List<byte>(DotNet4Replacement.Linq.Take<byte>(data, 256));

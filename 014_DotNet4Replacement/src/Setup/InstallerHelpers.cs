@@ -20,7 +20,7 @@ namespace Setup
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         public static void ShowErrorMessage(string message)
         {
-            XtraMessageBox.Show(message, Strings.Pvxw6EnB6S(1214), MessageBoxButtons.OK, MessageBoxIcon.Error);
+            XtraMessageBox.Show(message, StringTable.Get(1214), MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 

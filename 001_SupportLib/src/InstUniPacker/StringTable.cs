@@ -1,11 +1,11 @@
-namespace euCGOQgV7rmeFGFyYK
+namespace HiddenText
 {
     /// <summary>
     /// The obfuscator's string table. Its text is not part of these sources: every look-up gives an empty string.
     /// </summary>
-    public class iQw8q5BF45SXloumeL
+    public class StringTable
     {
-        public static string Pvxw6EnB6S(int id)
+        public static string Get(int id)
         {
             return string.Empty;
         }
