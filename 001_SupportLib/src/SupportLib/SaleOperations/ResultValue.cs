@@ -37,15 +37,13 @@ namespace SupportLib.SaleOperations
         /// </returns>
         public override string ToString()
         {
-            var v = Value;
             // Equals with default(T) treats null references and also value-type defaults as empty,
             // so an int of 0 or false prints "null".
-            if (!Equals(v, default(T)))
+            if (!Equals(Value, default(T)))
             {
-                var res = Value;
                 // The value is read a second time here, so a concurrent change after the check can
                 // still reach ToString.
-                return res.ToString();
+                return Value.ToString();
             }
 
             return "null";
