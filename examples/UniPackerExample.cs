@@ -31,7 +31,7 @@ namespace Examples
 
         private static void Print(string what, RsaUniPackerResult result)
         {
-            Console.WriteLine("{0}: \"{1}\" signed={2} error={3}", what, result.DecriptionResult, result.IsSigned, result.IsErrorDecryption);
+            Console.WriteLine("{0}: \"{1}\" signed={2} error={3}", what, result.DecryptionResult, result.IsSigned, result.IsErrorDecryption);
         }
 
         private static string PrivateKey()

@@ -31,15 +31,15 @@ namespace Tests.Launcher
             RsaUniPackerResult request = server.DecryptData(client.EncryptData("login=user"));
             Assert.False(request.IsErrorDecryption);
             Assert.True(request.IsSigned);
-            Assert.Equal("login=user", request.DecriptionResult);
+            Assert.Equal("login=user", request.DecryptionResult);
 
             RsaUniPackerResult reply = client.DecryptData(server.EncryptData("OK:42"));
             Assert.False(reply.IsErrorDecryption);
             Assert.True(reply.IsSigned);
-            Assert.Equal("OK:42", reply.DecriptionResult);
+            Assert.Equal("OK:42", reply.DecryptionResult);
 
-            Assert.Equal("login=abc", server.DecryptData2(client.EncryptData(Encoding.Unicode.GetBytes("login=abc"))).DecriptionResult);
-            Assert.Equal(20000, server.DecryptData2(client.EncryptData(new byte[40000])).DecriptionResult.Length);
+            Assert.Equal("login=abc", server.DecryptDataAsChars(client.EncryptData(Encoding.Unicode.GetBytes("login=abc"))).DecryptionResult);
+            Assert.Equal(20000, server.DecryptDataAsChars(client.EncryptData(new byte[40000])).DecryptionResult.Length);
         }
 
         [Fact]
@@ -56,7 +56,7 @@ namespace Tests.Launcher
 
             var stranger = new RsaUniPacker(PrivateKey(), new[] { PublicKey(clientKey) });
             RsaUniPackerResult reply = client.DecryptData(stranger.EncryptData("OK:42"));
-            Assert.Equal("OK:42", reply.DecriptionResult);
+            Assert.Equal("OK:42", reply.DecryptionResult);
             Assert.False(reply.IsSigned);
         }
 
@@ -68,8 +68,8 @@ namespace Tests.Launcher
 
             RsaUniPackerResult result = new RsaUniPacker(PrivateKey()).DecryptData(packet);
             Assert.True(result.IsErrorDecryption);
-            Assert.NotNull(result.DecytionException);
-            Assert.Equal(string.Empty, result.DecriptionResult);
+            Assert.NotNull(result.DecryptionException);
+            Assert.Equal(string.Empty, result.DecryptionResult);
         }
     }
 }

@@ -142,13 +142,13 @@ namespace InstUniPacker
 
         public RsaUniPackerResult DecryptData(byte[] sourceBytes) => Decrypt(sourceBytes, false);
 
-        public RsaUniPackerResult DecryptData2(byte[] sourceBytes) => Decrypt(sourceBytes, true);
+        public RsaUniPackerResult DecryptDataAsChars(byte[] sourceBytes) => Decrypt(sourceBytes, true);
 
         private RsaUniPackerResult Decrypt(byte[] sourceBytes, bool asRawChars = false)
         {
             RsaUniPackerResult result = new RsaUniPackerResult();
             result.IsSigned = false;
-            result.DecriptionResult = string.Empty;
+            result.DecryptionResult = string.Empty;
             result.IsErrorDecryption = false;
             RijndaelManaged aes = new RijndaelManaged();
             List<byte> data = new List<byte>(sourceBytes);
@@ -264,18 +264,18 @@ namespace InstUniPacker
                         plainBytes.AddRange(DotNet4Replacement.Linq.Take<byte>(buffer, readCount));
                     }
 
-                    result.DecriptionResult = BytesToString(plainBytes.ToArray());
+                    result.DecryptionResult = BytesToString(plainBytes.ToArray());
                 }
                 else
                 {
                     StreamReader textReader = new StreamReader(cryptoStream);
-                    result.DecriptionResult = textReader.ReadToEnd();
+                    result.DecryptionResult = textReader.ReadToEnd();
                 }
             }
             catch (Exception ex)
             {
                 result.IsErrorDecryption = true;
-                result.DecytionException = ex;
+                result.DecryptionException = ex;
             }
             finally
             {

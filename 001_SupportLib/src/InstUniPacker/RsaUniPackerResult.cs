@@ -6,10 +6,10 @@ namespace InstUniPacker
     {
         public bool IsSigned { get; set; }
 
-        public string DecriptionResult { get; set; }
+        public string DecryptionResult { get; set; }
 
         public bool IsErrorDecryption { get; set; }
 
-        public Exception DecytionException { get; set; }
+        public Exception DecryptionException { get; set; }
     }
 }

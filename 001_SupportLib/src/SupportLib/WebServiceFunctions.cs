@@ -469,7 +469,7 @@ namespace SupportLib
 						if (a.IsErrorDecryption || !a.IsSigned)
 							throw new Exception("Ошибка использования цифровой подписи!");
 
-						result = a.DecriptionResult;
+						result = a.DecryptionResult;
 					}
 				}
 				else
@@ -523,7 +523,7 @@ namespace SupportLib
 						if (a.IsErrorDecryption || !a.IsSigned)
 							throw new Exception("Ошибка использования цифровой подписи!");
 
-						result = a.DecriptionResult;
+						result = a.DecryptionResult;
 					}
 				}
 				else
@@ -570,7 +570,7 @@ namespace SupportLib
 					if (a.IsErrorDecryption || !a.IsSigned)
 						throw new Exception("Ошибка использования цифровой подписи!");
 
-					result = a.DecriptionResult;
+					result = a.DecryptionResult;
 				}
 				else
 				{
@@ -616,7 +616,7 @@ namespace SupportLib
 					if (a.IsErrorDecryption || !a.IsSigned)
 						throw new Exception("Ошибка использования цифровой подписи!");
 
-					result = a.DecriptionResult;
+					result = a.DecryptionResult;
 				}
 				else
 				{
@@ -666,7 +666,7 @@ namespace SupportLib
 					if (a.IsErrorDecryption || !a.IsSigned)
 						throw new Exception("Ошибка использования цифровой подписи!");
 
-					result = a.DecriptionResult;
+					result = a.DecryptionResult;
 				}
 				else
 				{
@@ -717,7 +717,7 @@ namespace SupportLib
 					if (a.IsErrorDecryption || !a.IsSigned)
 						throw new Exception("Ошибка использования цифровой подписи!");
 
-					result = a.DecriptionResult;
+					result = a.DecryptionResult;
 				}
 				else
 				{
@@ -770,7 +770,7 @@ namespace SupportLib
 						if (a.IsErrorDecryption || !a.IsSigned)
 							throw new Exception("Ошибка использования цифровой подписи!");
 
-						result = a.DecriptionResult;
+						result = a.DecryptionResult;
 					}
 				}
 				else
@@ -821,7 +821,7 @@ namespace SupportLib
 					if (a.IsErrorDecryption || !a.IsSigned)
 						throw new Exception("Ошибка использования цифровой подписи!");
 
-					result = a.DecriptionResult;
+					result = a.DecryptionResult;
 				}
 				else
 				{

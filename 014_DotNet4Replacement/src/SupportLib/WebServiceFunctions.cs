@@ -502,7 +502,7 @@ namespace SupportLib
                         // partial data.
                         if ( !packerResult.IsErrorDecryption &&
                              packerResult.IsSigned )
-                            result = packerResult.DecriptionResult;
+                            result = packerResult.DecryptionResult;
                         else
                             throw new Exception(StringTable.Get(29718));
                     }
@@ -568,7 +568,7 @@ namespace SupportLib
                             m_packerHelper.DecryptData(Convert.FromBase64String(root.InnerText));
                         if (!packerResult.IsErrorDecryption &&
                             packerResult.IsSigned)
-                            result = packerResult.DecriptionResult;
+                            result = packerResult.DecryptionResult;
                         else
                             throw new Exception(StringTable.Get(29718));
                     }
@@ -630,7 +630,7 @@ namespace SupportLib
                             m_packerHelper.DecryptData(Convert.FromBase64String(root.InnerText));
                         if (!packerResult.IsErrorDecryption &&
                             packerResult.IsSigned)
-                            result = packerResult.DecriptionResult;
+                            result = packerResult.DecryptionResult;
                         else
                             throw new Exception(StringTable.Get(29718));
                     }
@@ -696,7 +696,7 @@ namespace SupportLib
                              !packerResult.IsSigned )
                             throw new Exception(StringTable.Get(29718));
 
-                        result = packerResult.DecriptionResult;
+                        result = packerResult.DecryptionResult;
                     }
                     else
                     {
@@ -758,7 +758,7 @@ namespace SupportLib
                              !packerResult.IsSigned )
                             throw new Exception(StringTable.Get(29718));
 
-                        result = packerResult.DecriptionResult;
+                        result = packerResult.DecryptionResult;
                     }
                     else
                     {
@@ -823,7 +823,7 @@ namespace SupportLib
                         if ( packerResult.IsErrorDecryption || !packerResult.IsSigned )
                             throw new Exception(StringTable.Get(29718));
 
-                        result = packerResult.DecriptionResult;
+                        result = packerResult.DecryptionResult;
                     }
                     else
                     {
@@ -873,7 +873,7 @@ namespace SupportLib
                              !packerResult.IsSigned )
                             throw new Exception(StringTable.Get(29718));
 
-                        result = packerResult.DecriptionResult;
+                        result = packerResult.DecryptionResult;
                     }
                     else
                     {
@@ -926,7 +926,7 @@ namespace SupportLib
                             !packerResult.IsSigned)
                             throw new Exception(StringTable.Get(29718));
 
-                        result = packerResult.DecriptionResult;
+                        result = packerResult.DecryptionResult;
                     }
                     else
                     {
