@@ -92,10 +92,10 @@ namespace SupportLib.Services
             ServiceCommandArgs args = null;
             try
             {
-                InstallerServiceCommand inputLogonType;
-                if (this.Parse(command, true, out inputLogonType))
+                InstallerServiceCommand parsedCommand;
+                if (this.Parse(command, true, out parsedCommand))
                 {
-                    args = new ServiceCommandArgs(inputLogonType, argument);
+                    args = new ServiceCommandArgs(parsedCommand, argument);
 
                     RaiseCommand(args);
                 }
@@ -132,7 +132,7 @@ namespace SupportLib.Services
             {
                 const string PipeName = @"\\.\pipe\{D77AF2CA-3F29-4E97-997D-6C87D64D7A89}";
 
-                byte[] b = new byte[BUFSIZE];
+                byte[] buffer = new byte[BUFSIZE];
                 IntPtr hPipe = CreateNamedPipe(PipeName,
                        PIPE_ACCESS_DUPLEX,
                        PIPE_TYPE_BYTE | PIPE_READMODE_BYTE | PIPE_WAIT,
@@ -152,9 +152,9 @@ namespace SupportLib.Services
                     }
 
                     uint length = 0;
-                    while (ReadFile(hPipe, b, (uint)b.Length, ref length, IntPtr.Zero))
+                    while (ReadFile(hPipe, buffer, (uint)buffer.Length, ref length, IntPtr.Zero))
                     {
-                        string data = Encoding.Default.GetString(b, 0, (int)length);
+                        string data = Encoding.Default.GetString(buffer, 0, (int)length);
 
                         string[] args = data.Split(new[] { "|" },
                             StringSplitOptions.RemoveEmptyEntries);
@@ -185,10 +185,10 @@ namespace SupportLib.Services
 
                         if (!FlushFileBuffers(hPipe))
                         {
-                            uint ec = GetLastError();
-                            if (ec != ERROR_IO_PENDING)
+                            uint flushError = GetLastError();
+                            if (flushError != ERROR_IO_PENDING)
                             {
-                                Logger.WriteW(String.Format("ERR: {0}", ec));
+                                Logger.WriteW(String.Format("ERR: {0}", flushError));
                             }
                         }
                     }
