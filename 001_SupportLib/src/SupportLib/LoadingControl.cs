@@ -43,8 +43,7 @@ namespace SupportLib
 		{
 			set
 			{
-				IconEnum iconEnum = value;
-				switch ( iconEnum )
+				switch ( value )
 				{
 					case ( IconEnum.Planet ):
 						this.pictureControl.Image = SupportLib.Properties.Resources.Planet;

@@ -21,7 +21,7 @@ namespace SupportLib
 		public LoggedInControl()
 		{
 			InitializeComponent();
-			SupportLib.Services.InstallerService.OnCommand += ProductsControl_ServiceCommand;
+			SupportLib.Services.InstallerService.OnCommand += OnServiceCommand;
 		}
 
 		public DotNet4Replacement.Action ClickGetLicense
@@ -43,7 +43,7 @@ namespace SupportLib
 		/// <summary>
 		/// Only WriteLicence is acted on; every other service command is ignored.
 		/// </summary>
-		void ProductsControl_ServiceCommand(object o, SupportLib.Services.ServiceCommandArgs e)
+		void OnServiceCommand(object o, SupportLib.Services.ServiceCommandArgs e)
 		{
 			if (e.Command ==  SupportLib.Services.InstallerServiceCommand.WriteLicence)
 			{
@@ -92,7 +92,7 @@ namespace SupportLib
 			{
 				components.Dispose();
 			}
-			SupportLib.Services.InstallerService.OnCommand -= ProductsControl_ServiceCommand;
+			SupportLib.Services.InstallerService.OnCommand -= OnServiceCommand;
 			base.Dispose(disposing);
 		}
 
