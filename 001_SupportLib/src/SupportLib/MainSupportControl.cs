@@ -34,17 +34,17 @@ namespace SupportLib
 	    /// separator, so plain concatenation forms a valid folder name. The caller is responsible
 	    /// for deleting the folder.
 	    /// </summary>
-	    private string GetBaseShareFolder()
+	    private string WriteHardwareIdFile()
 	    {
             byte[] key;
 
 	        key = (byte[]) InstResources.ResourcesProvider.GetResource("hasp_000019eb");
 	        var tempPath = string.Format("{0}SupportLib", Path.GetTempPath());
-	        var newName = string.Format("{0}\\hardware.id", tempPath);
+	        var filePath = string.Format("{0}\\hardware.id", tempPath);
 	        if (!Directory.Exists(tempPath))
 	            Directory.CreateDirectory(tempPath);
-	        File.WriteAllBytes(newName, key);
-	        return newName;
+	        File.WriteAllBytes(filePath, key);
+	        return filePath;
 	    }
 
 	    public string HeaderText
@@ -122,7 +122,7 @@ namespace SupportLib
 
 		#endregion
 
-		#region AddUserAsync
+		#region StoreRelatedSaleId
 
 		/// <summary>
 		/// Stores the chosen sale id under
@@ -130,7 +130,7 @@ namespace SupportLib
 		/// or created if absent. This runs synchronously on the calling thread, and any failure is
 		/// only logged, so licensing continues without it.
 		/// </summary>
-		private void AddUserAsync(SaleDescription relatedSale)
+		private void StoreRelatedSaleId(SaleDescription relatedSale)
 		{
 			try
 			{
@@ -162,7 +162,7 @@ namespace SupportLib
 		/// </summary>
 		private void CreateHardwareFile()
 		{
-		    var fullpath = GetBaseShareFolder();
+		    var fullpath = WriteHardwareIdFile();
 			try
 			{
                 userOperations.CreateHardwareFile(fullpath);
@@ -470,8 +470,8 @@ namespace SupportLib
 		{
 			loadingControl.StatusIcon = LoadingControl.IconEnum.Planet;
 			ShowControl(loadingControl, "IdentifyingHardware");
-			currentSale = (SaleDescription)accessibility.Sale;
-			AddUserAsync(currentSale);
+			currentSale = accessibility.Sale;
+			StoreRelatedSaleId(currentSale);
 			new Thread(() => userOperations.GetLicenses(loggedInControl.LoggedUser, CurrentProductDescription, accessibility)).Start();
 		}
 		#endregion 
@@ -559,13 +559,13 @@ namespace SupportLib
 
 												currentSale = accessibilities[0].Sale;
 
-												AddUserAsync(currentSale);
+												StoreRelatedSaleId(currentSale);
                                                 
 												// The lambda captures the list, so the worker reads
 												// the same first entry that was stored in
 												// currentSale.
-												ThreadStart licenseThre = delegate { userOperations.GetLicenses(loggedInControl.LoggedUser, CurrentProductDescription, accessibilities[0]); };
-												new Thread(licenseThre).Start();
+												ThreadStart getLicenses = delegate { userOperations.GetLicenses(loggedInControl.LoggedUser, CurrentProductDescription, accessibilities[0]); };
+												new Thread(getLicenses).Start();
                                                 return;
 
                                             }
