@@ -108,7 +108,7 @@ namespace SupportLib
 				Logger.Write("    File path: " + workingDirectory);
 
 				//Выполнение ожидания создания файла
-				string oFilePath = "";
+				string hardwareFilePath = "";
 				// Polls once a second for up to 300 iterations, so hidgen gets about five minutes
 				// before the timeout exception. The process is not awaited, so the file may still
 				// be partly written when it is found.
@@ -116,21 +116,21 @@ namespace SupportLib
 				for (int i = 0; i < iterations; i++)
 				{
 					Thread.Sleep(1000);
-					var files2 = new List<String>(Directory.GetFiles(workingDirectory, "*.bin"));
-					if (files2.Count > 0)
+					var binFiles = new List<String>(Directory.GetFiles(workingDirectory, "*.bin"));
+					if (binFiles.Count > 0)
 					{
-						oFilePath = files2[0];
+						hardwareFilePath = binFiles[0];
 						break;
 					}
 				}
-				if (oFilePath == "")
+				if (hardwareFilePath == "")
 				{
 					throw new Exception("HID not found! HidGen error. Process timeout.");
 				}
 
 				//Чтение результата
-				var oFile = File.ReadAllBytes(oFilePath);
-				base64file = Convert.ToBase64String(oFile);
+				var hardwareFileBytes = File.ReadAllBytes(hardwareFilePath);
+				base64file = Convert.ToBase64String(hardwareFileBytes);
 			}
 			catch (Exception e)
 			{
