@@ -293,18 +293,17 @@ namespace SupportLib
 				// Every subkey under the manufacturer is read as a product. A subkey without a
 				// BuildDate value throws, and the whole call returns false with a partly filled
 				// list.
-				RegistryKey MKey = Registry.CurrentUser.OpenSubKey(@"Software\" + manufacturer);
-				if (MKey == null)
+				RegistryKey manufacturerKey = Registry.CurrentUser.OpenSubKey(@"Software\" + manufacturer);
+				if (manufacturerKey == null)
 				{
 					return false;
 				}
 
-				String[] MPSubKeyNames = MKey.GetSubKeyNames();
+				String[] productKeyNames = manufacturerKey.GetSubKeyNames();
 
-				List<string> subKeys = new List<string>(MPSubKeyNames);
-				foreach (var s in subKeys)
+				foreach (var s in productKeyNames)
 				{
-					RegistryKey productKey = MKey.OpenSubKey(s);
+					RegistryKey productKey = manufacturerKey.OpenSubKey(s);
 					ProductDescription product = new ProductDescription();
 					product.Name = s;
 					product.TypeID = (string)productKey.GetValue("TypeID");
@@ -314,7 +313,7 @@ namespace SupportLib
 					product.InstallDir = (string)productKey.GetValue("InstallDir");
 					products.Add(product);
 				}
-				MKey.Close();
+				manufacturerKey.Close();
 				return true;
 			}
 			catch (Exception ex)
