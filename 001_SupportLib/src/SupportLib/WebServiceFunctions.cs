@@ -129,11 +129,11 @@ namespace SupportLib
 		{
 			try
 			{
-				var buri = new Uri(weburl);
+				var uri = new Uri(weburl);
 
 				Ping ping = new Ping();
 
-				var pingReply = ping.Send(buri.Host);
+				var pingReply = ping.Send(uri.Host);
 
 				if (pingReply == null || pingReply.Status != IPStatus.Success)
 					return long.MaxValue;
@@ -308,7 +308,7 @@ namespace SupportLib
 			return string.Empty;
 		}
 
-		private string Request(string requestAddr, string xml, out bool res)
+		private string Request(string requestAddr, string xml, out bool isError)
 		{
 			var request = (HttpWebRequest)WebRequest.Create(requestAddr);
 
@@ -330,7 +330,7 @@ namespace SupportLib
 			try
 			{
 				var response = (HttpWebResponse)request.GetResponse();
-				res = false;
+				isError = false;
 
 				string responseFromServer = new StreamReader(response.GetResponseStream()).ReadToEnd();
 				response.Close();
@@ -339,7 +339,7 @@ namespace SupportLib
 			}
 			catch(WebException e)
 			{
-				res = true;
+				isError = true;
 
 				string responseFromServer = new StreamReader(e.Response.GetResponseStream()).ReadToEnd();
 				e.Response.Close();
