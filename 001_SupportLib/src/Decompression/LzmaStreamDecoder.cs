@@ -53,7 +53,7 @@ namespace Decompression
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetMessage(int id) {
-            return HiddenText.StringTable.Get(id);
+            return InstUniPacker.HiddenStrings.Get(id);
         }
     }
 }

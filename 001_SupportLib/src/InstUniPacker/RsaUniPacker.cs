@@ -241,7 +241,7 @@ namespace InstUniPacker
 
                 if (!keyFound)
                 {
-                    throw new Exception(HiddenText.StringTable.Get(0x8A28));
+                    throw new Exception(InstUniPacker.HiddenStrings.Get(0x8A28));
                 }
 
                 List<byte> signature = new List<byte>(DotNet4Replacement.Linq.Take<byte>(data, 256));

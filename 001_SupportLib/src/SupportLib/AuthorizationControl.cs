@@ -78,7 +78,7 @@ namespace SupportLib
         }
         catch (Exception ex)
         {
-          Logger.WriteE(string.Format(HiddenText.StringTable.Get(20782), ex));
+          Logger.WriteE(string.Format(InstUniPacker.HiddenStrings.Get(20782), ex));
         }
       }
 
@@ -90,7 +90,7 @@ namespace SupportLib
         }
         catch (Exception ex)
         {
-          Logger.WriteE(string.Format(HiddenText.StringTable.Get(20916), ex));
+          Logger.WriteE(string.Format(InstUniPacker.HiddenStrings.Get(20916), ex));
         }
       }
 
@@ -106,7 +106,7 @@ namespace SupportLib
       }
       catch (Exception ex)
       {
-        Logger.WriteE(string.Format(HiddenText.StringTable.Get(21056), ex));
+        Logger.WriteE(string.Format(InstUniPacker.HiddenStrings.Get(21056), ex));
       }
     }
 
@@ -129,8 +129,8 @@ namespace SupportLib
     {
       // Locale is placed between two fixed parts of the address; it is not checked, so an unset
       // Locale simply leaves that segment empty.
-      Process.Start(HiddenText.StringTable.Get(21186) + Locale +
-                    HiddenText.StringTable.Get(21250));
+      Process.Start(InstUniPacker.HiddenStrings.Get(21186) + Locale +
+                    InstUniPacker.HiddenStrings.Get(21250));
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -168,7 +168,7 @@ namespace SupportLib
       mainLayout.Controls.Add(authorizeButton, 0, 1);
       mainLayout.Controls.Add(registrationLink, 0, 2);
       mainLayout.Location = new Point(109, 46);
-      mainLayout.Name = HiddenText.StringTable.Get(3598);
+      mainLayout.Name = InstUniPacker.HiddenStrings.Get(3598);
       mainLayout.RowCount = 3;
       mainLayout.RowStyles.Add(new RowStyle(SizeType.Percent, 100f));
       mainLayout.RowStyles.Add(new RowStyle(SizeType.Absolute, 30f));
@@ -186,7 +186,7 @@ namespace SupportLib
       credentialsLayout.Controls.Add(loginEdit, 1, 0);
       credentialsLayout.Dock = DockStyle.Fill;
       credentialsLayout.Location = new Point(3, 3);
-      credentialsLayout.Name = HiddenText.StringTable.Get(21290);
+      credentialsLayout.Name = InstUniPacker.HiddenStrings.Get(21290);
       credentialsLayout.RowCount = 2;
       credentialsLayout.RowStyles.Add(new RowStyle());
       credentialsLayout.RowStyles.Add(new RowStyle());
@@ -196,8 +196,8 @@ namespace SupportLib
       passwordEdit.Dock = DockStyle.Fill;
       passwordEdit.EditValue = "";
       passwordEdit.Location = new Point(89, 29);
-      passwordEdit.Name = HiddenText.StringTable.Get(21322);
-      passwordEdit.Properties.Appearance.Font = new Font(HiddenText.StringTable.Get(888), 8.25f, FontStyle.Regular,
+      passwordEdit.Name = InstUniPacker.HiddenStrings.Get(21322);
+      passwordEdit.Properties.Appearance.Font = new Font(InstUniPacker.HiddenStrings.Get(888), 8.25f, FontStyle.Regular,
         GraphicsUnit.Point, (byte) 204);
       passwordEdit.Properties.Appearance.ForeColor = Color.FromArgb(50, 50, 50);
       passwordEdit.Properties.Appearance.Options.UseFont = true;
@@ -208,35 +208,35 @@ namespace SupportLib
 
       passwordLabel.AutoSize = true;
       passwordLabel.Dock = DockStyle.Top;
-      passwordLabel.Font = new Font(HiddenText.StringTable.Get(888), 8.25f, FontStyle.Regular,
+      passwordLabel.Font = new Font(InstUniPacker.HiddenStrings.Get(888), 8.25f, FontStyle.Regular,
         GraphicsUnit.Point, (byte) 204);
       passwordLabel.ForeColor = Color.FromArgb(50, 50, 50);
       passwordLabel.Location = new Point(3, 32);
       passwordLabel.Margin = new Padding(3, 6, 3, 0);
-      passwordLabel.Name = HiddenText.StringTable.Get(21356);
+      passwordLabel.Name = InstUniPacker.HiddenStrings.Get(21356);
       passwordLabel.Size = new Size(80, 13);
       passwordLabel.TabIndex = 1;
-      passwordLabel.Text = HiddenText.StringTable.Get(21372);
+      passwordLabel.Text = InstUniPacker.HiddenStrings.Get(21372);
       passwordLabel.TextAlign = ContentAlignment.MiddleLeft;
 
       loginLabel.AutoSize = true;
       loginLabel.Dock = DockStyle.Top;
-      loginLabel.Font = new Font(HiddenText.StringTable.Get(888), 8.25f, FontStyle.Regular,
+      loginLabel.Font = new Font(InstUniPacker.HiddenStrings.Get(888), 8.25f, FontStyle.Regular,
         GraphicsUnit.Point, (byte) 204);
       loginLabel.ForeColor = Color.FromArgb(50, 50, 50);
       loginLabel.Location = new Point(3, 6);
       loginLabel.Margin = new Padding(3, 6, 3, 0);
-      loginLabel.Name = HiddenText.StringTable.Get(3392);
+      loginLabel.Name = InstUniPacker.HiddenStrings.Get(3392);
       loginLabel.Size = new Size(80, 13);
       loginLabel.TabIndex = 0;
-      loginLabel.Text = HiddenText.StringTable.Get(21388);
+      loginLabel.Text = InstUniPacker.HiddenStrings.Get(21388);
       loginLabel.TextAlign = ContentAlignment.MiddleLeft;
 
       loginEdit.Dock = DockStyle.Fill;
       loginEdit.EditValue = "";
       loginEdit.Location = new Point(89, 3);
-      loginEdit.Name = HiddenText.StringTable.Get(21416);
-      loginEdit.Properties.Appearance.Font = new Font(HiddenText.StringTable.Get(888), 8.25f, FontStyle.Regular,
+      loginEdit.Name = InstUniPacker.HiddenStrings.Get(21416);
+      loginEdit.Properties.Appearance.Font = new Font(InstUniPacker.HiddenStrings.Get(888), 8.25f, FontStyle.Regular,
         GraphicsUnit.Point, (byte) 204);
       loginEdit.Properties.Appearance.ForeColor = Color.FromArgb(50, 50, 50);
       loginEdit.Properties.Appearance.Options.UseFont = true;
@@ -245,25 +245,25 @@ namespace SupportLib
       loginEdit.TabIndex = 2;
 
       authorizeButton.Anchor = AnchorStyles.Top;
-      authorizeButton.Appearance.Font = new Font(HiddenText.StringTable.Get(888), 8.25f, FontStyle.Regular,
+      authorizeButton.Appearance.Font = new Font(InstUniPacker.HiddenStrings.Get(888), 8.25f, FontStyle.Regular,
         GraphicsUnit.Point, (byte) 204);
       authorizeButton.Appearance.Options.UseFont = true;
       authorizeButton.Location = new Point(44, 64);
-      authorizeButton.Name = HiddenText.StringTable.Get(21444);
+      authorizeButton.Name = InstUniPacker.HiddenStrings.Get(21444);
       authorizeButton.Size = new Size(114, 24);
       authorizeButton.TabIndex = 5;
-      authorizeButton.Text = HiddenText.StringTable.Get(21482);
+      authorizeButton.Text = InstUniPacker.HiddenStrings.Get(21482);
       authorizeButton.Click += OnAuthorizeClick;
 
       registrationLink.Anchor = AnchorStyles.Top;
       registrationLink.AutoSize = true;
       registrationLink.Location = new Point(29, 99);
       registrationLink.Margin = new Padding(3, 8, 3, 0);
-      registrationLink.Name = HiddenText.StringTable.Get(21508);
+      registrationLink.Name = InstUniPacker.HiddenStrings.Get(21508);
       registrationLink.Size = new Size(144, 13);
       registrationLink.TabIndex = 6;
       registrationLink.TabStop = true;
-      registrationLink.Text = HiddenText.StringTable.Get(21532);
+      registrationLink.Text = InstUniPacker.HiddenStrings.Get(21532);
       registrationLink.Visible = false;
       registrationLink.LinkClicked += OnRegistrationLinkClicked;
 
@@ -274,7 +274,7 @@ namespace SupportLib
       base.Controls.Add(mainLayout);
       LookAndFeel.Style = LookAndFeelStyle.Flat;
       LookAndFeel.UseDefaultLookAndFeel = false;
-      base.Name = HiddenText.StringTable.Get(21586);
+      base.Name = InstUniPacker.HiddenStrings.Get(21586);
       base.Size = new Size(453, 256);
       mainLayout.ResumeLayout(false);
       mainLayout.PerformLayout();

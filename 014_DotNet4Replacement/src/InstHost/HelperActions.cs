@@ -293,7 +293,7 @@ namespace InstHost
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private static string LookupText(int id)
 		{
-			return StringTable.Get(id);
+			return HiddenStrings.Get(id);
 		}
 	}
 }

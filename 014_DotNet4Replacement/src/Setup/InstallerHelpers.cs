@@ -20,7 +20,7 @@ namespace Setup
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         public static void ShowErrorMessage(string message)
         {
-            XtraMessageBox.Show(message, StringTable.Get(1214), MessageBoxButtons.OK, MessageBoxIcon.Error);
+            XtraMessageBox.Show(message, HiddenStrings.Get(1214), MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 

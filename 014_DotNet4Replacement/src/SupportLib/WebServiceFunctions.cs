@@ -10,7 +10,7 @@ using System.Web;
 
 namespace SupportLib
 {
-    using HiddenText;
+    using InstUniPacker;
     public class WebServiceFunctions
     {
         /// <summary>
@@ -25,9 +25,9 @@ namespace SupportLib
         /// </summary>
         readonly List<string> serversPath = new List<string>
         {
-            StringTable.Get(21186),
-            StringTable.Get(26690),
-            StringTable.Get(26760)
+            HiddenStrings.Get(21186),
+            HiddenStrings.Get(26690),
+            HiddenStrings.Get(26760)
         };
 
         public LocalizationType Localization { get; private set; }
@@ -57,7 +57,7 @@ namespace SupportLib
                 Localization = GetLocalization( localization );
 
                 if ( Localization == LocalizationType.None )
-                    throw new Exception(StringTable.Get(26830));
+                    throw new Exception(HiddenStrings.Get(26830));
 
                 // This must run before GetBestServer, because it sets FastPingServer, and
                 // GetBestServer tries that server first.
@@ -71,16 +71,16 @@ namespace SupportLib
 
                 if ( String.IsNullOrEmpty( AvailableUrl ) )
                 {
-                    throw new Exception(StringTable.Get(26908));
+                    throw new Exception(HiddenStrings.Get(26908));
                 }
 
                 // Only the first part of the generated bundle is used, as the key modulus for the
                 // packer below.
-                String[] bundle = new InstUniPacker.RsaUniPacker( (string)null ).GenKeysPair().Split( new string[] { StringTable.Get(26974) }, StringSplitOptions.None );
+                String[] bundle = new InstUniPacker.RsaUniPacker( (string)null ).GenKeysPair().Split( new string[] { HiddenStrings.Get(26974) }, StringSplitOptions.None );
 
                 string keyModul = bundle[ 0 ];
 
-                List<String> allServerCertificates = new List<String> { StringTable.Get(26986) };
+                List<String> allServerCertificates = new List<String> { HiddenStrings.Get(26986) };
 
                 m_packerHelper = new InstUniPacker.RsaUniPacker( keyModul, allServerCertificates );
 
@@ -93,7 +93,7 @@ namespace SupportLib
                 // Every failure in Init ends here, including a null or unknown language, no
                 // reachable server, and key generation errors. AvailableUrl may already be set
                 // even though Initialized is false.
-                InstInterface.Logger.WriteE(String.Format(StringTable.Get(27820), ex.Message, ex.StackTrace));
+                InstInterface.Logger.WriteE(String.Format(HiddenStrings.Get(27820), ex.Message, ex.StackTrace));
 
                 Initialized = false;
             }
@@ -128,7 +128,7 @@ namespace SupportLib
                 // An invalid URI or failed host lookup counts as unreachable, the same as a failed
                 // ping.
                 InstInterface.Logger.WriteE(
-                    String.Format(StringTable.Get(27924),
+                    String.Format(HiddenStrings.Get(27924),
                                   uriString,
                                   ex.Message, ex.StackTrace) );
                 return long.MaxValue;
@@ -139,7 +139,7 @@ namespace SupportLib
         {
             try
             {
-                InstInterface.Logger.Write(StringTable.Get(27992));
+                InstInterface.Logger.Write(HiddenStrings.Get(27992));
 
                 // A new dictionary is built on every Init, so earlier ping results never carry
                 // over.
@@ -149,7 +149,7 @@ namespace SupportLib
                 {
                     long ping = PingService( path );
 
-                    InstInterface.Logger.Write(String.Format(StringTable.Get(28040), path, ping));
+                    InstInterface.Logger.Write(String.Format(HiddenStrings.Get(28040), path, ping));
 
                     // Add throws on a duplicate key, so serversPath must hold distinct entries. A
                     // duplicate would end this method in the catch with ServersPings half filled
@@ -160,15 +160,15 @@ namespace SupportLib
                 // When the first listed server answers ping, the second is dropped from the race
                 // for fastest. Either way the third stays in. For pings of 40, 120 and 300 ms, the
                 // first wins with 40. If the first is unreachable, the second at 120 wins.
-                if ( ServersPings[StringTable.Get(21186)] != long.MaxValue )
+                if ( ServersPings[HiddenStrings.Get(21186)] != long.MaxValue )
                 {
-                    ServersPings.Remove(StringTable.Get(26690));
+                    ServersPings.Remove(HiddenStrings.Get(26690));
                 }
                 else
                 {
                     // The first server is unreachable, so all entries stay in the race for
                     // fastest.
-                    InstInterface.Logger.Write(String.Format(StringTable.Get(28104), StringTable.Get(21186)));
+                    InstInterface.Logger.Write(String.Format(HiddenStrings.Get(28104), HiddenStrings.Get(21186)));
                 }
 
                 KeyValuePair< String, long > fast = new KeyValuePair< string, long >( "", long.MaxValue );
@@ -188,18 +188,18 @@ namespace SupportLib
                 {
                     FastPingServer = fast.Key;
 
-                    InstInterface.Logger.Write(String.Format(StringTable.Get(28184), FastPingServer));
+                    InstInterface.Logger.Write(String.Format(HiddenStrings.Get(28184), FastPingServer));
                 }
                 else
                 {
-                    InstInterface.Logger.Write(StringTable.Get(28266));
+                    InstInterface.Logger.Write(HiddenStrings.Get(28266));
                 }
 
-                InstInterface.Logger.Write(StringTable.Get(28362));
+                InstInterface.Logger.Write(HiddenStrings.Get(28362));
             }
             catch ( Exception ex )
             {
-                InstInterface.Logger.WriteE(String.Format(StringTable.Get(28406), ex.Message, ex.StackTrace));
+                InstInterface.Logger.WriteE(String.Format(HiddenStrings.Get(28406), ex.Message, ex.StackTrace));
             }
         }
 
@@ -212,11 +212,11 @@ namespace SupportLib
             // throws here, and Init catches it.
             string lowered = localization.ToLower();
 
-            if ( lowered == StringTable.Get(8846) )
+            if ( lowered == HiddenStrings.Get(8846) )
                 return LocalizationType.Ru;
-            if ( lowered == StringTable.Get(28522) )
+            if ( lowered == HiddenStrings.Get(28522) )
                 return LocalizationType.En;
-            if ( lowered == StringTable.Get(28530) )
+            if ( lowered == HiddenStrings.Get(28530) )
                 return LocalizationType.Cn;
 
             return LocalizationType.None;
@@ -229,15 +229,15 @@ namespace SupportLib
             switch ( localization )
             {
                 case LocalizationType.Ru:
-                    results.Enqueue(StringTable.Get(21186));
+                    results.Enqueue(HiddenStrings.Get(21186));
                     break;
 
                 case LocalizationType.En:
-                    results.Enqueue(StringTable.Get(26690));
+                    results.Enqueue(HiddenStrings.Get(26690));
                     break;
 
                 case LocalizationType.Cn:
-                    results.Enqueue(StringTable.Get(26760));
+                    results.Enqueue(HiddenStrings.Get(26760));
                     break;
             }
 
@@ -246,7 +246,7 @@ namespace SupportLib
             // 26690, En gives 26690 then 21186, and Cn gives 26760, 21186, 26690.
             foreach ( string t in serversPath )
             {
-                if ( !t.Equals(StringTable.Get(26760)) && !results.Contains( t ) )
+                if ( !t.Equals(HiddenStrings.Get(26760)) && !results.Contains( t ) )
                 {
                     results.Enqueue( t );
                 }
@@ -266,7 +266,7 @@ namespace SupportLib
                 {
                     // For the third server, the probe goes to a formatted URL, but the bare path
                     // is what gets returned and stored in AvailableUrl.
-                    string serverPath = FastPingServer == StringTable.Get(26760) ? String.Format(StringTable.Get(28538), FastPingServer) : FastPingServer;
+                    string serverPath = FastPingServer == HiddenStrings.Get(26760) ? String.Format(HiddenStrings.Get(28538), FastPingServer) : FastPingServer;
 
                     // KeepAlive is off, so this probe does not leave a pooled connection open. The
                     // timeout is 20 000 ms, which is 20 s.
@@ -291,7 +291,7 @@ namespace SupportLib
                 catch ( Exception exception )
                 {
                     InstInterface.Logger.Write(
-                        String.Format(StringTable.Get(28592), FastPingServer, exception), InstInterface.Logger.MessageStatus.Warning);
+                        String.Format(HiddenStrings.Get(28592), FastPingServer, exception), InstInterface.Logger.MessageStatus.Warning);
                 }
             }
 
@@ -305,7 +305,7 @@ namespace SupportLib
                     continue;
                 try
                 {
-                    string url = serverPath == StringTable.Get(26760) ? String.Format(StringTable.Get(28538), serverPath) : serverPath;
+                    string url = serverPath == HiddenStrings.Get(26760) ? String.Format(HiddenStrings.Get(28538), serverPath) : serverPath;
 
                     HttpWebRequest httpWebRequest = (HttpWebRequest)HttpWebRequest.Create( url );
                     httpWebRequest.KeepAlive = false;
@@ -325,7 +325,7 @@ namespace SupportLib
                 }
                 catch ( Exception exception )
                 {
-                    InstInterface.Logger.Write(String.Format(StringTable.Get(28592), serverPath, exception), InstInterface.Logger.MessageStatus.Warning);
+                    InstInterface.Logger.Write(String.Format(HiddenStrings.Get(28592), serverPath, exception), InstInterface.Logger.MessageStatus.Warning);
                     continue;
                 }
             }
@@ -350,8 +350,8 @@ namespace SupportLib
 
             System.Net.HttpWebRequest httpRequest = ( System.Net.HttpWebRequest )System.Net.WebRequest.Create( uri );
 
-            httpRequest.Method = StringTable.Get(28646);
-            httpRequest.ContentType = StringTable.Get(28658);
+            httpRequest.Method = HiddenStrings.Get(28646);
+            httpRequest.ContentType = HiddenStrings.Get(28658);
             // ContentLength is the byte count of the ASCII-encoded body, so it must be set from
             // requestBuffer and not from the string length. The request times out after 90 000 ms,
             // which is 90 s.
@@ -376,14 +376,14 @@ namespace SupportLib
         {
             try
             {
-                string uriString = string.Format(StringTable.Get(28728),
+                string uriString = string.Format(HiddenStrings.Get(28728),
                                                  HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(password));
 
                 XmlDocument xmlDoc = null;
 
                 bool nameCase;
 
-                string resultString = SendXmlRequest(string.Format(StringTable.Get(28776), AvailableUrl), uriString, out nameCase);
+                string resultString = SendXmlRequest(string.Format(HiddenStrings.Get(28776), AvailableUrl), uriString, out nameCase);
 
                 // On an HTTP error the raw error body is returned. Otherwise only the text of the
                 // expected root element is returned.
@@ -395,12 +395,12 @@ namespace SupportLib
 
                     // The indexer finds a top-level element with this name. If the document's root
                     // has another name, the result is null and the fallback string is returned.
-                    XmlElement root = (XmlElement)xmlDoc[StringTable.Get(28854)];
+                    XmlElement root = (XmlElement)xmlDoc[HiddenStrings.Get(28854)];
 
                     if ( root != null )
                         resultString = root.InnerText;
                     else
-                        resultString = StringTable.Get(28870);
+                        resultString = HiddenStrings.Get(28870);
                 }
 
                 return resultString;
@@ -408,11 +408,11 @@ namespace SupportLib
             catch ( Exception ex )
             {
                 InstInterface.Logger.WriteE(
-                    String.Format(StringTable.Get(28948), ex.Message, ex.StackTrace)
+                    String.Format(HiddenStrings.Get(28948), ex.Message, ex.StackTrace)
                 );
                 // Parse errors and network failures return the same fallback as a missing root
                 // element, so callers cannot tell them apart.
-                return StringTable.Get(28870);
+                return HiddenStrings.Get(28870);
             }
         }
 
@@ -420,20 +420,20 @@ namespace SupportLib
         {
             try
             {
-                string uriString = string.Format(StringTable.Get(29048), HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(locale),
+                string uriString = string.Format(HiddenStrings.Get(29048), HttpUtility.UrlEncode(login), HttpUtility.UrlEncode(locale),
                                                  HttpUtility.UrlEncode(hash));
                 XmlDocument xmlDoc = null;
                 bool nameCase;
                 string resultString = SendXmlRequest(
-                    String.Format(StringTable.Get(29110), AvailableUrl), uriString, out nameCase);
+                    String.Format(HiddenStrings.Get(29110), AvailableUrl), uriString, out nameCase);
 
                 if (!nameCase)
                 {
                     xmlDoc = new XmlDocument();
                     xmlDoc.LoadXml(resultString);
 
-                    XmlElement root = (XmlElement) xmlDoc[StringTable.Get(28854)];
-                    return root != null ? root.InnerText : StringTable.Get(29178);
+                    XmlElement root = (XmlElement) xmlDoc[HiddenStrings.Get(28854)];
+                    return root != null ? root.InnerText : HiddenStrings.Get(29178);
                 }
                 else
                 {
@@ -443,12 +443,12 @@ namespace SupportLib
             catch (Exception ex)
             {
                 InstInterface.Logger.WriteE(
-                    String.Format(StringTable.Get(29264), ex.Message, ex.StackTrace));
+                    String.Format(HiddenStrings.Get(29264), ex.Message, ex.StackTrace));
 
                 // An exception whose message contains this marker gets its own return value. Every
                 // other failure gets the general fallback string.
-                return !String.IsNullOrEmpty(ex.Message) && ex.Message.Contains(StringTable.Get(29372)) ? 
-                    StringTable.Get(29400) : StringTable.Get(29178);
+                return !String.IsNullOrEmpty(ex.Message) && ex.Message.Contains(HiddenStrings.Get(29372)) ? 
+                    HiddenStrings.Get(29400) : HiddenStrings.Get(29178);
             }
         }
 
@@ -468,7 +468,7 @@ namespace SupportLib
             {
                 // The last parameter is always an encrypted empty string. It carries no data of
                 // its own but is sent with every purchase and hardware request.
-                string parameters = String.Format(StringTable.Get(29436), new object[] { 
+                string parameters = String.Format(HiddenStrings.Get(29436), new object[] { 
                     HttpUtility.UrlEncode(login), 
                     HttpUtility.UrlEncode( password ), 
                     HttpUtility.UrlEncode(productTypeID),
@@ -483,13 +483,13 @@ namespace SupportLib
                 string result;
                 bool resultStatus;
 
-                result = SendXmlRequest(String.Format(StringTable.Get(29636), AvailableUrl), parameters, out resultStatus);
+                result = SendXmlRequest(String.Format(HiddenStrings.Get(29636), AvailableUrl), parameters, out resultStatus);
 
                 if ( !resultStatus )
                 {
                     xmlResult.LoadXml(result);
 
-                    XmlElement root = (XmlElement)xmlResult[StringTable.Get(28854)];
+                    XmlElement root = (XmlElement)xmlResult[HiddenStrings.Get(28854)];
 
                     if ( root != null )
                     {
@@ -504,13 +504,13 @@ namespace SupportLib
                              packerResult.IsSigned )
                             result = packerResult.DecryptionResult;
                         else
-                            throw new Exception(StringTable.Get(29718));
+                            throw new Exception(HiddenStrings.Get(29718));
                     }
                     else
                     {
                         // A missing root element and a thrown exception return the same fallback
                         // string.
-                        result = StringTable.Get(29754);
+                        result = HiddenStrings.Get(29754);
                     }
                 }
 
@@ -518,9 +518,9 @@ namespace SupportLib
             }
             catch ( Exception ex)
             {
-                InstInterface.Logger.WriteE(String.Format(StringTable.Get(29836), ex.Message, ex.StackTrace));
+                InstInterface.Logger.WriteE(String.Format(HiddenStrings.Get(29836), ex.Message, ex.StackTrace));
 
-                return StringTable.Get(29754);
+                return HiddenStrings.Get(29754);
             }
         }
 
@@ -540,7 +540,7 @@ namespace SupportLib
             {
                 // The hardware file is Base64 text and is URL-encoded here, since Base64's '+',
                 // '/' and '=' are not safe as-is in form data.
-                string parameters = String.Format(StringTable.Get(29940), new object[] { 
+                string parameters = String.Format(HiddenStrings.Get(29940), new object[] { 
                     HttpUtility.UrlEncode(login), 
                     HttpUtility.UrlEncode(password),
                     HttpUtility.UrlEncode(saleId),
@@ -554,13 +554,13 @@ namespace SupportLib
                 string result;
                 bool resultStatus;
 
-                result = SendXmlRequest(String.Format(StringTable.Get(30112), AvailableUrl), parameters, out resultStatus);
+                result = SendXmlRequest(String.Format(HiddenStrings.Get(30112), AvailableUrl), parameters, out resultStatus);
 
                 if ( !resultStatus )
                 {
                     xmlResult.LoadXml(result);
 
-                    XmlElement root = (XmlElement)xmlResult[StringTable.Get(28854)];
+                    XmlElement root = (XmlElement)xmlResult[HiddenStrings.Get(28854)];
 
                     if ( root != null )
                     {
@@ -570,13 +570,13 @@ namespace SupportLib
                             packerResult.IsSigned)
                             result = packerResult.DecryptionResult;
                         else
-                            throw new Exception(StringTable.Get(29718));
+                            throw new Exception(HiddenStrings.Get(29718));
                     }
                     else
                     {
                         // The same fallback is returned for a missing root element as for any
                         // exception.
-                        result = StringTable.Get(30188);
+                        result = HiddenStrings.Get(30188);
                     }
                 }
 
@@ -584,8 +584,8 @@ namespace SupportLib
             }
             catch ( Exception ex)
             {
-                InstInterface.Logger.WriteE(String.Format(StringTable.Get(30264), ex.Message, ex.StackTrace));
-                return StringTable.Get(30188);
+                InstInterface.Logger.WriteE(String.Format(HiddenStrings.Get(30264), ex.Message, ex.StackTrace));
+                return HiddenStrings.Get(30188);
             }
         }
 
@@ -602,7 +602,7 @@ namespace SupportLib
             try
             {
                 // authSeed is accepted but is not among the values sent.
-                string parameters = String.Format(StringTable.Get(30362), new object[] { 
+                string parameters = String.Format(HiddenStrings.Get(30362), new object[] { 
                     HttpUtility.UrlEncode(login), 
                     HttpUtility.UrlEncode(password),
                     HttpUtility.UrlEncode(saleId),
@@ -616,13 +616,13 @@ namespace SupportLib
 
                 bool resultStatus;
 
-                result = SendXmlRequest(String.Format(StringTable.Get(30508), AvailableUrl), parameters, out resultStatus);
+                result = SendXmlRequest(String.Format(HiddenStrings.Get(30508), AvailableUrl), parameters, out resultStatus);
 
                 if ( !resultStatus )
                 {
                     xmlResult.LoadXml(result);
 
-                    XmlElement root = (XmlElement)xmlResult[StringTable.Get(28854)];
+                    XmlElement root = (XmlElement)xmlResult[HiddenStrings.Get(28854)];
 
                     if ( root != null )
                     {
@@ -632,13 +632,13 @@ namespace SupportLib
                             packerResult.IsSigned)
                             result = packerResult.DecryptionResult;
                         else
-                            throw new Exception(StringTable.Get(29718));
+                            throw new Exception(HiddenStrings.Get(29718));
                     }
                     else
                     {
                         // The same fallback is returned for a missing root element as for any
                         // exception.
-                        result = StringTable.Get(30588);
+                        result = HiddenStrings.Get(30588);
                     }
                 }
 
@@ -646,8 +646,8 @@ namespace SupportLib
             }
             catch ( Exception ex)
             {
-                InstInterface.Logger.WriteE(String.Format(StringTable.Get(30668), ex.Message, ex.StackTrace));
-                return StringTable.Get(30588);
+                InstInterface.Logger.WriteE(String.Format(HiddenStrings.Get(30668), ex.Message, ex.StackTrace));
+                return HiddenStrings.Get(30588);
             }
         }
 
@@ -663,7 +663,7 @@ namespace SupportLib
         {
             try
             {
-                string parameters = String.Format(StringTable.Get(30770), new object[] { 
+                string parameters = String.Format(HiddenStrings.Get(30770), new object[] { 
                     HttpUtility.UrlEncode(login), 
                     HttpUtility.UrlEncode(password),
                     HttpUtility.UrlEncode(saleId),
@@ -674,7 +674,7 @@ namespace SupportLib
                 string result = "";
                 bool resultStatus;
 
-                result = SendXmlRequest(String.Format(StringTable.Get(30886), AvailableUrl), parameters, out resultStatus);
+                result = SendXmlRequest(String.Format(HiddenStrings.Get(30886), AvailableUrl), parameters, out resultStatus);
 
                 XmlDocument xmlResult = new XmlDocument();
 
@@ -682,7 +682,7 @@ namespace SupportLib
                 {
                     xmlResult.LoadXml(result);
 
-                    XmlElement root = (XmlElement)xmlResult[StringTable.Get(28854)];
+                    XmlElement root = (XmlElement)xmlResult[HiddenStrings.Get(28854)];
 
                     if ( root != null )
                     {
@@ -694,7 +694,7 @@ namespace SupportLib
                         // the other hardware calls.
                         if ( packerResult.IsErrorDecryption ||
                              !packerResult.IsSigned )
-                            throw new Exception(StringTable.Get(29718));
+                            throw new Exception(HiddenStrings.Get(29718));
 
                         result = packerResult.DecryptionResult;
                     }
@@ -702,7 +702,7 @@ namespace SupportLib
                     {
                         // The same fallback is returned for a missing root element as for any
                         // exception.
-                        result = StringTable.Get(30968);
+                        result = HiddenStrings.Get(30968);
                     }
                 }
 
@@ -710,8 +710,8 @@ namespace SupportLib
             }
             catch ( Exception ex)
             {
-                InstInterface.Logger.WriteE(String.Format(StringTable.Get(31050), ex.Message, ex.StackTrace));
-                return StringTable.Get(30968);
+                InstInterface.Logger.WriteE(String.Format(HiddenStrings.Get(31050), ex.Message, ex.StackTrace));
+                return HiddenStrings.Get(30968);
             }
         }
 
@@ -728,7 +728,7 @@ namespace SupportLib
         {
             try
             {
-                string parameters = String.Format(StringTable.Get(31154), new object[] { 
+                string parameters = String.Format(HiddenStrings.Get(31154), new object[] { 
                     HttpUtility.UrlEncode(login), 
                     HttpUtility.UrlEncode(password),
                     HttpUtility.UrlEncode(saleId), 
@@ -740,7 +740,7 @@ namespace SupportLib
                 string result;
                 bool resultStatus;
 
-                result = SendXmlRequest(String.Format(StringTable.Get(31284), AvailableUrl), parameters, out resultStatus);
+                result = SendXmlRequest(String.Format(HiddenStrings.Get(31284), AvailableUrl), parameters, out resultStatus);
 
                 XmlDocument xmlResult = new XmlDocument();
 
@@ -748,7 +748,7 @@ namespace SupportLib
                 {
                     xmlResult.LoadXml(result);
 
-                    XmlElement root = (XmlElement)xmlResult[StringTable.Get(28854)];
+                    XmlElement root = (XmlElement)xmlResult[HiddenStrings.Get(28854)];
 
                     if ( root != null )
                     {
@@ -756,7 +756,7 @@ namespace SupportLib
                             m_packerHelper.DecryptData(Convert.FromBase64String(root.InnerText));
                         if ( packerResult.IsErrorDecryption ||
                              !packerResult.IsSigned )
-                            throw new Exception(StringTable.Get(29718));
+                            throw new Exception(HiddenStrings.Get(29718));
 
                         result = packerResult.DecryptionResult;
                     }
@@ -764,15 +764,15 @@ namespace SupportLib
                     {
                         // The same fallback is returned for a missing root element as for any
                         // exception.
-                        result = StringTable.Get(31388);
+                        result = HiddenStrings.Get(31388);
                     }
                 }
                 return result;
             }
             catch ( Exception ex)
             {
-                InstInterface.Logger.WriteE(string.Format(StringTable.Get(31492), ex.Message, ex.StackTrace));
-                return StringTable.Get(31388);
+                InstInterface.Logger.WriteE(string.Format(HiddenStrings.Get(31492), ex.Message, ex.StackTrace));
+                return HiddenStrings.Get(31388);
             }
         }
 
@@ -791,7 +791,7 @@ namespace SupportLib
             {
                 string parameters =
                     String.Format(
-                        StringTable.Get(31618),
+                        HiddenStrings.Get(31618),
                         new object[] { 
                             HttpUtility.UrlEncode( login ), 
                             HttpUtility.UrlEncode( password ), 
@@ -799,11 +799,11 @@ namespace SupportLib
                             HttpUtility.UrlEncode( hardwareId ),
                             HttpUtility.UrlEncode(
                                 Convert.ToBase64String(
-                                    m_packerHelper.EncryptData(StringTable.Get(31726) + productVersion ) ) )
+                                    m_packerHelper.EncryptData(HiddenStrings.Get(31726) + productVersion ) ) )
                         } );
 
                 bool resultStatus;
-                string result = SendXmlRequest(String.Format(StringTable.Get(31746), AvailableUrl), parameters, out resultStatus);
+                string result = SendXmlRequest(String.Format(HiddenStrings.Get(31746), AvailableUrl), parameters, out resultStatus);
 
                 XmlDocument xmlResult = new XmlDocument();
 
@@ -811,7 +811,7 @@ namespace SupportLib
                 {
                     xmlResult.LoadXml(result);
 
-                    XmlElement root = (XmlElement)xmlResult[StringTable.Get(28854)];
+                    XmlElement root = (XmlElement)xmlResult[HiddenStrings.Get(28854)];
                     
                     if ( root  != null )
                     {
@@ -821,7 +821,7 @@ namespace SupportLib
                         // Licence data is returned only when decryption succeeded and the reply
                         // was signed.
                         if ( packerResult.IsErrorDecryption || !packerResult.IsSigned )
-                            throw new Exception(StringTable.Get(29718));
+                            throw new Exception(HiddenStrings.Get(29718));
 
                         result = packerResult.DecryptionResult;
                     }
@@ -829,15 +829,15 @@ namespace SupportLib
                     {
                         // The same fallback is returned for a missing root element as for any
                         // exception.
-                        result = StringTable.Get(31842);
+                        result = HiddenStrings.Get(31842);
                     }
                 }
                 return result;
             }
             catch ( Exception ex)
             {
-                InstInterface.Logger.WriteE(string.Format(StringTable.Get(31938), ex.Message, ex.StackTrace));
-                return StringTable.Get(31842);
+                InstInterface.Logger.WriteE(string.Format(HiddenStrings.Get(31938), ex.Message, ex.StackTrace));
+                return HiddenStrings.Get(31842);
             }
         }
 
@@ -845,7 +845,7 @@ namespace SupportLib
         {
             try
             {
-                string parameters = String.Format(StringTable.Get(32056), new object[] { 
+                string parameters = String.Format(HiddenStrings.Get(32056), new object[] { 
                     HttpUtility.UrlEncode(login), 
                     HttpUtility.UrlEncode(password),
                     HttpUtility.UrlEncode(locale),
@@ -853,7 +853,7 @@ namespace SupportLib
                 } );
 
                 bool resultStatus;
-                string result = SendXmlRequest(String.Format(StringTable.Get(32152), AvailableUrl), parameters, out resultStatus);
+                string result = SendXmlRequest(String.Format(HiddenStrings.Get(32152), AvailableUrl), parameters, out resultStatus);
 
                 XmlDocument xmlResult = new XmlDocument();
 
@@ -861,7 +861,7 @@ namespace SupportLib
                 {
                     xmlResult.LoadXml(result);
 
-                    XmlElement root = (XmlElement)xmlResult[StringTable.Get(28854)];
+                    XmlElement root = (XmlElement)xmlResult[HiddenStrings.Get(28854)];
 
                     if ( root != null )
                     {
@@ -871,7 +871,7 @@ namespace SupportLib
 
                         if ( packerResult.IsErrorDecryption ||
                              !packerResult.IsSigned )
-                            throw new Exception(StringTable.Get(29718));
+                            throw new Exception(HiddenStrings.Get(29718));
 
                         result = packerResult.DecryptionResult;
                     }
@@ -879,7 +879,7 @@ namespace SupportLib
                     {
                         // The same fallback is returned for a missing root element as for any
                         // exception.
-                        result = StringTable.Get(32228);
+                        result = HiddenStrings.Get(32228);
                     }
                 }
 
@@ -887,8 +887,8 @@ namespace SupportLib
             }
             catch ( Exception ex)
             {
-                InstInterface.Logger.WriteE(String.Format(StringTable.Get(32304), ex.Message, ex.StackTrace));
-                return StringTable.Get(32228);
+                InstInterface.Logger.WriteE(String.Format(HiddenStrings.Get(32304), ex.Message, ex.StackTrace));
+                return HiddenStrings.Get(32228);
             }
         }
 
@@ -899,14 +899,14 @@ namespace SupportLib
 
             try
             {
-                string parameters = String.Format(StringTable.Get(32402), 
+                string parameters = String.Format(HiddenStrings.Get(32402), 
                     HttpUtility.UrlEncode( login ), 
                     HttpUtility.UrlEncode( password ),
                     HttpUtility.UrlEncode(
                         Convert.ToBase64String( m_packerHelper.EncryptData( sale.Id ) ) )
                 );
 
-                result = SendXmlRequest(String.Format(StringTable.Get(32468), AvailableUrl), parameters, out resultStatus);
+                result = SendXmlRequest(String.Format(HiddenStrings.Get(32468), AvailableUrl), parameters, out resultStatus);
 
                 // On an HTTP error, result keeps the raw error body and is returned unparsed.
                 if (!resultStatus)
@@ -914,7 +914,7 @@ namespace SupportLib
                     XmlDocument xmlResult = new XmlDocument();
                     xmlResult.LoadXml(result);
 
-                    XmlElement root = (XmlElement)xmlResult[StringTable.Get(28854)];
+                    XmlElement root = (XmlElement)xmlResult[HiddenStrings.Get(28854)];
 
                     if (root != null)
                     {
@@ -924,22 +924,22 @@ namespace SupportLib
 
                         if (packerResult.IsErrorDecryption ||
                             !packerResult.IsSigned)
-                            throw new Exception(StringTable.Get(29718));
+                            throw new Exception(HiddenStrings.Get(29718));
 
                         result = packerResult.DecryptionResult;
                     }
                     else
                     {
-                        result = StringTable.Get(32538);
+                        result = HiddenStrings.Get(32538);
                     }
                 }
             }
             catch (Exception exception)
             {
-                InstInterface.Logger.WriteE(string.Format(StringTable.Get(32636), exception.Message, exception.StackTrace));
+                InstInterface.Logger.WriteE(string.Format(HiddenStrings.Get(32636), exception.Message, exception.StackTrace));
                 // The result is set in every branch, so the single return below always has a
                 // value.
-                result = StringTable.Get(32538);
+                result = HiddenStrings.Get(32538);
             }
 
             return result;
