@@ -1,8 +1,8 @@
 namespace InstHost
 {
     /// <summary>
-    /// Texts looked up by number. The table behind the numbers is not part of the sources, so
-    /// every number gives an empty text.
+    /// Texts looked up by number. The table behind the numbers is hidden, so every number gives
+    /// an empty text.
     /// </summary>
     internal static class StringResources
     {
