@@ -285,7 +285,7 @@ namespace InstHost
 
         private void RunTestingMonitor()
         {
-            var st = default(DateTime);
+            var startTime = default(DateTime);
             int iExpectedProgress = 0;
             for (;;)
             {
@@ -315,13 +315,13 @@ namespace InstHost
 
                 // The clock starts on the first pass that sees Started, not when the page was
                 // shown.
-                if (st == default(DateTime))
+                if (startTime == default(DateTime))
                 {
-                    st = DateTime.Now;
+                    startTime = DateTime.Now;
                     continue;
                 }
 
-                TimeSpan elapsed = DateTime.Now - st;
+                TimeSpan elapsed = DateTime.Now - startTime;
                 // Progress rises linearly to 90 over 300 s. For example, 150 s elapsed gives 45,
                 // and 300 s or more gives 90.
                 iExpectedProgress = (int) (90.0*Math.Min(elapsed.TotalSeconds, 300.0)/300.0);

@@ -14,81 +14,81 @@ namespace InstHost
 {
     public partial class InstallerWizardForm : XtraForm, IProductInstallInstructionProcessor
     {
-        private void ProcessInstructions(Assembly a, string nmspc, string interfaceName)
+        private void ProcessInstructions(Assembly asm, string interfaceNamespace, string interfaceName)
         {
-            Type[] types = a.GetTypes();
+            Type[] types = asm.GetTypes();
             List<ProductDescription> productDescriptions;
-            IProductInstallInstruction res;
+            IProductInstallInstruction instruction;
             for (int i = 0; i < types.Length; i++)
             {
-                if (types[i].GetInterface(nmspc + ".IProductInstallInstruction" + interfaceName) == null)
+                if (types[i].GetInterface(interfaceNamespace + ".IProductInstallInstruction" + interfaceName) == null)
                     continue;
                 // Types declared in the interface namespace itself are excluded, so only
                 // implementations from other namespaces are used.
-                if (types[i].Namespace == nmspc)
+                if (types[i].Namespace == interfaceNamespace)
                     continue;
                 // Инстанцируем IProductInstallInstruction через Reflection и Query для них состояния
-                res = (IProductInstallInstruction)Activator.CreateInstance(types[i]);
+                instruction = (IProductInstallInstruction)Activator.CreateInstance(types[i]);
                 // Only the first matching type becomes the pending instruction; later matches are
                 // still instantiated but skipped from here on.
                 if (pendingInstruction != null)
                     continue;
                 if (AppSettings.Instance.UseProductLocalization)
-                    UserAreaLocalization.Localization = res.ProductDescription.Localization;
-                res.InstructionProcessor = this;
-                Logger.Write(string.Format("Обновление {2} {0} {1}", res.ProductDescription.DisplayName,
-                    res.ProductDescription.Version, res.ProductDescription.BuildDate.ToShortDateString()));
+                    UserAreaLocalization.Localization = instruction.ProductDescription.Localization;
+                instruction.InstructionProcessor = this;
+                Logger.Write(string.Format("Обновление {2} {0} {1}", instruction.ProductDescription.DisplayName,
+                    instruction.ProductDescription.Version, instruction.ProductDescription.BuildDate.ToShortDateString()));
                 // Ищем продукты данной версии и более старых (возможно, других линеек продуктов)
-                bool isCurrentVersionInstalled = Utils.CheckProductRegistration(res.ProductDescription.Name,
-                    res.ProductDescription.Localization, res.ProductDescription.DisplayName, res.ProductDescription.Version,
-                    out var pp, out productDescriptions);
+                bool isCurrentVersionInstalled = Utils.CheckProductRegistration(instruction.ProductDescription.Name,
+                    instruction.ProductDescription.Localization, instruction.ProductDescription.DisplayName, instruction.ProductDescription.Version,
+                    out var installedProduct, out productDescriptions);
                 if (AppSettings.Instance.JustStandInst)
                 {
                     if (isCurrentVersionInstalled)
                     {
-                        Logger.Write(string.Format("{0} уже установлен версии {1} и более новее тестовой", pp.DisplayName,
-                            pp.Version, pp.BuildDate.ToShortDateString()));
+                        Logger.Write(string.Format("{0} уже установлен версии {1} и более новее тестовой", installedProduct.DisplayName,
+                            installedProduct.Version, installedProduct.BuildDate.ToShortDateString()));
                     }
                     // Only an exact match on both version and build date is marked for removal in
                     // this mode; any other installed state leaves the product disabled.
-                    if (isCurrentVersionInstalled && res.ProductDescription.Version.CompareTo(pp.Version) == 0
-                        && res.ProductDescription.BuildDate == pp.BuildDate)
+                    if (isCurrentVersionInstalled && instruction.ProductDescription.Version.CompareTo(installedProduct.Version) == 0
+                        && instruction.ProductDescription.BuildDate == installedProduct.BuildDate)
                     {
                         // The install directory is the text before the first "\SupportLib" plus
                         // localization segment, e.g. "C:\App\SupportLibX\bin" with localization
                         // "X" gives "C:\App".
-                        string[] pd = pp.InstallDir.Split(new string[] { @"\SupportLib" + pp.Localization }, StringSplitOptions.RemoveEmptyEntries);
-                        res.InstructionProcessor.InstallDir = pd[0];
-                        res.Status = ProductInstructionStatusEnum.Uninstall;
-                        Logger.Write(string.Format("Удаление {0}", res.ProductDescription.DisplayName));
+                        string[] installDirParts = installedProduct.InstallDir.Split(new string[] { @"\SupportLib" + installedProduct.Localization }, StringSplitOptions.RemoveEmptyEntries);
+                        instruction.InstructionProcessor.InstallDir = installDirParts[0];
+                        instruction.Status = ProductInstructionStatusEnum.Uninstall;
+                        Logger.Write(string.Format("Удаление {0}", instruction.ProductDescription.DisplayName));
                     }
                     else
                     {
-                        res.Status = ProductInstructionStatusEnum.Disabled;
-                        Logger.Write(string.Format("Обновление {0} не требуестя", res.ProductDescription.DisplayName));
+                        instruction.Status = ProductInstructionStatusEnum.Disabled;
+                        Logger.Write(string.Format("Обновление {0} не требуестя", instruction.ProductDescription.DisplayName));
                     }
                 }
                 else if (isCurrentVersionInstalled)
                 {
-                    Logger.Write(string.Format("{0} уже установлен версии {1} и более новее тестовой", pp.DisplayName,
-                        pp.Version, pp.BuildDate.ToShortDateString()));
-                    res.Status = ProductInstructionStatusEnum.Disabled;
-                    Logger.Write(string.Format("Обновление {0} не требуестя", res.ProductDescription.DisplayName));
+                    Logger.Write(string.Format("{0} уже установлен версии {1} и более новее тестовой", installedProduct.DisplayName,
+                        installedProduct.Version, installedProduct.BuildDate.ToShortDateString()));
+                    instruction.Status = ProductInstructionStatusEnum.Disabled;
+                    Logger.Write(string.Format("Обновление {0} не требуестя", instruction.ProductDescription.DisplayName));
                 }
                 else if (productDescriptions.Count > 0)
                 {
-                    res.Status = ProductInstructionStatusEnum.Update;
-                    Logger.Write(string.Format("Обновление {0}", res.ProductDescription.DisplayName));
+                    instruction.Status = ProductInstructionStatusEnum.Update;
+                    Logger.Write(string.Format("Обновление {0}", instruction.ProductDescription.DisplayName));
                 }
                 else
                 {
-                    res.Status = ProductInstructionStatusEnum.Install;
-                    Logger.Write(string.Format("Установка {0}", res.ProductDescription.DisplayName));
+                    instruction.Status = ProductInstructionStatusEnum.Install;
+                    Logger.Write(string.Format("Установка {0}", instruction.ProductDescription.DisplayName));
                 }
                 // Found products are collected whatever status was chosen, including disabled and
                 // removed ones.
                 collectedProducts.AddRange(productDescriptions);
-                pendingInstruction = res;
+                pendingInstruction = instruction;
             }
         }
 
