@@ -175,8 +175,8 @@ namespace Instructions
 				ArchiveResource = "Product.pack",
 				TargetDir = this.InstallProductPath
 			};
-			CopyFolderAction copyFolderAction = null;
-			CopyFolderAction copyFolderAction2 = null;
+			CopyFolderAction copyConfigsAction = null;
+			CopyFolderAction copyOldRC2Action = null;
 			// Only an update copies Progs\RC2 from the old install directory into the new one. An
 			// old-style install also forces settings import.
 			if (this.UpdatedProduct != null)
@@ -185,7 +185,7 @@ namespace Instructions
 				{
 					this.ImportOldSettings = true;
 				}
-				copyFolderAction2 = new CopyFolderAction
+				copyOldRC2Action = new CopyFolderAction
 				{
 					StartPercent = 80,
 					FolderPath = Path.Combine(this.UpdatedProduct.InstallDir, "Progs\\RC2"),
@@ -197,7 +197,7 @@ namespace Instructions
 				// Copies only the listed module config files from the old Progs folder to the
 				// per-user Configs folder. It is queued below only for old-style updates, even
 				// when ImportOldSettings was set some other way.
-				copyFolderAction = new CopyFolderAction
+				copyConfigsAction = new CopyFolderAction
 				{
 					StartPercent = 85,
 					WhiteList = new List<string>
@@ -246,25 +246,24 @@ namespace Instructions
 			};
 			// Runs last, after files and licenses are in place. Its function always returns true,
 			// so a failed reset never stops the install.
-			CustomAction customAction = new CustomAction();
-			customAction.CustomName = "Delete CyneRex module description";
-			customAction.StartPercent = 98;
-			customAction.DoFunc = new DotNet4Replacement.Func<bool>(this.DeleteZLModuleDescriptions);
-			CustomAction customAction2 = customAction;
+			CustomAction deleteZLDescriptionsAction = new CustomAction();
+			deleteZLDescriptionsAction.CustomName = "Delete CyneRex module description";
+			deleteZLDescriptionsAction.StartPercent = 98;
+			deleteZLDescriptionsAction.DoFunc = new DotNet4Replacement.Func<bool>(this.DeleteZLModuleDescriptions);
 			list.Add(registerProductAction);
 			list.Add(extractFilesAction);
 			// Both folder copies are queued after extraction into the new install path.
 			if (this.UpdatedProduct != null)
 			{
-				list.Add(copyFolderAction2);
+				list.Add(copyOldRC2Action);
 				if (this.UpdatedProduct.OldInstallStyle)
 				{
-					list.Add(copyFolderAction);
+					list.Add(copyConfigsAction);
 				}
 			}
 			list.Add(createUninstallerAction);
 			list.Add(setLicensesAction);
-			list.Add(customAction2);
+			list.Add(deleteZLDescriptionsAction);
 			return list;
 		}
 
@@ -313,18 +312,18 @@ namespace Instructions
 		protected override List<InstallerAction> UpdateActions()
 		{
 			List<InstallerAction> list = new List<InstallerAction>();
-			List<InstallerAction> list2 = this.InstallActions();
-			List<InstallerAction> list3 = this.UninstallActions();
-			foreach (InstallerAction installerAction in list2)
+			List<InstallerAction> installActions = this.InstallActions();
+			List<InstallerAction> uninstallActions = this.UninstallActions();
+			foreach (InstallerAction action in installActions)
 			{
-				installerAction.StartPercent = installerAction.StartPercent / 2;
+				action.StartPercent = action.StartPercent / 2;
 			}
-			foreach (InstallerAction installerAction2 in list3)
+			foreach (InstallerAction action in uninstallActions)
 			{
-				installerAction2.StartPercent = 50 + installerAction2.StartPercent / 2;
+				action.StartPercent = 50 + action.StartPercent / 2;
 			}
-			list.AddRange(list2);
-			list.AddRange(list3);
+			list.AddRange(installActions);
+			list.AddRange(uninstallActions);
 			return list;
 		}
 
@@ -335,51 +334,51 @@ namespace Instructions
 		protected override List<ProductShortcut> GetShortcuts()
 		{
 			List<ProductShortcut> list = new List<ProductShortcut>();
-			string text = this.InstallProductPath;
+			string installPath = this.InstallProductPath;
 			if (!"GallaNo Demo".StartsWith("GallaNo MCS"))
 			{
-				ProductShortcut productShortcut = new ProductShortcut
+				ProductShortcut shortcutDesktop = new ProductShortcut
 				{
 					Destination = ShortcutDestinationEnum.Desctop,
 					Name = "GallaNo 2 Pro " + this.ProductDescription.Locale + " " + this.ProductDescription.Version,
-					IconLocation = Path.Combine(text, "Progs\\GallaNo.exe"),
-					TargetPath = Path.Combine(text, "Progs\\GallaNo.exe")
+					IconLocation = Path.Combine(installPath, "Progs\\GallaNo.exe"),
+					TargetPath = Path.Combine(installPath, "Progs\\GallaNo.exe")
 				};
-				ProductShortcut productShortcut2 = new ProductShortcut
+				ProductShortcut shortcutMenu = new ProductShortcut
 				{
 					Destination = ShortcutDestinationEnum.ProgramsMenu,
 					Name = "GallaNo 2 Pro " + this.ProductDescription.Locale + " " + this.ProductDescription.Version,
-					IconLocation = Path.Combine(text, "Progs\\GallaNo.exe"),
-					TargetPath = Path.Combine(text, "Progs\\GallaNo.exe")
+					IconLocation = Path.Combine(installPath, "Progs\\GallaNo.exe"),
+					TargetPath = Path.Combine(installPath, "Progs\\GallaNo.exe")
 				};
-				productShortcut2.Name = (productShortcut.Name = "GallaNo 2 Demo " + this.ProductDescription.Locale + " " + this.ProductDescription.Version);
-				list.Add(productShortcut);
-				list.Add(productShortcut2);
+				shortcutMenu.Name = (shortcutDesktop.Name = "GallaNo 2 Demo " + this.ProductDescription.Locale + " " + this.ProductDescription.Version);
+				list.Add(shortcutDesktop);
+				list.Add(shortcutMenu);
 			}
-			ProductShortcut productShortcut3 = new ProductShortcut
+			ProductShortcut mcsShortcutDesktop = new ProductShortcut
 			{
 				Destination = ShortcutDestinationEnum.Desctop,
 				Name = "GallaNo MCS " + this.ProductDescription.Locale + " " + this.ProductDescription.Version,
-				IconLocation = Path.Combine(text, "Progs\\GallaNoMCS.exe"),
-				TargetPath = Path.Combine(text, "Progs\\GallaNoMCS.exe")
+				IconLocation = Path.Combine(installPath, "Progs\\GallaNoMCS.exe"),
+				TargetPath = Path.Combine(installPath, "Progs\\GallaNoMCS.exe")
 			};
-			ProductShortcut productShortcut4 = new ProductShortcut
+			ProductShortcut mcsShortcutMenu = new ProductShortcut
 			{
 				Destination = ShortcutDestinationEnum.ProgramsMenu,
 				Name = "GallaNo MCS " + this.ProductDescription.Locale + " " + this.ProductDescription.Version,
-				IconLocation = Path.Combine(text, "Progs\\GallaNoMCS.exe"),
-				TargetPath = Path.Combine(text, "Progs\\GallaNoMCS.exe")
+				IconLocation = Path.Combine(installPath, "Progs\\GallaNoMCS.exe"),
+				TargetPath = Path.Combine(installPath, "Progs\\GallaNoMCS.exe")
 			};
-			ProductShortcut productShortcut5 = new ProductShortcut
+			ProductShortcut diagnosticShortcut = new ProductShortcut
 			{
 				Destination = ShortcutDestinationEnum.ProgramsMenu,
 				Name = "Diagnostic",
-				IconLocation = Path.Combine(text, "Progs\\Diagnostic.exe"),
-				TargetPath = Path.Combine(text, "Progs\\Diagnostic.exe")
+				IconLocation = Path.Combine(installPath, "Progs\\Diagnostic.exe"),
+				TargetPath = Path.Combine(installPath, "Progs\\Diagnostic.exe")
 			};
-			list.Add(productShortcut3);
-			list.Add(productShortcut4);
-			list.Add(productShortcut5);
+			list.Add(mcsShortcutDesktop);
+			list.Add(mcsShortcutMenu);
+			list.Add(diagnosticShortcut);
 			return list;
 		}
 
@@ -430,11 +429,11 @@ namespace Instructions
 				else
 				{
 					Logger.Write("DeleteModuleDescriptions start");
-					string text = string.Format("{0}\\CyneRex", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
-					string path = Path.Combine(text, "GallaNo\\2\\GallaNo\\ModulesSettings.xml");
-					if (File.Exists(path))
+					string appDataPath = string.Format("{0}\\CyneRex", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
+					string settingsPath = Path.Combine(appDataPath, "GallaNo\\2\\GallaNo\\ModulesSettings.xml");
+					if (File.Exists(settingsPath))
 					{
-						File.Delete(path);
+						File.Delete(settingsPath);
 					}
 					Logger.Write("DeleteModuleDescriptions finish");
 					result = true;
@@ -465,43 +464,42 @@ namespace Instructions
 				else
 				{
 					Logger.Write("DeleteZLModuleDescriptions start");
-					string path = string.Format("{0}\\CyneRex", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
-					string text = Path.Combine(path, "GallaNo\\2\\GallaNo\\ModulesSettings.xml");
-					if (File.Exists(text))
+					string appDataPath = string.Format("{0}\\CyneRex", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
+					string settingsPath = Path.Combine(appDataPath, "GallaNo\\2\\GallaNo\\ModulesSettings.xml");
+					if (File.Exists(settingsPath))
 					{
 						XmlDocument xmlDocument = new XmlDocument();
-						xmlDocument.Load(text);
-						XmlNode firstChild = xmlDocument.DocumentElement;
+						xmlDocument.Load(settingsPath);
+						XmlNode root = xmlDocument.DocumentElement;
 						string innerXml = string.Empty;
-						if (firstChild != null)
+						if (root != null)
 						{
 							// Takes the first child named "* User modules"; later matches are
 							// ignored.
-							foreach (object obj in firstChild)
+							foreach (XmlNode node in root)
 							{
-								XmlNode xmlNode = (XmlNode)obj;
-								if (xmlNode.Attributes != null && xmlNode.Attributes["Name"].Value == "* User modules")
+								if (node.Attributes != null && node.Attributes["Name"].Value == "* User modules")
 								{
-									innerXml = xmlNode.InnerXml;
+									innerXml = node.InnerXml;
 									break;
 								}
 							}
 						}
 						// With no match, innerXml stays empty and the rewritten category is empty.
-						XmlDocument xmlDocument2 = new XmlDocument();
-						XmlNode xmlNode2 = xmlDocument2.CreateNode(XmlNodeType.Element, "GallaNoModules", string.Empty);
-						XmlNode xmlNode3 = xmlDocument2.CreateNode(XmlNodeType.Element, "Category0", string.Empty);
-						if (xmlNode3.Attributes != null)
+						XmlDocument usersDocument = new XmlDocument();
+						XmlNode usersRoot = usersDocument.CreateNode(XmlNodeType.Element, "GallaNoModules", string.Empty);
+						XmlNode category = usersDocument.CreateNode(XmlNodeType.Element, "Category0", string.Empty);
+						if (category.Attributes != null)
 						{
-							xmlNode3.Attributes.Append(xmlDocument2.CreateAttribute("Name", string.Empty)).Value = "* User modules";
+							category.Attributes.Append(usersDocument.CreateAttribute("Name", string.Empty)).Value = "* User modules";
 						}
 						// Copied as raw markup, so the user module entries keep their original
 						// form.
-						xmlNode3.InnerXml = innerXml;
-						xmlNode2.AppendChild(xmlNode3);
-						xmlDocument2.AppendChild(xmlNode2);
+						category.InnerXml = innerXml;
+						usersRoot.AppendChild(category);
+						usersDocument.AppendChild(usersRoot);
 						// Overwrites the original file in place.
-						xmlDocument2.Save(text);
+						usersDocument.Save(settingsPath);
 					}
 					Logger.Write("DeleteZLModuleDescriptions finish");
 					result = true;
@@ -532,32 +530,32 @@ namespace Instructions
 				else
 				{
 					Logger.Write("CreateModuleDescriptions start");
-					string text = this.InstructionProcessor.InstallPath + "\\" + this.ProductDescription.Name + "\\Progs\\Modules\\";
-					string[] files = Directory.GetFiles(text, "*.cm");
+					string modulesPath = this.InstructionProcessor.InstallPath + "\\" + this.ProductDescription.Name + "\\Progs\\Modules\\";
+					string[] files = Directory.GetFiles(modulesPath, "*.cm");
 					XmlDocument xmlDocument = new XmlDocument();
-					XmlNode xmlNode = xmlDocument.CreateNode(XmlNodeType.Element, "GallaNoModules", string.Empty);
-					XmlNode xmlNode2 = xmlDocument.CreateNode(XmlNodeType.Element, "ZLModules", string.Empty);
+					XmlNode rootNode = xmlDocument.CreateNode(XmlNodeType.Element, "GallaNoModules", string.Empty);
+					XmlNode listNode = xmlDocument.CreateNode(XmlNodeType.Element, "ZLModules", string.Empty);
 					for (int i = 0; i < files.Length; i++)
 					{
 						// Elements are numbered from 1, so two files give Item1 and Item2, each
 						// holding the path returned by GetFiles.
-						XmlNode xmlNode3 = xmlDocument.CreateNode(XmlNodeType.Element, string.Format("Item{0}", i + 1), string.Empty);
-						xmlNode3.InnerText = files[i];
-						xmlNode2.AppendChild(xmlNode3);
+						XmlNode itemNode = xmlDocument.CreateNode(XmlNodeType.Element, string.Format("Item{0}", i + 1), string.Empty);
+						itemNode.InnerText = files[i];
+						listNode.AppendChild(itemNode);
 					}
-					xmlNode.AppendChild(xmlNode2);
-					xmlDocument.AppendChild(xmlNode);
-					xmlNode2 = xmlDocument.CreateNode(XmlNodeType.Element, "UserModules", string.Empty);
-					xmlNode.AppendChild(xmlNode2);
-					string text2 = string.Format("{0}\\CyneRex", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
-					string text3 = Path.Combine(text2, "GallaNo\\2\\GallaNo\\ModulesSettings.xml");
-					string directoryName = Path.GetDirectoryName(text3);
+					rootNode.AppendChild(listNode);
+					xmlDocument.AppendChild(rootNode);
+					listNode = xmlDocument.CreateNode(XmlNodeType.Element, "UserModules", string.Empty);
+					rootNode.AppendChild(listNode);
+					string appDataPath = string.Format("{0}\\CyneRex", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
+					string settingsPath = Path.Combine(appDataPath, "GallaNo\\2\\GallaNo\\ModulesSettings.xml");
+					string directoryName = Path.GetDirectoryName(settingsPath);
 					// Save does not create missing folders, so the settings folder is made first.
 					if (!Directory.Exists(directoryName))
 					{
 						Directory.CreateDirectory(directoryName);
 					}
-					xmlDocument.Save(text3);
+					xmlDocument.Save(settingsPath);
 					Logger.Write("CreateModuleDescriptions finish");
 					result = true;
 				}
@@ -580,8 +578,8 @@ namespace Instructions
 			try
 			{
 				Logger.Write("DeleteOldModules start");
-				string text = this.InstructionProcessor.InstallPath + "\\" + this.ProductDescription.Name + "\\Progs\\Modules\\";
-				Directory.Delete(text, true);
+				string modulesPath = this.InstructionProcessor.InstallPath + "\\" + this.ProductDescription.Name + "\\Progs\\Modules\\";
+				Directory.Delete(modulesPath, true);
 				Logger.Write("DeleteOldModules finish");
 				result = true;
 			}
