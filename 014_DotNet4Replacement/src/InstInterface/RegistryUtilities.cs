@@ -54,15 +54,15 @@ namespace InstInterface
                 var value = sourceKey.GetValue(valueName, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
                 var kind = sourceKey.GetValueKind(valueName);
 
-                var rvd = new RegValueDump();
+                var valueDump = new RegValueDump();
 
-                rvd.Name = valueName;
+                valueDump.Name = valueName;
                 // Keeping the kind lets RestoreKey write the same value type rather than one
                 // inferred from the object.
-                rvd.Kind = kind;
-                rvd.Value = value;
+                valueDump.Kind = kind;
+                valueDump.Value = value;
 
-                keyDump.Values.Add(rvd);
+                keyDump.Values.Add(valueDump);
             }
 
             var subKeyNames = sourceKey.GetSubKeyNames();
@@ -70,9 +70,9 @@ namespace InstInterface
             {
                 var subKey = sourceKey.OpenSubKey(name);
 
-                var dd = DumpKey(subKey);
+                var subKeyDump = DumpKey(subKey);
 
-                keyDump.SubKeys.Add(dd);
+                keyDump.SubKeys.Add(subKeyDump);
             }
             return keyDump;
         }
@@ -113,16 +113,16 @@ namespace InstInterface
             if (rootKey == null)
                 return null;
 
-            foreach (var v in dump.Values)
+            foreach (var value in dump.Values)
             {
-                rootKey.SetValue(v.Name, v.Value, v.Kind);
+                rootKey.SetValue(value.Name, value.Value, value.Kind);
             }
 
             // Each subkey carries its own full path, so it is created from that, not relative to
             // rootKey.
-            foreach (var sk in dump.SubKeys)
+            foreach (var subKey in dump.SubKeys)
             {
-                RestoreKey(sk);
+                RestoreKey(subKey);
             }
 
             return rootKey;

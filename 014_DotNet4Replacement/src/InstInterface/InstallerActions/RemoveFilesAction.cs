@@ -71,9 +71,9 @@ namespace InstInterface.InstallerActions
 			dirs.Sort(delegate(DirectoryInfo a, DirectoryInfo b) 
 				{ 
 					// Depth is the number of path segments, e.g. C:\A\B gives 3.
-					int la = a.FullName.Split(new string[] { "\\", "/", ":", "\\\\" }, StringSplitOptions.RemoveEmptyEntries).Length;
-					int lb = b.FullName.Split(new string[] { "\\", "/", ":", "\\\\" }, StringSplitOptions.RemoveEmptyEntries).Length;
-					return lb - la;
+					int depthA = a.FullName.Split(new string[] { "\\", "/", ":", "\\\\" }, StringSplitOptions.RemoveEmptyEntries).Length;
+					int depthB = b.FullName.Split(new string[] { "\\", "/", ":", "\\\\" }, StringSplitOptions.RemoveEmptyEntries).Length;
+					return depthB - depthA;
 				});
 
 			for (int i = 0; i < dirs.Count; i++)

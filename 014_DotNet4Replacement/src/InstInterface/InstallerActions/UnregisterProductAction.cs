@@ -5,12 +5,12 @@ using Microsoft.Win32;
 namespace InstInterface.InstallerActions
 {
 	/// <summary>
-	/// Removes the product from Add/Remove programs
+	/// Removes the toDelete from Add/Remove programs
 	/// </summary>
 	public class UnregisterProductAction : InstallerAction
 	{
 		/// <summary>
-		/// The product this action applies to
+		/// The toDelete this action applies to
 		/// </summary>
 		ProductDescription updated = null;
 
@@ -33,42 +33,42 @@ namespace InstInterface.InstallerActions
 		List<RegistryUtilities.RegKeyDump> backupList = new List<RegistryUtilities.RegKeyDump>();
 
 		/// <summary>
-		/// Removes the product from Add/Remove Programs
+		/// Removes the toDelete from Add/Remove Programs
 		/// </summary>
 		/// <returns>
 		/// true  - if the action completed successfully, false otherwise
 		/// </returns>
 		public override bool Do()
 		{				
-			// Updated, when set, takes precedence over the installed product's description.
-			ProductDescription pd = Updated ?? Product.ProductDescription;
-			string name = pd.OldInstallStyle ? pd.Name : string.Format(ResourceContainer.GetResourceString("RegProdName"), pd.Name, pd.Locale, pd.Version);
-			// Same format as name but with Name and Locale swapped; under the old install style
-			// both are the plain name.
-			string oldname = pd.OldInstallStyle ? pd.Name : string.Format(ResourceContainer.GetResourceString("RegProdName"), pd.Locale, pd.Name, pd.Version);
+			// Updated, when set, takes precedence over the installed toDelete's description.
+			ProductDescription toDelete = Updated ?? Product.ProductDescription;
+			string uninstallEntryName = toDelete.OldInstallStyle ? toDelete.Name : string.Format(ResourceContainer.GetResourceString("RegProdName"), toDelete.Name, toDelete.Locale, toDelete.Version);
+			// Same format as uninstallEntryName but with Name and Locale swapped; under the old
+			// install style both are the plain name.
+			string productSubKeyName = toDelete.OldInstallStyle ? toDelete.Name : string.Format(ResourceContainer.GetResourceString("RegProdName"), toDelete.Locale, toDelete.Name, toDelete.Version);
 			
 			// Cleared so Undo restores only what this run dumped.
 			backupList.Clear();
 			
 			try
 			{
-				string uninstallKey = ResourceContainer.GetResourceString("RegKeyName") + pd.Manufacturer;														
-				using (RegistryKey rk = Registry.CurrentUser.OpenSubKey(uninstallKey, true))
+				string manufacturerKeyName = ResourceContainer.GetResourceString("RegKeyName") + toDelete.Manufacturer;														
+				using (RegistryKey manufacturerKey = Registry.CurrentUser.OpenSubKey(manufacturerKeyName, true))
 				{
-					// A missing manufacturer key or product subkey leaves nothing to remove here,
+					// A missing manufacturer key or toDelete subkey leaves nothing to remove here,
 					// and the Uninstall entry below is still removed.
-					if (rk != null)
+					if (manufacturerKey != null)
 					{
 						// The dump is taken before deleting so Undo can put the key back.
-						backupList.Add(RegistryUtilities.DumpKey(rk));
-						if (Array.IndexOf(rk.GetSubKeyNames(), oldname) >= 0)
-							rk.DeleteSubKeyTree(oldname);
+						backupList.Add(RegistryUtilities.DumpKey(manufacturerKey));
+						if (Array.IndexOf(manufacturerKey.GetSubKeyNames(), productSubKeyName) >= 0)
+							manufacturerKey.DeleteSubKeyTree(productSubKeyName);
 					}
 				}
-				using (RegistryKey rk = Registry.CurrentUser.OpenSubKey(ResourceContainer.GetResourceString("RegKeyUninstall"), true))
+				using (RegistryKey uninstallKey = Registry.CurrentUser.OpenSubKey(ResourceContainer.GetResourceString("RegKeyUninstall"), true))
 				{
-					backupList.Add(RegistryUtilities.DumpKey(rk));
-					rk.DeleteSubKey(name);						
+					backupList.Add(RegistryUtilities.DumpKey(uninstallKey));
+					uninstallKey.DeleteSubKey(uninstallEntryName);						
 				}
 			}
 			catch (Exception e)
@@ -82,16 +82,16 @@ namespace InstInterface.InstallerActions
 		}
 
 		/// <summary>
-		/// Undoes the product removal
+		/// Undoes the toDelete removal
 		/// </summary>
 		public override void Undo()
 		{
 			try
 			{
-				foreach (RegistryUtilities.RegKeyDump k in backupList)
+				foreach (RegistryUtilities.RegKeyDump key in backupList)
 				{
 					// A failed restore stops the remaining ones, and the error is only logged.
-					RegistryUtilities.RestoreKey(k);
+					RegistryUtilities.RestoreKey(key);
 				}
 			}
 			catch (Exception e)
