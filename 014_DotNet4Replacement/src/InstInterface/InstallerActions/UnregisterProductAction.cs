@@ -5,12 +5,12 @@ using Microsoft.Win32;
 namespace InstInterface.InstallerActions
 {
 	/// <summary>
-	/// Removes the toDelete from Add/Remove programs
+	/// Removes the product from Add/Remove programs
 	/// </summary>
 	public class UnregisterProductAction : InstallerAction
 	{
 		/// <summary>
-		/// The toDelete this action applies to
+		/// The product this action applies to
 		/// </summary>
 		ProductDescription updated = null;
 
@@ -33,14 +33,14 @@ namespace InstInterface.InstallerActions
 		List<RegistryUtilities.RegKeyDump> backupList = new List<RegistryUtilities.RegKeyDump>();
 
 		/// <summary>
-		/// Removes the toDelete from Add/Remove Programs
+		/// Removes the product from Add/Remove Programs
 		/// </summary>
 		/// <returns>
 		/// true  - if the action completed successfully, false otherwise
 		/// </returns>
 		public override bool Do()
 		{				
-			// Updated, when set, takes precedence over the installed toDelete's description.
+			// Updated, when set, takes precedence over the installed product's description.
 			ProductDescription toDelete = Updated ?? Product.ProductDescription;
 			string uninstallEntryName = toDelete.OldInstallStyle ? toDelete.Name : string.Format(ResourceContainer.GetResourceString("RegProdName"), toDelete.Name, toDelete.Locale, toDelete.Version);
 			// Same format as uninstallEntryName but with Name and Locale swapped; under the old
@@ -55,7 +55,7 @@ namespace InstInterface.InstallerActions
 				string manufacturerKeyName = ResourceContainer.GetResourceString("RegKeyName") + toDelete.Manufacturer;														
 				using (RegistryKey manufacturerKey = Registry.CurrentUser.OpenSubKey(manufacturerKeyName, true))
 				{
-					// A missing manufacturer key or toDelete subkey leaves nothing to remove here,
+					// A missing manufacturer key or product subkey leaves nothing to remove here,
 					// and the Uninstall entry below is still removed.
 					if (manufacturerKey != null)
 					{
@@ -82,7 +82,7 @@ namespace InstInterface.InstallerActions
 		}
 
 		/// <summary>
-		/// Undoes the toDelete removal
+		/// Undoes the product removal
 		/// </summary>
 		public override void Undo()
 		{
