@@ -22,8 +22,7 @@ namespace InstResources
 			byte[] result;
 			try
 			{
-				object @object = ResourcesProvider.manager.GetObject(name);
-				result = (byte[])@object;
+				result = (byte[])ResourcesProvider.manager.GetObject(name);
 			}
 			catch (Exception)
 			{

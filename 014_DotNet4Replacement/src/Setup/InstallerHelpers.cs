@@ -13,8 +13,7 @@ namespace Setup
         {
             // Each call builds a new wizard form without showing it; the caller must show and
             // dispose it.
-            Form result = new InstHost.InstallerWizardForm();
-            return result;
+            return new InstHost.InstallerWizardForm();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
