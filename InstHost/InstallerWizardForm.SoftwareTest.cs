@@ -158,26 +158,26 @@ namespace InstHost
         static int RunInstallerElevatedProcess(string exePath, string arguments, bool isSilent = false)
         {
             int result;
-            Process p = new Process();
-            ProcessStartInfo pi = new ProcessStartInfo(exePath, arguments);
+            Process process = new Process();
+            ProcessStartInfo startInfo = new ProcessStartInfo(exePath, arguments);
 
             if (isSilent == true)
             {
-                pi.CreateNoWindow = true;
-                pi.WindowStyle = ProcessWindowStyle.Hidden;
+                startInfo.CreateNoWindow = true;
+                startInfo.WindowStyle = ProcessWindowStyle.Hidden;
             }
 
             // The "runas" verb asks Windows for elevation through the shell, so the caller waits
             // on a UAC prompt before the test starts.
-            pi.Verb = "runas";
-            p.StartInfo = pi;
+            startInfo.Verb = "runas";
+            process.StartInfo = startInfo;
             try
             {
-                p.Start();
+                process.Start();
                 // This blocks the test thread until the elevated process exits. The UI stays
                 // responsive only because this runs off the UI thread.
-                p.WaitForExit();
-                result = p.ExitCode;
+                process.WaitForExit();
+                result = process.ExitCode;
             }
             catch
             {

@@ -38,10 +38,10 @@ namespace InstHost
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private int GetButtonTop(ButtonInfo b)
+		private int GetButtonTop(ButtonInfo button)
 		{
 			// Centres the button vertically on a line 22 pixels above the client bottom.
-			return base.ViewInfo.GetClientRect().Bottom - 22 - b.Size.Height / 2;
+			return base.ViewInfo.GetClientRect().Bottom - 22 - button.Size.Height / 2;
 		}
 	}
 }

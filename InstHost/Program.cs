@@ -195,10 +195,10 @@ namespace InstHost
                      InstInterface.Logger.Write("Running " + Path.Combine(temp, "IAns.exe"));
                      Process.Start(Path.Combine(temp, "IAns.exe"));
                   }
-                  catch (Exception c)
+                  catch (Exception ex)
                   {
-                     Logger.Write("Error!" + c, Logger.MessageStatus.Error);
-                     AppLauncher.ShowMessageBox("Fatal error: " + c.Message);
+                     Logger.Write("Error!" + ex, Logger.MessageStatus.Error);
+                     AppLauncher.ShowMessageBox("Fatal error: " + ex.Message);
                   }
                   // This instance always exits here, whether or not the copy succeeded, and leaves
                   // the work to the temp copy.
@@ -214,12 +214,12 @@ namespace InstHost
             {
                // The parent is killed only when its name matches one of these two, so the parent
                // process cannot keep the wizard waiting.
-               Process p = ProcessExtensions.Parent(Process.GetCurrentProcess());
-               if (p != null)
+               Process parent = ProcessExtensions.Parent(Process.GetCurrentProcess());
+               if (parent != null)
                {
-                  if (p.ProcessName.ToLower().Contains("iantiplagiarism") ||
-                     p.ProcessName.ToLower().Contains(".vshost"))
-                     p.Kill();
+                  if (parent.ProcessName.ToLower().Contains("iantiplagiarism") ||
+                     parent.ProcessName.ToLower().Contains(".vshost"))
+                     parent.Kill();
                }
             }
             catch (Exception ex)

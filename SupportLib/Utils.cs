@@ -162,19 +162,19 @@ namespace SupportLib
 							var versions = key.GetSubKeyNames();
 							foreach (var v in versions)
 							{
-								using (RegistryKey k = key.OpenSubKey(v))
+								using (RegistryKey versionKey = key.OpenSubKey(v))
 								{
-									if (k != null)
+									if (versionKey != null)
 									{
 										ProductDescription current = new ProductDescription();
 										current.Name = name;
-										current.TypeID = (string)k.GetValue("TypeID");
-										current.BuildDate = DateTime.FromBinary(long.Parse((string)k.GetValue("BuildDate")));
-										current.Version = (string)k.GetValue("Version");
-										current.Locale = (string)k.GetValue("Locale");
+										current.TypeID = (string)versionKey.GetValue("TypeID");
+										current.BuildDate = DateTime.FromBinary(long.Parse((string)versionKey.GetValue("BuildDate")));
+										current.Version = (string)versionKey.GetValue("Version");
+										current.Locale = (string)versionKey.GetValue("Locale");
 										current.Manufacturer = manufacturer;
 										current.RegistryPath = string.Format(@"{0}\{1}", basePath, v);
-										current.InstallDir = (string)k.GetValue("InstallDir");
+										current.InstallDir = (string)versionKey.GetValue("InstallDir");
 										Version cur = new Version(current.Version);
 										// Only versions strictly older than the requested one,
 										// with the same locale and name, are kept as other

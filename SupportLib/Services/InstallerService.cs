@@ -110,12 +110,12 @@ namespace SupportLib.Services
             }
         }
 
-        private bool Parse(string s, bool ignoreCase, out InstallerServiceCommand result)
+        private bool Parse(string value, bool ignoreCase, out InstallerServiceCommand result)
         {
             result = InstallerServiceCommand.Next;
             try
             {
-                result = (InstallerServiceCommand)Enum.Parse(typeof(InstallerServiceCommand), s, ignoreCase);
+                result = (InstallerServiceCommand)Enum.Parse(typeof(InstallerServiceCommand), value, ignoreCase);
 
                 return true;
             }
