@@ -135,7 +135,7 @@ namespace InstHost
 			set { _AbortPending = value; }
 		}
 
-		private void InstallerService_OnCommand(object b, ServiceCommandArgs e)
+		private void InstallerService_OnCommand(object sender, ServiceCommandArgs e)
         {
 			switch (e.Command)
 			{
@@ -174,7 +174,7 @@ namespace InstHost
 			}
 		}
 
-		private void InstallerWizardForm_Load(object b, EventArgs e)
+		private void InstallerWizardForm_Load(object sender, EventArgs e)
         {
 			if (DesignMode)
 				return;

@@ -43,7 +43,7 @@ namespace SupportLib
 		/// <summary>
 		/// Only WriteLicence is acted on; every other service command is ignored.
 		/// </summary>
-		void OnServiceCommand(object o, SupportLib.Services.ServiceCommandArgs e)
+		void OnServiceCommand(object sender, SupportLib.Services.ServiceCommandArgs e)
 		{
 			if (e.Command ==  SupportLib.Services.InstallerServiceCommand.WriteLicence)
 			{
@@ -72,7 +72,7 @@ namespace SupportLib
 			lblLoginName.Text = _loggedUser.Login;
 		}
 
-		void btnGetLicense_Click(object o, EventArgs e)
+		void btnGetLicense_Click(object sender, EventArgs e)
 		{
 			// With no handler assigned, a click does nothing.
 			if (ClickGetLicense != null)
