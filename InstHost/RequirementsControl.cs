@@ -96,7 +96,7 @@ namespace InstHost
             Thread.Sleep(1000);
 
             // вывод требований
-            var list = new List<GridItem>();
+            var gridItems = new List<GridItem>();
 
             if (Soft != null)
             {
@@ -163,9 +163,9 @@ namespace InstHost
                     // line, so 1 never shows here. It is stored as text and parsed back in
                     // gridView1_CustomDrawCell.
                     int imageIndex = requirement.IsAvailable ? (requirement.IsWarning ? 2 : 1) : 0;
-                    list.Add(new GridItem(msg, imageIndex.ToString()));
+                    gridItems.Add(new GridItem(msg, imageIndex.ToString()));
                     if (!string.IsNullOrEmpty(requirement.ExternalLink))
-                        list.Add(new GridItem(requirement.ExternalLink, "Information.ico"));
+                        gridItems.Add(new GridItem(requirement.ExternalLink, "Information.ico"));
                 }
             }
 
@@ -174,7 +174,7 @@ namespace InstHost
             Invoke(new MethodInvoker(delegate // перезагрузка інформированія требований
             {
                 gridRequirements.Visible = true;
-                gridRequirements.DataSource = list;
+                gridRequirements.DataSource = gridItems;
                 picStatus.Visible = false;
                 OnDefined();
 
@@ -292,7 +292,7 @@ namespace InstHost
 
         #endregion
 
-        #region normalobjectoutside
+        #region Grid
 
         private void gridView1_CustomRowCellEdit(object sender, DevExpress.XtraGrid.Views.Grid.CustomRowCellEditEventArgs e)
         {
