@@ -116,8 +116,7 @@ namespace InstHost
                 // Progress is reset to zero on failure so the label does not show a partly filled
                 // bar next to the failure text.
                 this.filesOperationsControl.Progress = 0;
-                string text = AppSettings.Instance.Uninstall ? "Uninstallation failed." : "Installation failed.";
-                this.filesOperationsControl.OperationText = text;
+                this.filesOperationsControl.OperationText = AppSettings.Instance.Uninstall ? "Uninstallation failed." : "Installation failed.";
                 this.wizardControl.SelectedPage = this.completionPage;
             }
         }

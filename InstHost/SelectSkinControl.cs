@@ -88,16 +88,15 @@ namespace InstHost
 				InstInterface.Logger.Write("Sending selected skin");
 				string url = "http://stats.example/skinselect.php?user=" + UserSelect + "&&&" + DefaultSelect;
 
-				WebRequest wr = WebRequest.Create(url);
+				WebRequest request = WebRequest.Create(url);
 				// The request blocks the calling thread for up to 10 seconds. Any failure is only
 				// logged.
-				wr.Timeout = 10000;
-				WebResponse resp = null;
-				resp = wr.GetResponse();
-				if (resp != null)
+				request.Timeout = 10000;
+				WebResponse response = request.GetResponse();
+				if (response != null)
 				{
-					InstInterface.Logger.Write("Skin selection sent, status: " + ((HttpWebResponse)resp).StatusDescription);
-					resp.Close();
+					InstInterface.Logger.Write("Skin selection sent, status: " + ((HttpWebResponse)response).StatusDescription);
+					response.Close();
 				}
 			}
 			catch (Exception ex)
