@@ -142,7 +142,7 @@ namespace Global.WcfHelpers
                 string endPointAdress = info.EndPointAdress;
                 int connectTriesCount = info.ConnectTriesCount;
                 // A count of 0 or less skips the loop and returns true with keeper still null.
-                int lefTries = info.ConnectTriesCount;
+                int leftTries = info.ConnectTriesCount;
                 TimeSpan closeTimeout = info.CloseTimeout;
                 TimeSpan receiveTimeout = info.ReceiveTimeout;
                 TimeSpan sendTimeout = info.SendTimeout;
@@ -170,9 +170,9 @@ namespace Global.WcfHelpers
                 if (receiveTimeout != TimeSpan.Zero) binding.ReceiveTimeout = receiveTimeout;
                 if (sendTimeout != TimeSpan.Zero) binding.SendTimeout = sendTimeout;
 
-                while (lefTries > 0)
+                while (leftTries > 0)
                 {
-                    Log.Trace("WcfHelper: Try to connect to channel, left attempts " + lefTries);
+                    Log.Trace("WcfHelper: Try to connect to channel, left attempts " + leftTries);
                     try
                     {
                         pipeFactory = callbackObj == null 
@@ -208,8 +208,7 @@ namespace Global.WcfHelpers
                                                                           // Service does not trigger Reinit inside the test; a
                                                                           // thrown IsAlive then leaves CheckAlive false.
                                                                           wcfKeeper.CheckAlive = false;
-                                                                          var test = wcfKeeper.Service;
-                                                                          test.IsAlive();
+                                                                          wcfKeeper.Service.IsAlive();
                                                                           wcfKeeper.CheckAlive = true;
                                                                       }
                                                                       catch (Exception)
@@ -257,7 +256,7 @@ namespace Global.WcfHelpers
                     }
                     catch (Exception)
                     {
-                        lefTries--;
+                        leftTries--;
 
                         // Both the factory and the keeper from the failed attempt are closed
                         // before retrying, so no pipe handles leak across attempts.
@@ -267,7 +266,7 @@ namespace Global.WcfHelpers
                             keeper.Close();
                         }
 
-                        if (lefTries <= 0)
+                        if (leftTries <= 0)
                             throw;
 
                         Log.Trace("WcfHelper: Connection fail, try again");

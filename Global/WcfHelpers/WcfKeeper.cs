@@ -21,7 +21,7 @@ namespace Global.WcfHelpers
         {
             _service = service;
             _pipeFactory = pipeFactory;
-            _cloneAction = false;
+            _skipAliveCheck = false;
         }
 
         public T Service
@@ -30,7 +30,7 @@ namespace Global.WcfHelpers
             {
                 lock (this)
                 {
-                    if (!_cloneAction)
+                    if (!_skipAliveCheck)
                     {
                         try
                         {
@@ -130,13 +130,13 @@ namespace Global.WcfHelpers
 
         /// <summary>
         /// While true, the Service getter returns the stored proxy without pinging or reinit;
-        /// Reinit sets it so reading retVal.Service does not start a nested reconnect.
+        /// Reinit sets it so reading newKeeper.Service does not start a nested reconnect.
         /// </summary>
-        private bool _cloneAction;
+        private bool _skipAliveCheck;
         public bool CheckAlive
         {
-            get { return !_cloneAction; }
-            set { _cloneAction = !value; }
+            get { return !_skipAliveCheck; }
+            set { _skipAliveCheck = !value; }
         }
 
         public object Clone()
@@ -148,7 +148,7 @@ namespace Global.WcfHelpers
                     // The check is suspended while copying; the clone shares the same proxy,
                     // factory, Info and StartInfo objects, so closing one closes the other's
                     // channel.
-                    _cloneAction = true;
+                    _skipAliveCheck = true;
                     return new WcfKeeper<T>(_service, _pipeFactory)
                     {
                         AfterConnect = AfterConnect,
@@ -159,7 +159,7 @@ namespace Global.WcfHelpers
                 }
                 finally
                 {
-                    _cloneAction = false;
+                    _skipAliveCheck = false;
                 }
             }
         }
@@ -181,7 +181,7 @@ namespace Global.WcfHelpers
                     BeforeConnect(this);
                 }
 
-                WcfKeeper<T> retVal;
+                WcfKeeper<T> newKeeper;
                 ChannelFactory<T> pipeFactory;
                 NetNamedPipeBinding binding;
                 if (StartInfo != null)
@@ -192,17 +192,17 @@ namespace Global.WcfHelpers
                     {
                         Log.Trace("WcfKeeper: Skip reinit start ");
 
-                        if (WcfHelper.CreateChannel(out retVal, out binding, out pipeFactory, Info))
+                        if (WcfHelper.CreateChannel(out newKeeper, out binding, out pipeFactory, Info))
                         {
                             try
                             {
-                                _cloneAction = true;
-                                _service = retVal.Service;
+                                _skipAliveCheck = true;
+                                _service = newKeeper.Service;
                                 _pipeFactory = pipeFactory;
                             }
                             finally
                             {
-                                _cloneAction = false;
+                                _skipAliveCheck = false;
                             }
                         }
                         return;
@@ -243,45 +243,45 @@ namespace Global.WcfHelpers
 
                     if (process == null || process.HasExited)
                     {
-                        int tmpPid = StartInfo.Pid;
+                        int oldPid = StartInfo.Pid;
 
-                        if (WcfHelper.RunAndConnectService(out process, StartInfo, out retVal, out binding, out pipeFactory, Info))
+                        if (WcfHelper.RunAndConnectService(out process, StartInfo, out newKeeper, out binding, out pipeFactory, Info))
                         {
                             try
                             {
-                                _cloneAction = true;
-                                _service = retVal.Service;
+                                _skipAliveCheck = true;
+                                _service = newKeeper.Service;
                                 _pipeFactory = pipeFactory;
                             }
                             finally
                             {
-                                _cloneAction = false;
+                                _skipAliveCheck = false;
 
                                 // Runs in finally, so the pid is updated even if the assignments
                                 // above fail; the new process id is then used for later lookups
                                 // and restarts.
-                                StartInfo.Pid = retVal.StartInfo.Pid;
+                                StartInfo.Pid = newKeeper.StartInfo.Pid;
                             }
                         }
                         else
                         {
                             throw new Exception(string.Format("Could not restart service 1 with type {0}", typeof(T)));
                         }
-                        Log.Trace("Process {0} restart to {1}, service type is {2}", tmpPid, StartInfo.Pid, typeof(T));
+                        Log.Trace("Process {0} restart to {1}, service type is {2}", oldPid, StartInfo.Pid, typeof(T));
                     }
                     else
                     {
-                        if (WcfHelper.CreateChannel(out retVal, out binding, out pipeFactory, Info))
+                        if (WcfHelper.CreateChannel(out newKeeper, out binding, out pipeFactory, Info))
                         {
                             try
                             {
-                                _cloneAction = true;
-                                _service = retVal.Service;
+                                _skipAliveCheck = true;
+                                _service = newKeeper.Service;
                                 _pipeFactory = pipeFactory;
                             }
                             finally
                             {
-                                _cloneAction = false;
+                                _skipAliveCheck = false;
                             }
                         }
                         else
@@ -295,17 +295,17 @@ namespace Global.WcfHelpers
                 }
                 else
                 {
-                    if (WcfHelper.CreateChannel(out retVal, out binding, out pipeFactory, Info))
+                    if (WcfHelper.CreateChannel(out newKeeper, out binding, out pipeFactory, Info))
                     {
                         try
                         {
-                            _cloneAction = true;
-                            _service = retVal.Service;
+                            _skipAliveCheck = true;
+                            _service = newKeeper.Service;
                             _pipeFactory = pipeFactory;
                         }
                         finally
                         {
-                            _cloneAction = false;
+                            _skipAliveCheck = false;
                         }
 
                     }

@@ -415,13 +415,13 @@ namespace Global.WcfHelpers
                 Ping ping = new Ping();
                 // Sends an ICMP ping to the host only. A host that blocks ICMP counts as
                 // unreachable even if HTTPS to it works.
-                PingReply pingStatus = ping.Send(serverUri.Host);
-                if (pingStatus == null || pingStatus.Status != IPStatus.Success)
+                PingReply pingReply = ping.Send(serverUri.Host);
+                if (pingReply == null || pingReply.Status != IPStatus.Success)
                 {
                     return long.MaxValue;
                 }
 
-                return pingStatus.RoundtripTime;
+                return pingReply.RoundtripTime;
             }
             catch (Exception ex)
             {
