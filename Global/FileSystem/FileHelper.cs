@@ -34,10 +34,10 @@ namespace Global.FileSystem
                     try
                     {
                         var haveSync = false;
-                        var dt = DateTime.Now;            
+                        var syncStart = DateTime.Now;            
                         // Retries the exclusive open every 50 ms for up to 15 seconds. After that
                         // it goes on without the lock, and fs stays null.
-                        while (!haveSync && (DateTime.Now - dt) < new TimeSpan(0,0,15))
+                        while (!haveSync && (DateTime.Now - syncStart) < new TimeSpan(0,0,15))
                         {
                             try
                             {
@@ -58,12 +58,12 @@ namespace Global.FileSystem
                     string name = string.Empty;
                     string extention = string.Empty;
                     // Get file name and extention
-                    Regex r = new Regex(@"(?<=[\\/])[^\\/]+");
-                    MatchCollection mc = r.Matches(tempPath);
-                    if (mc.Count > 0)
+                    Regex segmentRegex = new Regex(@"(?<=[\\/])[^\\/]+");
+                    MatchCollection segments = segmentRegex.Matches(tempPath);
+                    if (segments.Count > 0)
                     {
-                        Match m = mc[mc.Count - 1];
-                        name = m.Value;
+                        Match lastSegment = segments[segments.Count - 1];
+                        name = lastSegment.Value;
                         var dotIndex = name.LastIndexOf(".", StringComparison.Ordinal);
                         // dotIndex > 0 keeps a leading-dot name like ".cfg" whole, with no
                         // extension.
@@ -94,19 +94,19 @@ namespace Global.FileSystem
                             // And finally we increment max value
                             var allFiles = Directory.GetFiles(dirPath).Where(o => new FileInfo(o).Name.StartsWith(name, StringComparison.OrdinalIgnoreCase)).ToList();
 
-                            var n = Regex.Escape(name);
-                            var x = Regex.Escape(extention);
+                            var escapedName = Regex.Escape(name);
+                            var escapedExtention = Regex.Escape(extention);
 
                             // Captures what sits between "name(" and ")ext" in each candidate;
                             // only integer captures count.
-                            var r1 = new Regex(string.Format(@"(?<=.*{0}\().*(?=\){1})", n, x), RegexOptions.IgnoreCase);
+                            var numberRegex = new Regex(string.Format(@"(?<=.*{0}\().*(?=\){1})", escapedName, escapedExtention), RegexOptions.IgnoreCase);
                             var countNum = 0;
                             foreach (var file in allFiles)
                             {
-                                var m = r1.Match(file);
-                                int num;
-                                if (m.Success && int.TryParse(m.Value, out num) && countNum < num)
-                                    countNum = num;
+                                var numberMatch = numberRegex.Match(file);
+                                int number;
+                                if (numberMatch.Success && int.TryParse(numberMatch.Value, out number) && countNum < number)
+                                    countNum = number;
                             }
 
                             if (allFiles.Count == 0)
