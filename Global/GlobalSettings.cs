@@ -128,14 +128,14 @@ namespace Global
                 if (_sds == null)
                     Init();
 
-                var o = Settings.ReadSetting("Instance", "Main", "CacheCookiePath", null) as string;
-                if (o == null)
+                var storedPath = Settings.ReadSetting("Instance", "Main", "CacheCookiePath", null) as string;
+                if (storedPath == null)
                 {
                     Settings.WriteSetting("Instance", "Main", "CacheCookiePath", result);
                     Save();
                 }
                 else
-                    result = o;
+                    result = storedPath;
 
                 if (result.StartsWith("\\"))
                     result = Application.StartupPath + result;
@@ -150,12 +150,12 @@ namespace Global
 				if (_sds == null)
 					Init ();
 
-				var o = Settings.ReadSetting ("Instance", "Main", "InstanceCommandTimeout", null);
-				if (o == null) {
+				var storedTimeout = Settings.ReadSetting ("Instance", "Main", "InstanceCommandTimeout", null);
+				if (storedTimeout == null) {
 					Settings.WriteSetting ("Instance", "Main", "InstanceCommandTimeout", result);
 					Save ();
 				} else
-					result = (int)o;
+					result = (int)storedTimeout;
 				return result;
 			}
 			set {

@@ -87,7 +87,7 @@ namespace Global
                     {
                         if (type.IsAssignableFrom(t))
                         {
-                            var obj = Activator.CreateInstance(t);
+                            var instance = Activator.CreateInstance(t);
 
                             lock (Modules)
                             {
@@ -97,7 +97,7 @@ namespace Global
                                     Modules.Add(dllName, assembly);
                             }
 
-                            return (T) obj;
+                            return (T) instance;
                         }
                     }
                     catch (Exception)

@@ -43,13 +43,13 @@ namespace Global.Fake
         /// </summary>
         public FakeLocalVariable AddVariable(string variableName)
         {
-            var v = new FakeLocalVariable()
+            var variable = new FakeLocalVariable()
             {
                 Name = variableName,
                 Group = CyneRex.InterfacesLibrary.ProjectModel.Enums.VariableGroupTypeV4.Summary
             };
-            _list.Add(v);
-            return v;
+            _list.Add(variable);
+            return variable;
         }
 
         public void RemoveVariable(string variableName)

@@ -169,11 +169,10 @@ namespace Global.FileRegistration
 		/// </summary>
 		private static string ToShortPathName(string longName)
 		{
-			StringBuilder s = new StringBuilder(1000);
-			uint iSize = (uint)s.Capacity;
-			if (GetShortPathName(longName, s, iSize) == 0)
+			StringBuilder shortName = new StringBuilder(1000);
+			if (GetShortPathName(longName, shortName, (uint)shortName.Capacity) == 0)
 				return longName ?? "";
-			return s.ToString();
+			return shortName.ToString();
 		}
 
 		/// <summary>

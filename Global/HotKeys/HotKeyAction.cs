@@ -50,7 +50,7 @@ namespace Global.HotKeys
                 // false.
                 ShiftPressed = CtrlPressed = AltPressed = false;
 
-                var kc = new List<Keys>();
+                var keys = new List<Keys>();
                 for (var i = 0; i < parts.Length; i++)
                 {
                     var curKey = parts[i].Trim();
@@ -77,10 +77,10 @@ namespace Global.HotKeys
                     else if (key == Keys.Alt)
                         AltPressed = true;
                     else
-                        kc.Add(key);
+                        keys.Add(key);
                 }
 
-                KeyCombination = kc.ToArray();
+                KeyCombination = keys.ToArray();
 
                 OnHotKeyChanged(args);
             }

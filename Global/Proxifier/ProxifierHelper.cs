@@ -17,10 +17,10 @@ namespace Global.Proxifier
                 var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Initex\Proxifier\Settings", Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
                 if (key != null)
                 {
-                    var tmpValue = key.GetValue("NonexclusiveManualRules");
+                    var rulesValue = key.GetValue("NonexclusiveManualRules");
                     // Only writes when the value is absent or not 1. A value stored as a
                     // non-integer type makes the cast throw, which is only traced.
-                    if (tmpValue == null || (int)tmpValue != 1)
+                    if (rulesValue == null || (int)rulesValue != 1)
                     {
                         key.SetValue("NonexclusiveManualRules", 1, Microsoft.Win32.RegistryValueKind.DWord);
                     }

@@ -18,12 +18,12 @@ namespace Global.SpecialClass
             {
                 return null;
             }
-            var x = source.Width;
-            var y = source.Height;
-            var result = new Bitmap(x, y);
-            var grap = Graphics.FromImage(result);
-            grap.DrawImage(source, 0, 0, x, y);
-            grap.Dispose();
+            var width = source.Width;
+            var height = source.Height;
+            var result = new Bitmap(width, height);
+            var graphics = Graphics.FromImage(result);
+            graphics.DrawImage(source, 0, 0, width, height);
+            graphics.Dispose();
 
             return result;
         }

@@ -45,15 +45,15 @@ namespace Global.SpecialClass
             if (row + 1 > Height) Height = row + 1;
 
             // A column's inner table is created on the first write to that column.
-            var hash = (Hashtable)_data[col];
+            var columnCells = (Hashtable)_data[col];
 
-            if (hash == null)
+            if (columnCells == null)
             {
-                hash = new Hashtable { [row] = val };
+                columnCells = new Hashtable { [row] = val };
 
-                _data[col] = hash;
+                _data[col] = columnCells;
             }
-            else hash[row] = val;
+            else columnCells[row] = val;
         }
 
         /// <summary>
@@ -61,10 +61,10 @@ namespace Global.SpecialClass
         /// </summary>
         public object GetCell(int row, int col)
         {
-            var hash = (Hashtable)_data[col];
+            var columnCells = (Hashtable)_data[col];
 
-            return hash != null
-                ? hash[row]
+            return columnCells != null
+                ? columnCells[row]
                 : null;
         }
 

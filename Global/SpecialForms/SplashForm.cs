@@ -28,10 +28,10 @@ namespace Global.SpecialForms
             set
             {
                 var minWidth = this.MinimumSize.Width;
-                var bmp = new Bitmap(10, 10);
-                var g = Graphics.FromImage(bmp);
-                var msr = g.MeasureString(value, labelControl1.Font);
-                Width = Math.Max(Convert.ToInt32(msr.Width + 20), minWidth);
+                var bitmap = new Bitmap(10, 10);
+                var graphics = Graphics.FromImage(bitmap);
+                var textSize = graphics.MeasureString(value, labelControl1.Font);
+                Width = Math.Max(Convert.ToInt32(textSize.Width + 20), minWidth);
 
                 labelControl1.Text = value;
             }
