@@ -23,19 +23,19 @@ namespace Global.IE
             // always get a numeric string and never an exception.
             try
             {
-                var myKeyLocalMachine = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Internet Explorer");
+                var ieKey = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Internet Explorer");
 
-                if (myKeyLocalMachine != null)
+                if (ieKey != null)
                 {
-                    return GetVersionFromRegistry(myKeyLocalMachine);
+                    return GetVersionFromRegistry(ieKey);
                 }
 
                 // The registry lookup ignores case, so this second spelling only runs when the
                 // first key was missing, and it normally fails the same way.
-                myKeyLocalMachine = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Internet Explorer");
-                if (myKeyLocalMachine != null)
+                ieKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Internet Explorer");
+                if (ieKey != null)
                 {
-                    return GetVersionFromRegistry(myKeyLocalMachine);
+                    return GetVersionFromRegistry(ieKey);
                 }
             }
             catch (Exception)
@@ -63,38 +63,38 @@ namespace Global.IE
                 var exeNames = Directory.GetFiles(path, "*.exe");
 
                 // HKCU
-                var dkCu = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Internet Explorer\\Main\\FeatureControl", true);
+                var featureControlKey = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Internet Explorer\\Main\\FeatureControl", true);
 
                 // Without the FeatureControl key nothing is written, and emulation stays at the
                 // browser default.
-                if (dkCu == null) return;
+                if (featureControlKey == null) return;
 
                 // FEATURE_BROWSER_EMULATION
-                RegistryKey dkFeatureBrowserEmulation;
+                RegistryKey browserEmulationKey;
 
                 try
                 {
-                    dkFeatureBrowserEmulation = dkCu.OpenSubKey("FEATURE_BROWSER_EMULATION", true);
+                    browserEmulationKey = featureControlKey.OpenSubKey("FEATURE_BROWSER_EMULATION", true);
                 }
                 catch (Exception)
                 {
-                    dkFeatureBrowserEmulation = dkCu.CreateSubKey("FEATURE_BROWSER_EMULATION");
+                    browserEmulationKey = featureControlKey.CreateSubKey("FEATURE_BROWSER_EMULATION");
                 }
 
                 // OpenSubKey returns null rather than throwing when the key is absent, so this is
                 // the usual path that creates it.
-                if (dkFeatureBrowserEmulation == null) dkFeatureBrowserEmulation = dkCu.CreateSubKey("FEATURE_BROWSER_EMULATION");
+                if (browserEmulationKey == null) browserEmulationKey = featureControlKey.CreateSubKey("FEATURE_BROWSER_EMULATION");
 
-                foreach (var fiTemp in exeNames.Select(name => new FileInfo(name)))
+                foreach (var exeFile in exeNames.Select(name => new FileInfo(name)))
                 {
                     // The value is the major version times 1111 up to 9, for example 8 gives 8888,
                     // and times 1000 plus 1 from 10 on, for example 11 gives 11001. It relies on
                     // GetIeVersion having run first, otherwise _ieVersion is 0 and 0 is written.
                     var emulation = _ieVersion >= 10 ? _ieVersion*1000 + 1 : _ieVersion*1111;
-                    dkFeatureBrowserEmulation?.SetValue(fiTemp.Name, emulation, RegistryValueKind.DWord);
+                    browserEmulationKey?.SetValue(exeFile.Name, emulation, RegistryValueKind.DWord);
                     // A second entry is written without the extension, so "app.exe" also gets an
                     // "app" entry.
-                    dkFeatureBrowserEmulation?.SetValue(fiTemp.Name.Replace(fiTemp.Extension, string.Empty), emulation,
+                    browserEmulationKey?.SetValue(exeFile.Name.Replace(exeFile.Extension, string.Empty), emulation,
                         RegistryValueKind.DWord);
                 }
             }
@@ -103,12 +103,12 @@ namespace Global.IE
             }
         }
 
-        private static string GetVersionFromRegistry(RegistryKey dkey)
+        private static string GetVersionFromRegistry(RegistryKey ieKey)
         {
             // IE 10 and later keep their version in "svcVersion" and a "Version" that starts with
             // 9. Throws if both are absent or the first part is not numeric; GetIeVersion catches
             // that and falls back to 8.
-            var version = (dkey.GetValue("svcVersion") ?? dkey.GetValue("Version")).ToString();
+            var version = (ieKey.GetValue("svcVersion") ?? ieKey.GetValue("Version")).ToString();
 
             // сохранить версию IE
             _ieVersion = Convert.ToInt32(version.Split('.')[0]);
