@@ -73,8 +73,7 @@ namespace Global.Helpers
         {
             string tag = _getTag(input, ref index);
 
-            // The tag name includes any attributes? No: _getTag stops at a space, so only the name
-            // is compared.
+            // _getTag stops at a space, so only the tag name is compared, not its attributes.
             if (!_tags.Contains(tag.ToLower()))
             {
                 if (tag.StartsWith("/", StringComparison.OrdinalIgnoreCase) &&
@@ -90,11 +89,11 @@ namespace Global.Helpers
                 retVal.Append('<');
                 retVal.Append(tag);
                 // мы уже прочитали открывающий таг
-                int i = 1;
+                int depth = 1;
 
-                // Counts nested open and close tags of the same name; i returns to 0 at the
+                // Counts nested open and close tags of the same name; depth returns to 0 at the
                 // matching close tag.
-                while (i != 0 && index < input.Length)
+                while (depth != 0 && index < input.Length)
                 {
                     if (_opers.Contains(Char.ToLower(input[index])))
                     {
@@ -103,18 +102,18 @@ namespace Global.Helpers
 
                         retVal.Append(nextTag);
                         if (nextTag.Equals(tag, StringComparison.OrdinalIgnoreCase))
-                            i++;
+                            depth++;
                         else if (nextTag.StartsWith("/") &&
                             nextTag.Equals("/" + tag, StringComparison.OrdinalIgnoreCase))
-                            i--;
+                            depth--;
                     }
                     else if (notBorderTags.Contains(tag.ToLower()) && input[index] == '>')
-                        i = 0;
+                        depth = 0;
                     else
                         retVal.Append(input[index++]);
                 }
 
-                if (i == 0)
+                if (depth == 0)
                     retVal.Append(">");
                 return retVal.ToString();
             }
