@@ -39,10 +39,7 @@ namespace Global.Statistics
                     if (_dictionary.ContainsKey(type))
                         _dictionary[type] = value;
                     else
-                    {
-                        dynamic dict = _dictionary;
-                        dict.Add(type, value);
-                    }
+                        _dictionary.Add(type, value);
                 }
             }
         }
@@ -58,17 +55,13 @@ namespace Global.Statistics
                 if (_dictionary.ContainsKey(type))
                 {
                     dynamic dictElement = _dictionary[type];
-                    dynamic dictionary = _dictionary;
 
                     // The + operator is resolved at runtime. Types with no matching operator throw
                     // RuntimeBinderException.
-                    dictionary[type] = dictElement + valueToAppend;
+                    _dictionary[type] = dictElement + valueToAppend;
                 }
                 else
-                {
-                    dynamic dict = _dictionary;
-                    dict.Add(type, valueToAppend);
-                }
+                    _dictionary.Add(type, valueToAppend);
 
                 return _dictionary[type];
             }
@@ -81,10 +74,7 @@ namespace Global.Statistics
                 if (_dictionary.ContainsKey(type))
                     _dictionary[type] = valueToAppend;
                 else
-                {
-                    dynamic dict = _dictionary;
-                    dict.Add(type, valueToAppend);
-                }
+                    _dictionary.Add(type, valueToAppend);
 
                 return _dictionary[type];
             }
