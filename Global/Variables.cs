@@ -158,7 +158,7 @@ namespace Global
 		private static volatile bool _subscribed = false;
 
 		/// <summary>
-		/// Флаг для отмены DoEv.s
+		/// Флаг для отмены DoEvents
 		/// </summary>
 		public static volatile bool UseDoEvents = true;
 

@@ -11,10 +11,10 @@ namespace Global.SpecialForms
     /// </summary>
     public abstract class MessageBoxAndKill
     {
+        private static readonly Logger Log = LogManager.GetCurrentClassLogger();
         /// <summary>
         /// All ShowError calls go through one lock, so only one fatal dialog is handled at a time.
         /// </summary>
-        private static readonly Logger Log = LogManager.GetCurrentClassLogger();
         private static readonly object Blocker = new object();
         private static System.Threading.Timer _killTimer;
         /// <summary>
