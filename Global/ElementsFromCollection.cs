@@ -432,20 +432,20 @@ namespace Global
 
                         // Both ends must be numbers here; a word ends up in int.Parse and surfaces
                         // as the generic format error.
-                        var fromV = int.Parse(left);
-                        var toV = int.Parse(right);
+                        var fromNumber = int.Parse(left);
+                        var toNumber = int.Parse(right);
 
                         signsStack.Push("range");
 
-                        var fromS = Math.Min(fromV, toV);
-                        var countS = (toV - fromV) + 1;
+                        var rangeStart = Math.Min(fromNumber, toNumber);
+                        var rangeCount = (toNumber - fromNumber) + 1;
 
-                        if (maxElements - countS - fromS + 1 < 0)
+                        if (maxElements - rangeCount - rangeStart + 1 < 0)
                         {
-                            countS += (maxElements - countS - fromS + 1);
+                            rangeCount += (maxElements - rangeCount - rangeStart + 1);
                         }
 
-                        resultStack.Push(countS > 0 ? Enumerable.Range(fromS, countS).ToArray() : new int[0]);
+                        resultStack.Push(rangeCount > 0 ? Enumerable.Range(rangeStart, rangeCount).ToArray() : new int[0]);
                         continue;
                     }
 

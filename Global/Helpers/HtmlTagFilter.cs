@@ -10,7 +10,7 @@ namespace Global.Helpers
         /// Marker returned by _getFilteredElement for a closing tag of a void tag from the filter,
         /// such as "&lt;/img&gt;".
         /// </summary>
-        private const string FLAG = "_!d4Rt)-1Nu";
+        private const string VOID_CLOSING_TAG = "_!d4Rt)-1Nu";
         private char[] _opers = new char[] { '<' };
         private char[] _ends = new char[] { ' ', '>' };
 
@@ -48,9 +48,9 @@ namespace Global.Helpers
                 if (_opers.Contains(Char.ToLower(source[i])))
                 {
                     string tagToAdd = _getFilteredElement(source, ref i);
-                    if (tagToAdd != null && (tagToAdd != FLAG || output.Length > 0))
+                    if (tagToAdd != null && (tagToAdd != VOID_CLOSING_TAG || output.Length > 0))
                     {
-                        if (tagToAdd == FLAG)
+                        if (tagToAdd == VOID_CLOSING_TAG)
                         {
                             // For a stray closing tag, the last line output is replaced with the
                             // source from just after the previous match up to the current index.
@@ -79,7 +79,7 @@ namespace Global.Helpers
                 if (tag.StartsWith("/", StringComparison.OrdinalIgnoreCase) &&
                     _tags.Contains(tag.Substring(1).ToLower()) &&
                     notBorderTags.Contains(tag.Substring(1).ToLower()))
-                    return FLAG;
+                    return VOID_CLOSING_TAG;
                 else
                     return null;
             }

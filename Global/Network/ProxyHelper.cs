@@ -54,19 +54,19 @@ namespace Global.Network
 
                         // Only the first two parts are kept, so a password containing ':' is cut
                         // short, and credentials with no ':' throw here and return false.
-                        var parseArr = credentials.Split(':');
-                        login = parseArr[0];
-                        pass = parseArr[1];
+                        var parts = credentials.Split(':');
+                        login = parts[0];
+                        pass = parts[1];
 
-                        parseArr = proxyWithoutCredentials.Split(':');
-                        ip = parseArr[0];
-                        port = Convert.ToInt32(parseArr[1]);
+                        parts = proxyWithoutCredentials.Split(':');
+                        ip = parts[0];
+                        port = Convert.ToInt32(parts[1]);
                     }
                     else
                     {
-                        var parseArr = proxyWithoutProtocol.Split(':');
-                        ip = parseArr[0];
-                        port = Convert.ToInt32(parseArr[1]);
+                        var parts = proxyWithoutProtocol.Split(':');
+                        ip = parts[0];
+                        port = Convert.ToInt32(parts[1]);
                     }
 
                     return true;

@@ -163,8 +163,8 @@ namespace Global.SettingsManager
 
                 try
                 {
-                    var list = new LinqList<DataRow>(DataSource.Rows);
-                    var matchingRows = list.Where(r => (string) r[CLN_MAIN_GROUP] == mainGroup && (string) r[CLN_SUB_GROUP] == subGroup && (string) r[CLN_NAME] == name);
+                    var rows = new LinqList<DataRow>(DataSource.Rows);
+                    var matchingRows = rows.Where(r => (string) r[CLN_MAIN_GROUP] == mainGroup && (string) r[CLN_SUB_GROUP] == subGroup && (string) r[CLN_NAME] == name);
 
                     if (matchingRows.Count() > 1)
                     {
@@ -240,8 +240,8 @@ namespace Global.SettingsManager
                     _cache.Add(cacheKey, value);
                 }
 
-                var list = new LinqList<DataRow>(DataSource.Rows);
-                var matchingRows = list.Where(r => (string) r[CLN_MAIN_GROUP] == mainGroup && (string) r[CLN_SUB_GROUP] == subGroup && (string) r[CLN_NAME] == name);
+                var rows = new LinqList<DataRow>(DataSource.Rows);
+                var matchingRows = rows.Where(r => (string) r[CLN_MAIN_GROUP] == mainGroup && (string) r[CLN_SUB_GROUP] == subGroup && (string) r[CLN_NAME] == name);
 
                 if (!matchingRows.Any())
                 {
