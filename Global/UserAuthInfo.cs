@@ -24,7 +24,7 @@ namespace Global
 		static UserAuthInfo()
 		{
             string manufacturer = "CyneRex";
-			string os = "RU";
+			string locale = "RU";
 			string productName = "";
 			string path = Application.StartupPath;
 			try
@@ -39,7 +39,7 @@ namespace Global
 			}
 			if (!manufacturer.StartsWith("$") && !string.IsNullOrEmpty(productName))
 			{
-				RegPath = string.Format(@"SOFTWARE\{0}\{1}\{2}", manufacturer, os, productName);
+				RegPath = string.Format(@"SOFTWARE\{0}\{1}\{2}", manufacturer, locale, productName);
 			}
 		}
 

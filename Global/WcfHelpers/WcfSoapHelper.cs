@@ -260,8 +260,7 @@ namespace Global.WcfHelpers
                 }
                 // The probe and the returned request both use soapUrl + "Binary/" + serviceName,
                 // not the SOAP service path.
-                string urlStr = $"{soapUrl}Binary/{serviceName}";
-                var url = new Uri(urlStr);
+                var url = new Uri($"{soapUrl}Binary/{serviceName}");
                 try
                 {
                     var request = (HttpWebRequest)WebRequest.Create(url);
