@@ -468,15 +468,15 @@ namespace CyneRex.AnalysisWords
                         // non-empty here anyway.
                         int min = results.Select(pair => pair.Key).Concat(new int[] { Int32.MaxValue }).Min();
                         errorCount = min;
-                        int tMax = 0;
+                        int bestFrequency = 0;
                         // Ties in frequency keep the first word met; with parallel scanning that
                         // order can differ between runs. Words with frequency 0 (possible after
                         // Normalize) never win.
                         foreach (WordDescriptor wd in results[min])
                         {
-                            if (wd != null && wd.Frequency > tMax)
+                            if (wd != null && wd.Frequency > bestFrequency)
                             {
-                                tMax = wd.Frequency;
+                                bestFrequency = wd.Frequency;
                                 answer = wd.Word;
                             }
                         }

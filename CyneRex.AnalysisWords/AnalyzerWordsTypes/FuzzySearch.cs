@@ -123,12 +123,12 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
             {
                 if (sepMap.ContainsKey(ch))
                 {
-                    string sbS = sb.ToString();
+                    string token = sb.ToString();
                     sb.Clear();
 
-                    if (!String.IsNullOrEmpty(sbS))
+                    if (!String.IsNullOrEmpty(token))
                     {
-                        result.Add(sbS);
+                        result.Add(token);
                     }
                 }
                 else
@@ -183,11 +183,11 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
             // The first row is sized by the longer string so either argument may be longer.
             int i;
             int maxLength = Math.Max(str1L.Length, str2L.Length);
-            int[] array = new int[maxLength + 1];
+            int[] row = new int[maxLength + 1];
             int D = 0;
 
             for (i = 1; i <= maxLength; ++i)            	
-                array[i] = array[i - 1] + Addition;
+                row[i] = row[i - 1] + Addition;
 
             // Single-row dynamic programming: C holds the diagonal/left value carried across the
             // row. "kitten" vs "sitting" gives 3.
@@ -198,16 +198,16 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
                 for (int B = 1; B <= str2L.Length; ++B)
                 {
                     D = SmallestOf(
-                        array[B - 1] + ZeroIfEqual(str1L[i - 1], str2L[B - 1]),
+                        row[B - 1] + ZeroIfEqual(str1L[i - 1], str2L[B - 1]),
                         C + Deletion,
-                        array[B] + Addition
+                        row[B] + Addition
                         );
 
-                    array[B - 1] = C;
+                    row[B - 1] = C;
                     C = D;
                 }
 
-                array[str2L.Length] = D;
+                row[str2L.Length] = D;
             }
 
             // If either string is empty, D keeps its initial 0.

@@ -46,7 +46,7 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
 
         /// <summary>
         /// Rescales frequencies to 0..1000 relative to min and max, where min is never above 1.
-        /// Values 1 and 11 become 0 and 1000. When every value equals min, a is 0 and every value
+        /// Values 1 and 11 become 0 and 1000. When every value equals min, the range is 0 and every value
         /// becomes 0.
         /// </summary>
         public void Normalize()
@@ -74,15 +74,15 @@ namespace CyneRex.AnalysisWords.AnalyzerWordsTypes
                     }
                 });
 
-                double a = max - min;
+                double range = max - min;
                 Dictionary<string, int> keyValues = new Dictionary<string, int>();
 
                 Parallel.ForEach(this, po, pair =>
                 {
-                    double x = a == 0 ? 0 : (((double)pair.Value - min) / a) * 1000.0;
+                    double scaled = range == 0 ? 0 : (((double)pair.Value - min) / range) * 1000.0;
                     lock (locker)
                     {
-                        keyValues.Add(pair.Key, (int)x);
+                        keyValues.Add(pair.Key, (int)scaled);
                     }
                 });
 
