@@ -378,13 +378,13 @@ namespace CyneRex.ModulesUpdater
                         var match = matches[matches.Count - 1];
                         if (match.Success)
                         {
-                            var resultArr = match.Value.Trim().Split(new[] { "/" }, StringSplitOptions.RemoveEmptyEntries);
-                            if (resultArr.Length == 2)
+                            var mediaTypeParts = match.Value.Trim().Split(new[] { "/" }, StringSplitOptions.RemoveEmptyEntries);
+                            if (mediaTypeParts.Length == 2)
                             {
-                                if (FileExtensions.Extensions.ContainsKey(resultArr[0]))
+                                if (FileExtensions.Extensions.ContainsKey(mediaTypeParts[0]))
                                 {
-                                    var extTuple = FileExtensions.Extensions[resultArr[0]];
-                                    var tuple = extTuple.Find(o => o.Item1.Equals(resultArr[1]));
+                                    var subtypeExtensions = FileExtensions.Extensions[mediaTypeParts[0]];
+                                    var tuple = subtypeExtensions.Find(o => o.Item1.Equals(mediaTypeParts[1]));
                                     if (tuple != null)
                                     {
                                         ext = tuple.Item2;
