@@ -206,11 +206,11 @@ namespace CyneRex.LogLibrary
         {
             lock (QueueOfInternalError)
             {                
-                var QueuesOfErrors = QueueOfInternalError.Keys;
+                var errorGuids = QueueOfInternalError.Keys;
 
-                foreach (var queueOfErrors in QueuesOfErrors)
+                foreach (var errorGuid in errorGuids)
                 {                    
-                    List<InternalErrorStruct> errors = QueueOfInternalError[queueOfErrors];
+                    List<InternalErrorStruct> errors = QueueOfInternalError[errorGuid];
 
                     // ToList takes a copy first, so the removals below do not change the sequence
                     // while it is being enumerated.
@@ -218,7 +218,7 @@ namespace CyneRex.LogLibrary
                     if(neededErrors.Any())
                         foreach (InternalErrorStruct error in neededErrors)
                         {
-                            QueueOfInternalError[queueOfErrors].Remove(error);
+                            QueueOfInternalError[errorGuid].Remove(error);
                         }
                 }
             }
