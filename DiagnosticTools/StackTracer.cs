@@ -67,7 +67,7 @@ namespace DiagnosticTools
         {
             var debugger = new MDbgEngine();            
             MDbgProcess proc=null;
-            var stckTrace = new StringBuilder();
+            var stackTrace = new StringBuilder();
             try
             {
                 // The debugger version must match the runtime the target executable was built for
@@ -85,17 +85,17 @@ namespace DiagnosticTools
                     // One failing thread writes an ERROR line and does not stop the rest.
                     try
                     {
-                        stckTrace.AppendLine(string.Format("Callstack for Thread {0}", thread.Id));                        
+                        stackTrace.AppendLine(string.Format("Callstack for Thread {0}", thread.Id));                        
                         foreach (var frame in thread.Frames)
                         {
-                            stckTrace.AppendLine(string.Format("\t{0}", frame));
+                            stackTrace.AppendLine(string.Format("\t{0}", frame));
                         }
                     }
                     catch (Exception ex)
                     {
-                        stckTrace.AppendLine(string.Format("ERROR: {0}", ex));                        
+                        stackTrace.AppendLine(string.Format("ERROR: {0}", ex));                        
                     }
-                    stckTrace.AppendLine();
+                    stackTrace.AppendLine();
                 }
             }
             catch (Exception ex)
@@ -111,7 +111,7 @@ namespace DiagnosticTools
                     proc.Detach().WaitOne();
                 }
             }
-            return stckTrace.ToString();
+            return stackTrace.ToString();
         }
 
         /// <summary>
