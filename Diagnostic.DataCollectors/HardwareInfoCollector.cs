@@ -20,9 +20,8 @@ namespace Diagnostic.DataCollectors
             try
             {
                 var mosCpu = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Processor");
-                foreach (var mo in mosCpu.Get())
+                foreach (ManagementObject managementObject in mosCpu.Get())
                 {
-                    var managementObject = (ManagementObject)mo;
                     // The first processor creates the entry and later ones are appended on a new
                     // line, so multi-socket systems list each CPU.
                     if (!result.ContainsKey(HardData.CPU))
@@ -40,9 +39,8 @@ namespace Diagnostic.DataCollectors
                     }
                 }
                 var mosVideo = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_VideoController");
-                foreach (var mo in mosVideo.Get())
+                foreach (ManagementObject managementObject in mosVideo.Get())
                 {
-                    var managementObject = (ManagementObject)mo;
                     if (!result.ContainsKey(HardData.GPU))
                     {
                         result.Add(HardData.GPU, 
@@ -62,9 +60,8 @@ namespace Diagnostic.DataCollectors
                 }
                 var mosRam = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_PhysicalMemory");
                 double totalRam = 0;
-                foreach (var mo in mosRam.Get())
+                foreach (ManagementObject managementObject in mosRam.Get())
                 {
-                    var managementObject = (ManagementObject)mo;
                     totalRam += Convert.ToDouble(managementObject["Capacity"]);
                     if (!result.ContainsKey(HardData.RAM))
                     {
@@ -87,9 +84,8 @@ namespace Diagnostic.DataCollectors
                     result.Add(HardData.TotalRAM, Math.Round(totalRam / 1024 / 1024 / 1024, 2).ToString(CultureInfo.InvariantCulture));
                 }
                 var mosStorage = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_DiskDrive");
-                foreach (var mo in mosStorage.Get())
+                foreach (ManagementObject managementObject in mosStorage.Get())
                 {
-                    var managementObject = (ManagementObject)mo;
                     if (!result.ContainsKey(HardData.Storage))
                     {
                         // Size is in bytes and is shown in GiB rounded to two places. The number
