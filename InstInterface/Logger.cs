@@ -21,7 +21,7 @@ namespace InstInterface
             Error,
         }
 
-        private static string _logDir;
+        private static string _defaultLogPath;
         private static readonly CultureInfo _cultInfo;
         private static int _processId;
         private static string _logPath;
@@ -54,7 +54,7 @@ namespace InstInterface
             lock (_lockThread)
             {
                 // Находим путь к логу
-                var logPath = string.IsNullOrEmpty(LogPath) ? _logDir : LogPath;
+                var logPath = string.IsNullOrEmpty(LogPath) ? _defaultLogPath : LogPath;
 
                 try
                 {
@@ -64,24 +64,24 @@ namespace InstInterface
                     {
                         // Example: "05.03.2024 9:07:41 [1234] ". The format string has three y's,
                         // which still prints the full year for years above 999.
-                        var str = DateTime.Now.ToString("dd.MM.yyy H:mm:ss", _cultInfo) + " " + ProcessId.ToString("[0]") + " ";
+                        var line = DateTime.Now.ToString("dd.MM.yyy H:mm:ss", _cultInfo) + " " + ProcessId.ToString("[0]") + " ";
 
                         // Unknown enum values and None both become "Info", so every line carries a
                         // severity word.
                         switch (status)
                         {
-                            case MessageStatus.Debug: str += " Debug "; break;
-                            case MessageStatus.Warning: str += " Warning "; break;
-                            case MessageStatus.Error: str += " Error "; break;
-                            default: str += " Info "; break;
+                            case MessageStatus.Debug: line += " Debug "; break;
+                            case MessageStatus.Warning: line += " Warning "; break;
+                            case MessageStatus.Error: line += " Error "; break;
+                            default: line += " Info "; break;
                         }
 
                         // CR and LF each become "[n]", so one message always stays on one line and
                         // a CRLF pair shows as "[n][n]". A null message throws here and is
                         // swallowed below, so nothing is written.
-                        str += " " + message.Replace("\r", "[n]").Replace("\n", "[n]");
+                        line += " " + message.Replace("\r", "[n]").Replace("\n", "[n]");
 
-                        fileWriter.WriteLine(str);
+                        fileWriter.WriteLine(line);
                     }
                 }
                 catch
@@ -138,7 +138,7 @@ namespace InstInterface
             // The fixed culture keeps the timestamp layout the same whatever the machine's
             // regional settings are.
             _cultInfo = new CultureInfo("ru-RU");
-            _logDir = "MSIInstaller.log";
+            _defaultLogPath = "MSIInstaller.log";
             _lockThread = new object();
         }
     }

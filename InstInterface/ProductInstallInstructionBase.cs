@@ -310,16 +310,16 @@ namespace InstInterface {
 				try
 				{
 					// acciones aplicadas despues de instalar/actualizar el producto
-					System.Threading.Thread t = new System.Threading.Thread(PostActions);
+					System.Threading.Thread postActionsThread = new System.Threading.Thread(PostActions);
 
-					t.Start();
+					postActionsThread.Start();
 
 					int polls = 0;
 
 					// Polls once a second while the thread is alive, sleeping or waiting included, and
 					// gives up after about 61 polls, so post-processing is limited to roughly a
 					// minute. Any further wait shows up directly as installer delay.
-					while (t.IsAlive)
+					while (postActionsThread.IsAlive)
 					{
 						System.Threading.Thread.Sleep(1000);
 
@@ -327,7 +327,7 @@ namespace InstInterface {
 
 						if (polls > 60)
 						{
-							t.Abort();
+							postActionsThread.Abort();
 
 							this.InstructionProcessor.ReportProgress("Post processing cancelado por tiempo de espera.", 100, true);
 							break;

@@ -44,26 +44,26 @@ namespace InstInterface
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         static public RegKeyDump DumpKey(RegistryKey sourceKey)
         {
-            RegKeyDump ret = new RegKeyDump();
-            foreach (var v in sourceKey.GetValueNames())
+            RegKeyDump keyDump = new RegKeyDump();
+            foreach (var valueName in sourceKey.GetValueNames())
             {
-                var value = sourceKey.GetValue(v, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
-                var kind = sourceKey.GetValueKind(v);
+                var value = sourceKey.GetValue(valueName, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
+                var kind = sourceKey.GetValueKind(valueName);
 
-                ret.Values.Add(new RegValueDump { Name = v, Kind = kind, Value = value });
+                keyDump.Values.Add(new RegValueDump { Name = valueName, Kind = kind, Value = value });
             }
-            foreach (var k in sourceKey.GetSubKeyNames())
+            foreach (var subKeyName in sourceKey.GetSubKeyNames())
             {
                 // OpenSubKey opens read-only, which is enough for reading; the opened keys are
                 // never closed here.
-                var subKey = sourceKey.OpenSubKey(k);
-                ret.SubKeys.Add(DumpKey(subKey));
+                var subKey = sourceKey.OpenSubKey(subKeyName);
+                keyDump.SubKeys.Add(DumpKey(subKey));
             }
 
             // Name is the full path including the hive, which RestoreKey relies on to pick the
             // root.
-            ret.Name = sourceKey.Name;
-            return ret;
+            keyDump.Name = sourceKey.Name;
+            return keyDump;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -77,26 +77,26 @@ namespace InstInterface
 
             if (NeededShortcuts == NeededShortcutsEnum.Both || NeededShortcuts == NeededShortcutsEnum.Desctop)
             {
-                var dSc = new ProductShortcut
+                var desktopShortcut = new ProductShortcut
                 {
                     Destination = ShortcutDestinationEnum.Desktop,
                     Name = string.IsNullOrEmpty(ShortcutName) ? ProductDescription.Name : ShortcutName,
                     IconLocation = InstructionProcessor.InstallPath + DirSlashy + ProductDescription.Name + DirSlashy + ShortcutIconFile,
                     TargetPath = InstructionProcessor.InstallPath + DirSlashy + ProductDescription.Name + DirSlashy + ShortcutTargetFile
                 };
-                res.Add(dSc);
+                res.Add(desktopShortcut);
             }
 
             if (NeededShortcuts == NeededShortcutsEnum.Both || NeededShortcuts == NeededShortcutsEnum.ProgramsMenu)
             {
-                var tSc = new ProductShortcut
+                var menuShortcut = new ProductShortcut
                 {
                     Destination = ShortcutDestinationEnum.ProgramsMenu,
                     Name = string.IsNullOrEmpty(ShortcutName) ? ProductDescription.Name : ShortcutName,
                     IconLocation = InstructionProcessor.InstallPath + DirSlashy + ProductDescription.Name + DirSlashy + ShortcutIconFile,
                     TargetPath = InstructionProcessor.InstallPath + DirSlashy + ProductDescription.Name + DirSlashy + ShortcutTargetFile
                 };
-                res.Add(tSc);
+                res.Add(menuShortcut);
             }
 
             return res;

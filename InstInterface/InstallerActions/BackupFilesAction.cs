@@ -114,7 +114,7 @@ namespace InstInterface.InstallerActions
                         // divide by zero.
                         Processor.ReportProgress(
                                                    "备份" + Path.GetFileName(SourcePathList[i].Name),
-                                                   (int)(StartPercent + (double)((EndPercent - StartPercent) * i) / (double)Math.Max(SourcePathList.Count - 1, 1)),
+                                                   (int)(StartPercent + (double)((EndPercent - StartPercent) * i) / Math.Max(SourcePathList.Count - 1, 1)),
                                                    false);
                     }
                 }

@@ -82,7 +82,7 @@ namespace InstInterface.InstallerActions{
 						if(Directory.Exists(newPath))
 							continue;
 						Directory.CreateDirectory(newPath);
-						percent = (int)(StartPercent+((double)index/(double)RelativePathList.Count)*(EndPercent-StartPercent));
+						percent = (int)(StartPercent+((double)index/RelativePathList.Count)*(EndPercent-StartPercent));
 						Processor.ReportProgress("正在复制文件:"+newPath.Replace("/", "\\").Replace(":", "\\"), percent, false);
 						pathList.Add(new DirectoryInfo(newPath));
 					}
@@ -98,7 +98,7 @@ namespace InstInterface.InstallerActions{
 					// Existing files are overwritten, and they are still recorded, so rollback
 					// deletes them.
 					File.Copy(srcPath, destPath, true);
-					percent = (int)(StartPercent+((double)index/(double)RelativePathList.Count)*(EndPercent-StartPercent));
+					percent = (int)(StartPercent+((double)index/RelativePathList.Count)*(EndPercent-StartPercent));
 					Processor.ReportProgress("正在复制文件:"+info.Name.Replace("/", "\\").Replace(":", "\\"), percent, false);
 					pathList.Add(new FileInfo(destPath));
 				}
@@ -191,7 +191,7 @@ namespace InstInterface.InstallerActions{
 				}
 				// The percent runs from EndPercent at the first file down to StartPercent at the
 				// last file.
-				percent = (int)(StartPercent+(double)((EndPercent-StartPercent)*(createdFiles.Count-1-index))/(double)(createdFiles.Count-1));
+				percent = (int)(StartPercent+(double)((EndPercent-StartPercent)*(createdFiles.Count-1-index))/(createdFiles.Count-1));
 				Processor.ReportProgress("正在删除"+Path.GetFileName(createdFiles[index].Name)+"!", percent, false);
 			}
 			//直接删除目录

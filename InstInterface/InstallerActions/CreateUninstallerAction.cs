@@ -58,12 +58,12 @@ namespace InstInterface.InstallerActions
             var uninsSettingsPath = uninstallBasePath + Strings.UninstallSettingsFileName;
 
             // Package uninstall files
-            var packageAction = new ExtractFilesAction();
+            var extractAction = new ExtractFilesAction();
             // The extracted uninstaller files are registered, which lets a later uninstall find
             // and remove them.
-            packageAction.NeedRegister = true;
-            packageAction.ArchiveResource = UninstallResourceName;
-            packageAction.TargetDir = uninstallBasePath + Strings.UninstallFolderName;
+            extractAction.NeedRegister = true;
+            extractAction.ArchiveResource = UninstallResourceName;
+            extractAction.TargetDir = uninstallBasePath + Strings.UninstallFolderName;
 
             // Create uninstall settings file
             var saveSettingsAction = new CustomAction();
@@ -121,7 +121,7 @@ namespace InstInterface.InstallerActions
             installActions.Actions.Clear();
             // The order matters: extract, then save settings, then copy, then register, because
             // the copy and register steps use files made by the steps before them.
-            installActions.Actions.Add(packageAction);
+            installActions.Actions.Add(extractAction);
             installActions.Actions.Add(saveSettingsAction);
             installActions.Actions.Add(copyFileAction);
             installActions.Actions.Add(registerAction);

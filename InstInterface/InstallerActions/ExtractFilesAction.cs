@@ -250,15 +250,15 @@ namespace InstInterface.InstallerActions
                 try
                 {
                     // The key path reads Locale\Name\Version, the product's registration key.
-                    string productVersion = String.Format(@"{0}\{1}\{2}", Product.ProductDescription.Locale, Product.ProductDescription.Name,
+                    string productSubKeyName = String.Format(@"{0}\{1}\{2}", Product.ProductDescription.Locale, Product.ProductDescription.Name,
                         Product.ProductDescription.Version);
 
                     if (Processor != null)
                         Processor.ReportProgress("CommonResources.FileRegistering", EndPercent, true);
 
-                    string productItemName=@"Software\" + Product.ProductDescription.Manufacturer + @"\" + productVersion;
+                    string productKeyPath=@"Software\" + Product.ProductDescription.Manufacturer + @"\" + productSubKeyName;
 
-                    using (RegistryKey key = Registry.CurrentUser.OpenSubKey(productItemName, true))
+                    using (RegistryKey key = Registry.CurrentUser.OpenSubKey(productKeyPath, true))
                     {
                         if (PathList != null)
                         {
@@ -332,10 +332,10 @@ namespace InstInterface.InstallerActions
             {
                 try
                 {
-                    string productVersion = String.Format(@"{0}\{1}\{2}", Product.ProductDescription.Locale, Product.ProductDescription.Name,
+                    string productSubKeyName = String.Format(@"{0}\{1}\{2}", Product.ProductDescription.Locale, Product.ProductDescription.Name,
                         Product.ProductDescription.Version);
 
-                    using (RegistryKey filesKey = Registry.CurrentUser.OpenSubKey(@"Software\" + Product.ProductDescription.Manufacturer + @"\" + productVersion
+                    using (RegistryKey filesKey = Registry.CurrentUser.OpenSubKey(@"Software\" + Product.ProductDescription.Manufacturer + @"\" + productSubKeyName
                         + @"\Files", true))
                         foreach (FileSystemInfo fsi in PathList)
                             filesKey.DeleteValue(fsi.FullName, false);
@@ -374,7 +374,7 @@ namespace InstInterface.InstallerActions
                 // StartPercent 10, EndPercent 50 and 5 files, i = 0 gives 50 and i = 4 gives 10.
                 // Math.Max keeps the divisor at 1 when there is a single file.
                 currentPercent = (int)(StartPercent + (double)((EndPercent - StartPercent) * (filesForDelete.Count - 1 - i))
-                    / (double)Math.Max(filesForDelete.Count - 1, 1));
+                    / Math.Max(filesForDelete.Count - 1, 1));
                 if (Processor != null)
                     Processor.ReportProgress("CommonResources.FileDeletingPrefix"
                         + Path.GetFileName(filesForDelete[i].Name) + "CommonResources.FileDeletingSuffix", currentPercent, false);

@@ -20,10 +20,10 @@ namespace InstInterface.InstallerActions
 		{
 			get { return _paths; }
 		}
-		string _dirPath;
+		string _installDir;
 		public string InstallDir
 		{
-			get { return _dirPath; }
+			get { return _installDir; }
 		}
 		string _regPath = null;
 		public string RegistryPath { get { return _regPath; } set { _regPath = value; } }
@@ -39,19 +39,19 @@ namespace InstInterface.InstallerActions
 				// Software\Manufacturer\Locale\Name\Version under the current user.
 				string productKeyPath = string.IsNullOrEmpty(RegistryPath) ? string.Concat(@"Software\", Product.ProductDescription.Manufacturer, @"\", Product.ProductDescription.Locale, @"\", Product.ProductDescription.Name, @"\", Product.ProductDescription.Version) : RegistryPath;
 
-				// A missing key leaves setupInfo null, so the next call throws and Do logs the
+				// A missing key leaves productKey null, so the next call throws and Do logs the
 				// error and returns false.
-				using (RegistryKey setupInfo = Registry.CurrentUser.OpenSubKey(productKeyPath))
-					_dirPath = setupInfo.GetValue(Constants.INSTALLER_INSTALL_DIR) as string;
-				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(productKeyPath + @"\" + Constants.INSTALLER_FILES_KEY))
+				using (RegistryKey productKey = Registry.CurrentUser.OpenSubKey(productKeyPath))
+					_installDir = productKey.GetValue(Constants.INSTALLER_INSTALL_DIR) as string;
+				using (RegistryKey filesKey = Registry.CurrentUser.OpenSubKey(productKeyPath + @"\" + Constants.INSTALLER_FILES_KEY))
 				{
-					string[] names = key.GetValueNames();
+					string[] names = filesKey.GetValueNames();
 					for (int i = 0; i < names.Length; i++)
 					{
 						string name = names[i];
 						// A value equal to INSTALLER_FILES_KEY_VALUE marks the name as a
 						// directory; any other value makes it a file.
-						_paths.Add(((key.GetValue(name) as string) == Constants.INSTALLER_FILES_KEY_VALUE ? (FileSystemInfo)(new DirectoryInfo(name)) : (FileSystemInfo)(new FileInfo(name))));
+						_paths.Add(((filesKey.GetValue(name) as string) == Constants.INSTALLER_FILES_KEY_VALUE ? (FileSystemInfo)(new DirectoryInfo(name)) : (FileSystemInfo)(new FileInfo(name))));
 					}
 				}
 			}

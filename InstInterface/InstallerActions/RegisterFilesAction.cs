@@ -33,7 +33,7 @@ namespace InstInterface.InstallerActions
             {
                 // The key name is Locale\Name\Version, so Locale "en", Name "App" and Version
                 // "1.0" give the product's registration key "Software\Manufacturer\en\App\1.0".
-                string controlPanelKeyName = String.Format(
+                string productSubKeyName = String.Format(
                     @"{0}\{1}\{2}",
                         Product.ProductDescription.Locale,
                         Product.ProductDescription.Name,
@@ -44,7 +44,7 @@ namespace InstInterface.InstallerActions
                 using (Microsoft.Win32.RegistryKey regKey = 
                     Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\" +
                     Product.ProductDescription.Manufacturer +
-                    @"\" + controlPanelKeyName, true))
+                    @"\" + productSubKeyName, true))
 
                     if (FileList != null)
                         using (Microsoft.Win32.RegistryKey subkey = 
@@ -76,7 +76,7 @@ namespace InstInterface.InstallerActions
         {
             try
             {
-                string controlPanelKeyName = String.Format(
+                string productSubKeyName = String.Format(
                     @"{0}\{1}\{2}",
                         Product.ProductDescription.Locale,
                         Product.ProductDescription.Name,
@@ -86,7 +86,7 @@ namespace InstInterface.InstallerActions
                 using (Microsoft.Win32.RegistryKey regKey =
                     Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\" +
                     Product.ProductDescription.Manufacturer +
-                    @"\" + controlPanelKeyName + "\\" + Constants.INSTALLER_FILES_KEY, true))
+                    @"\" + productSubKeyName + "\\" + Constants.INSTALLER_FILES_KEY, true))
 
                     foreach (FileSystemInfo fsi in FileList)
                         regKey.DeleteValue(fsi.FullName, false);

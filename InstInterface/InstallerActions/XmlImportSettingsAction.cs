@@ -58,27 +58,27 @@ namespace InstInterface.InstallerActions
 				// The search is a regular expression over FullName; a backslash in it is doubled so
 				// that it matches the path separator itself.
 				string confSearch = xmlImportConf.ConfigSearch.Replace( @"\", @"\\" );
-				List<FileSystemInfo> fileSystemInfos = SourceFiles.FindAll( fsi => Regex.IsMatch( fsi.FullName, confSearch ) );
+				List<FileSystemInfo> sourceMatches = SourceFiles.FindAll( fsi => Regex.IsMatch( fsi.FullName, confSearch ) );
 				// A missing source is only a warning; the entry is skipped and the remaining
 				// entries still run.
-				if( fileSystemInfos.Count == 0 )
+				if( sourceMatches.Count == 0 )
 				{
 					Logger.Write( String.Format( "Не найден файл конфигурации с регуляркой {0}", confSearch ), Logger.MessageStatus.Warning );
 					continue;
 				}
 				// Two or more matches throw rather than guess, leaving later entries unprocessed.
-				if( fileSystemInfos.Count >= 2 )
+				if( sourceMatches.Count >= 2 )
 					throw new ArgumentException( string.Format( "Найдено несколько файлов с регуляркой {0}", confSearch ) );
-				FileSystemInfo source = fileSystemInfos[0];
-				List<FileSystemInfo> findAll = TargetFiles.FindAll( fsi => Regex.IsMatch( fsi.FullName, confSearch ) );
-				if( findAll.Count == 0 )
+				FileSystemInfo source = sourceMatches[0];
+				List<FileSystemInfo> targetMatches = TargetFiles.FindAll( fsi => Regex.IsMatch( fsi.FullName, confSearch ) );
+				if( targetMatches.Count == 0 )
 				{
 					Logger.Write( String.Format( "Не найден файл кфоигурации для установки {0}", confSearch ), Logger.MessageStatus.Warning );
 					continue;
 				}
-				if( findAll.Count >= 2 )
+				if( targetMatches.Count >= 2 )
 					throw new ArgumentException( String.Format( "Найдено несколько файлов кфоигурации для установки {0}", confSearch ) );
-				FileSystemInfo target = findAll[0];
+				FileSystemInfo target = targetMatches[0];
 				// A null or empty parameter list means the whole source file replaces the target,
 				// overwriting it.
 				if( xmlImportConf.ParamsList == null || xmlImportConf.ParamsList.Count == 0 )
@@ -122,17 +122,17 @@ namespace InstInterface.InstallerActions
 					// side is logged and the other parameters are still applied.
 					try
 					{
-						XmlNode node = docConfSource.SelectSingleNode( paramSearch.NodeSearch );
+						XmlNode sourceNode = docConfSource.SelectSingleNode( paramSearch.NodeSearch );
 						XmlNode targetNode = docConfTarget.SelectSingleNode( paramSearch.NodeSearch );
 						if( string.IsNullOrEmpty( paramSearch.AttributeName ) )
 						{
 							targetNode.InnerText =
-								node.InnerText;
+								sourceNode.InnerText;
 							Logger.Write( String.Format( "Установлен параметр {0} файле конфигурации {1} в {2} = {3} ", source.FullName, target.FullName, paramSearch.NodeSearch, targetNode.InnerText ) );
 							continue;
 						}
 						targetNode.Attributes[paramSearch.AttributeName].Value =
-							node.Attributes[paramSearch.AttributeName].Value;
+							sourceNode.Attributes[paramSearch.AttributeName].Value;
 						Logger.Write( String.Format( "Установлен параметр {0} файле конфигурации {1} в {2} - {3} = {4} ", source.FullName, target.FullName, paramSearch.NodeSearch, paramSearch.AttributeName, targetNode.Attributes[paramSearch.AttributeName].Value ) );
 					}
 					catch( Exception exception )

@@ -49,13 +49,13 @@ namespace InstInterface.Requirements
             try
             {
                 // Extracting resources
-                byte[] bits = ResourcesProvider.GetResource(ResourceName);
-                string distrPath = string.Format(@"{0}{1}", tempPath, ResourceName);
-                File.WriteAllBytes(distrPath, bits);
+                byte[] setupBytes = ResourcesProvider.GetResource(ResourceName);
+                string setupPath = string.Format(@"{0}{1}", tempPath, ResourceName);
+                File.WriteAllBytes(setupPath, setupBytes);
 
                 var startInfo = new ProcessStartInfo
                 {
-                    FileName = distrPath,
+                    FileName = setupPath,
                     Arguments = Parameters
                 };
 
@@ -116,7 +116,7 @@ namespace InstInterface.Requirements
                 }
                 catch (Exception ex)
                 {
-                    Logger.Write(string.Concat(new object[] { "Произошла ошибка при чистке временной директории:", tempPath, ": ", ex }), Logger.MessageStatus.Error);
+                    Logger.Write(string.Concat("Произошла ошибка при чистке временной директории:", tempPath, ": ", ex), Logger.MessageStatus.Error);
                 }
             }
         }

@@ -15,9 +15,9 @@ namespace InstInterface.Requirements
             isAvailable = CheckWmiAvailable("Win32_Product");
         }
 
-        private bool CheckWmiAvailable(string cls)
+        private bool CheckWmiAvailable(string className)
         {
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM " + cls);
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM " + className);
 
             try
             {
