@@ -330,7 +330,7 @@ namespace Instructions
         {
             List<ProductShortcut> retVal = new List<ProductShortcut>();
             // Every shortcut target and icon sits under Progs in the install folder.
-            string iconPath = InstallProductPath;
+            string installPath = InstallProductPath;
             ProductShortcut shortcutMenu;
             ProductShortcut shortcutDesktop;
             // The test is true here, so the GallaNo.exe shortcuts are always created for this
@@ -341,16 +341,16 @@ namespace Instructions
                 {
                     Destination = ShortcutDestinationEnum.ProgramsMenu,
                     Name = string.Format("{2} {0} {1}", ProductDescription.Locale, ProductDescription.Version, "GallaNo 2 Pro"),
-                    IconLocation = Path.Combine(iconPath, "Progs\\GallaNo.exe"),
-                    TargetPath = Path.Combine(iconPath, "Progs\\GallaNo.exe")
+                    IconLocation = Path.Combine(installPath, "Progs\\GallaNo.exe"),
+                    TargetPath = Path.Combine(installPath, "Progs\\GallaNo.exe")
                 };
 
                 shortcutDesktop = new ProductShortcut()
                 {
                     Destination = ShortcutDestinationEnum.Desktop,
                     Name = string.Format("{2} {0} {1}", ProductDescription.Locale, ProductDescription.Version, "GallaNo 2 Pro"),
-                    IconLocation = Path.Combine(iconPath, "Progs\\GallaNo.exe"),
-                    TargetPath = Path.Combine(iconPath, "Progs\\GallaNo.exe")
+                    IconLocation = Path.Combine(installPath, "Progs\\GallaNo.exe"),
+                    TargetPath = Path.Combine(installPath, "Progs\\GallaNo.exe")
                 };
 
                 shortcutDesktop.Name = shortcutMenu.Name = string.Format("{2} {0} {1}", ProductDescription.Locale, ProductDescription.Version, "GallaNo 2 Demo");
@@ -365,30 +365,30 @@ namespace Instructions
             {
                 Destination = ShortcutDestinationEnum.ProgramsMenu,
                 Name = string.Format("{2} {0} {1}", ProductDescription.Locale, ProductDescription.Version, "GallaNo MCS"),
-                IconLocation = Path.Combine(iconPath, "Progs\\GallaNoMCS.exe"),
-                TargetPath = Path.Combine(iconPath, "Progs\\GallaNoMCS.exe")
+                IconLocation = Path.Combine(installPath, "Progs\\GallaNoMCS.exe"),
+                TargetPath = Path.Combine(installPath, "Progs\\GallaNoMCS.exe")
             };
 
             shortcutDesktop = new ProductShortcut()
             {
                 Destination = ShortcutDestinationEnum.Desktop,
                 Name = string.Format("{2} {0} {1}", ProductDescription.Locale, ProductDescription.Version, "GallaNo MCS"),
-                IconLocation = Path.Combine(iconPath, "Progs\\GallaNoMCS.exe"),
-                TargetPath = Path.Combine(iconPath, "Progs\\GallaNoMCS.exe")
+                IconLocation = Path.Combine(installPath, "Progs\\GallaNoMCS.exe"),
+                TargetPath = Path.Combine(installPath, "Progs\\GallaNoMCS.exe")
             };
 
             retVal.Add(shortcutMenu);
             retVal.Add(shortcutDesktop);
 
-            ProductShortcut shortcut = new ProductShortcut()
+            ProductShortcut diagnosticShortcut = new ProductShortcut()
             {
                 Destination = ShortcutDestinationEnum.Desktop,
                 Name = "Diagnostic",
-                IconLocation = Path.Combine(iconPath, "Progs\\Diagnostic.exe"),
-                TargetPath = Path.Combine(iconPath, "Progs\\Diagnostic.exe")
+                IconLocation = Path.Combine(installPath, "Progs\\Diagnostic.exe"),
+                TargetPath = Path.Combine(installPath, "Progs\\Diagnostic.exe")
             };
 
-            retVal.Add(shortcut);
+            retVal.Add(diagnosticShortcut);
 
             return retVal;
         }
@@ -478,19 +478,19 @@ namespace Instructions
                     // settings file loads.
                     doc.XmlResolver = null;
                     doc.Load(configPath);
-                    XmlNode node = doc.DocumentElement;
-                    string userMod = String.Empty;
+                    XmlNode settingsRoot = doc.DocumentElement;
+                    string userModulesXml = String.Empty;
 
-                    if (node != null)
+                    if (settingsRoot != null)
                     {
-                        foreach (XmlNode n in node)
+                        foreach (XmlNode categoryNode in settingsRoot)
                         {
                             // Only the first element whose Name attribute equals "* User modules"
                             // is kept. Its inner XML is copied as is, and an absent category
-                            // leaves userMod empty.
-                            if (n.Attributes != null && n.Attributes["Name"].Value == "* User modules")
+                            // leaves userModulesXml empty.
+                            if (categoryNode.Attributes != null && categoryNode.Attributes["Name"].Value == "* User modules")
                             {
-                                userMod = n.InnerXml;
+                                userModulesXml = categoryNode.InnerXml;
                                 break;
                             }
                         }
@@ -501,16 +501,16 @@ namespace Instructions
                     // other category is dropped.
                     XmlDocument usersDoc = new XmlDocument();
                     XmlNode root = usersDoc.CreateNode(XmlNodeType.Element, "GallaNoModules", String.Empty);
-                    XmlNode cat = usersDoc.CreateNode(XmlNodeType.Element, "Category0", String.Empty);
+                    XmlNode userCategory = usersDoc.CreateNode(XmlNodeType.Element, "Category0", String.Empty);
 
-                    if (cat.Attributes != null)
+                    if (userCategory.Attributes != null)
                     {
-                        cat.Attributes.Append(usersDoc.CreateAttribute("Name", String.Empty)).Value = "* User modules";
+                        userCategory.Attributes.Append(usersDoc.CreateAttribute("Name", String.Empty)).Value = "* User modules";
                     }
 
-                    // An empty userMod produces an empty user category rather than no file.
-                    cat.InnerXml = userMod;
-                    root.AppendChild(cat);
+                    // An empty userModulesXml produces an empty user category rather than no file.
+                    userCategory.InnerXml = userModulesXml;
+                    root.AppendChild(userCategory);
                     usersDoc.AppendChild(root);
                     // This overwrites the file it was read from.
                     usersDoc.Save(configPath);
@@ -538,29 +538,29 @@ namespace Instructions
                 }
 
                 Logger.Write("CreateModuleDescriptions start");
-                string modPath = this.InstructionProcessor.InstallPath + "\\" + this.ProductDescription.Name + @"\Progs\Modules\";            
-                string[] filePaths = Directory.GetFiles(modPath, "*.cm"); // *.cm - module extension
-                XmlDocument xd = new XmlDocument();
-                XmlNode root = xd.CreateNode(XmlNodeType.Element, "GallaNoModules", String.Empty);
-                XmlNode ZLModules = xd.CreateNode(XmlNodeType.Element, "ZLModules", String.Empty);
+                string modulesPath = this.InstructionProcessor.InstallPath + "\\" + this.ProductDescription.Name + @"\Progs\Modules\";            
+                string[] filePaths = Directory.GetFiles(modulesPath, "*.cm"); // *.cm - module extension
+                XmlDocument xmlDocument = new XmlDocument();
+                XmlNode root = xmlDocument.CreateNode(XmlNodeType.Element, "GallaNoModules", String.Empty);
+                XmlNode zlModulesNode = xmlDocument.CreateNode(XmlNodeType.Element, "ZLModules", String.Empty);
 
                 for (int i = 0; i < filePaths.Length; i++)
                 {
-                    XmlNode item = xd.CreateNode(XmlNodeType.Element, String.Format("Item{0}", i + 1), String.Empty);
+                    XmlNode item = xmlDocument.CreateNode(XmlNodeType.Element, String.Format("Item{0}", i + 1), String.Empty);
                     item.InnerText = filePaths[i];
-                    ZLModules.AppendChild(item);
+                    zlModulesNode.AppendChild(item);
                 }
 
-                root.AppendChild(ZLModules);
-                xd.AppendChild(root);
-                XmlNode UserModules = xd.CreateNode(XmlNodeType.Element, "UserModules", String.Empty);
-                root.AppendChild(UserModules);
+                root.AppendChild(zlModulesNode);
+                xmlDocument.AppendChild(root);
+                XmlNode userModulesNode = xmlDocument.CreateNode(XmlNodeType.Element, "UserModules", String.Empty);
+                root.AppendChild(userModulesNode);
                 string appPath = String.Format(@"{0}\CyneRex", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
                 string configPath = Path.Combine(appPath, @"GallaNo\2\GallaNo\ModulesSettings.xml");
                 string dirPath = Path.GetDirectoryName(configPath);
                 if (!Directory.Exists(dirPath))
                     Directory.CreateDirectory(dirPath);
-                xd.Save(configPath);
+                xmlDocument.Save(configPath);
                 Logger.Write("CreateModuleDescriptions finish");
             }
             catch (Exception ex)
