@@ -381,13 +381,13 @@ namespace SupportLib
 
                 XmlDocument xmlDoc = null;
 
-                bool nameCase;
+                bool hasError;
 
-                string resultString = SendXmlRequest(string.Format(HiddenStrings.Get(28776), AvailableUrl), uriString, out nameCase);
+                string resultString = SendXmlRequest(string.Format(HiddenStrings.Get(28776), AvailableUrl), uriString, out hasError);
 
                 // On an HTTP error the raw error body is returned. Otherwise only the text of the
                 // expected root element is returned.
-                if ( !nameCase )
+                if ( !hasError )
                 {
                     xmlDoc = new XmlDocument();
 
